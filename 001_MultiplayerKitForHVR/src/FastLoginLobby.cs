@@ -1,0 +1,20 @@
+using SAIM;
+using UnityEngine;
+
+public class FastLoginLobby : MonoBehaviour
+{
+    void Start()
+    {
+        if (!S.fastLogIn)
+            return;
+
+        // Sets this player's role to Doctor first; the game starts only after that update
+        // succeeds.
+        S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, S.TORVAVOLobby.playerRolKey, ((int)TORVAVOPlayerManager.PlayerRol.Doctor).ToString(), OnChangePlayerRolValueSuccess, null);
+    }
+
+    private void OnChangePlayerRolValueSuccess(string obj)
+    {
+        S.TORVAVOLobby.StartGame(null, null);
+    }
+}

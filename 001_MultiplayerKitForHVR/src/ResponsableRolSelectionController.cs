@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the role this option stands for; selecting it does nothing yet.
+/// </summary>
+public class ResponsableRolSelectionController : MonoBehaviour
+{
+    public SAIPlayerManager.PlayerRol thisOptionRol;
+
+    private void Start() {  }
+
+    public void RolSelected() 
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class SAIM : MonoBehaviour
+{
+    public static SAIM S;
+
+
+    public bool fastLogIn = true;
+    public bool baypassLoginInEditor;
+    public TORVAVOPlayerManager.PlayerVRMode fastMode;
+
+    [Space(10)]
+    public TORVAVOLobbyManager TORVAVOLobby;
+    public TORVAVORelayManager TORVAVORelay;
+    public SAIXRManager SAIXR;
+    public TORVAVOSceneManager TORVAVOScene;
+    public TORVAVOAuthManager TORVAVOAuth;
+    public TORVAVOPlayerManager TORVAVOPlayer;
+    public TORVAVOPopUpManager TORVAVOPopUp;
+    public TORVAVOLocalizationManager TORVAVOLocalization;
+    public TORVAVOBackendManager TORVAVOBackend;
+    public TORVAVOColorManager TORVAVOColors;
+    public TORVAVOChatManager TORVAVOChat;
+    public UT6DataManager UT6DataM;
+    
+
+    /// <summary>
+    /// Static access point for all managers; a second instance would overwrite S, and the object
+    /// survives scene loads so the references stay valid.
+    /// </summary>
+    private void Awake()
+    {
+        S = this;
+        DontDestroyOnLoad(this.gameObject);
+        // Fast login can only stay on inside the editor; builds always start with it off.
+        if (!Application.isEditor) fastLogIn = false;
+    }
+}

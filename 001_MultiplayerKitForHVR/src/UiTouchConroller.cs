@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class UiTouchConroller : MonoBehaviour
+{
+    public FirstPersonLook fpsLook;
+    public FirstPersonMovement fpsMove;
+    public NoVRInteraction fpsClick;
+    void Start()
+    {
+        // Touch controls stay only on mobile; elsewhere the object is disabled at start.
+        if (!Application.isMobilePlatform)
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+
+    public void VirtualMoveInput(Vector2 virtualMoveDirection)
+    {
+        // Virtual stick input goes through the same mouse-delta path as the mouse.
+        fpsMove.SetMouseDelta(virtualMoveDirection);
+    }
+
+    public void VirtualLookInput(Vector2 virtualLookDirection)
+    {
+        fpsLook.SetMouseDelta(virtualLookDirection);
+    }
+
+    public void ClickInput()
+    {
+        fpsClick.SetTouchClick();
+    }
+}
