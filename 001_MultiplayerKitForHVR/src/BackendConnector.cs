@@ -3,7 +3,7 @@ using UnityEngine.Networking;
 using System.Collections;
 using System.Text;
 using BackEndDataStructures;
-using BackEndDataStructures.Parser;
+using static BackEndDataStructures.Parser;
 
 /// <summary>
 /// Both coroutines only configure and send the request they are given. The caller owns uwr and

@@ -1,4 +1,4 @@
-using SAIM;
+using static SAIM;
 using UnityEngine;
 
 public class FastLogInMainMenu : MonoBehaviour

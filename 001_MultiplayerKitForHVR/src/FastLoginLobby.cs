@@ -1,4 +1,4 @@
-using SAIM;
+using static SAIM;
 using UnityEngine;
 
 public class FastLoginLobby : MonoBehaviour
@@ -10,7 +10,7 @@ public class FastLoginLobby : MonoBehaviour
 
         // Sets this player's role to Doctor first; the game starts only after that update
         // succeeds.
-        S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, S.TORVAVOLobby.playerRolKey, ((int)TORVAVOPlayerManager.PlayerRol.Doctor).ToString(), OnChangePlayerRolValueSuccess, null);
+        S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, S.TORVAVOLobby.playerRolKey, ((int)TORVAVOPlayerManager.PlayerRol.Medic).ToString(), OnChangePlayerRolValueSuccess, null);
     }
 
     private void OnChangePlayerRolValueSuccess(string obj)

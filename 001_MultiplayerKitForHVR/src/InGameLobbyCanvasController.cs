@@ -30,7 +30,7 @@ public class InGameLobbyCanvasController : MonoBehaviour
         llpc.gameObject.SetActive(false);
     }
     
-    public void JoinedLobbyUpdated(object sender, TORVAVOLobbyManager.LobbyEventArgs args)
+    public void JoinedLobbyUpdated(object sender, SAILobbyManager.LobbyEventArgs args)
     {
         InstantiateThisLobbyMembers(args.lobby);
     }

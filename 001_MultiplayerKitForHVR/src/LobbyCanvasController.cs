@@ -8,7 +8,7 @@ using Unity.Services.Lobbies.Models;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UT6Data;
+using static UT6Data;
 using Player = Unity.Services.Lobbies.Models.Player;
 using TORVAVOMessages = TORVAVOLocalizationManager.MessageLocalization;
 
@@ -43,10 +43,10 @@ public class LobbyCanvasController : MonoBehaviour
         lpc.Init();
     }
 
-    public void JoinedLobby(object sender, TORVAVOLobbyManager.LobbyEventArgs args)
+    public void JoinedLobby(object sender, SAILobbyManager.LobbyEventArgs args)
     {
     }
-    public void JoinedLobbyUpdated(object sender, TORVAVOLobbyManager.LobbyEventArgs args)
+    public void JoinedLobbyUpdated(object sender, SAILobbyManager.LobbyEventArgs args)
     {
         lpc.InstantiateThisLobbyMembers();
         lpc.SetLobbyUIDataValues();

@@ -3,7 +3,7 @@ using UnityEngine;
 using TMPro;
 using I2.Loc;
 
-using UT6Data;
+using static UT6Data;
 
 /// <summary>
 /// One row in an exercise list, used by either the lobby or the main menu selection window.

@@ -44,12 +44,12 @@ public class MainMenuCanvasController : SceneGeneralController
         if (SAIM.S.SAIXR.IsXREnabled())
         {
             Debug.Log("Gafas detectadas: VR Mode");
-            SAIM.S.SAIPlayer.SetPlayerVRMode(SAIPlayerManager.PlayerVRMode.VR);
+            SAIM.S.TORVAVOPlayer.SetPlayerVRMode(TORVAVOPlayerManager.PlayerVRMode.VR);
         }
         else
         {
             Debug.Log("Gafas no detectadas: NO VR Mode");
-            SAIM.S.SAIPlayer.SetPlayerVRMode(SAIPlayerManager.PlayerVRMode.NoVR);
+            SAIM.S.TORVAVOPlayer.SetPlayerVRMode(TORVAVOPlayerManager.PlayerVRMode.NoVR);
         }
     }
 
@@ -88,30 +88,30 @@ public class MainMenuCanvasController : SceneGeneralController
     /// </summary>
     public void StartHostingLobby(string hostPlayerName, string hostLobbyname, bool isPrivate)
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "HostingLobby", null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "HostingLobby", null);
         // Success loads the Lobby scene; failure swaps the processing popup for an error popup.
-        SAIM.S.SAILobby.StarHostingLobby(hostLobbyname, isPrivate, OnStartHostingSuccess, OnStartHostingError);
+        SAIM.S.TORVAVOLobby.StarHostingLobby(hostLobbyname, isPrivate, OnStartHostingSuccess, OnStartHostingError);
     }
     public void StartOffline(string hostPlayerName)
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "HostingLobby", null);
-        SAIM.S.SAILobby.StarOffline(OnStartOfflineSuccess);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "HostingLobby", null);
+        SAIM.S.TORVAVOLobby.StarOffline(OnStartOfflineSuccess);
     }
     private void OnStartHostingSuccess()
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Lobby);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
     }
     private void OnStartOfflineSuccess()
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Game);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Game);
     }
     private void OnStartHostingError(Unity.Services.Lobbies.LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
     }
 
 
@@ -119,19 +119,19 @@ public class MainMenuCanvasController : SceneGeneralController
 
     public void JoinLobbyByCode(string clientPlayerName, string clientLobbyCode)
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "JoinningLobby", null);
-        SAIM.S.SAILobby.JoinLobbyByCode(clientLobbyCode, OnJoinLobbyByCodeSuccess, OnJoinLobbyByCodeError);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "JoinningLobby", null);
+        SAIM.S.TORVAVOLobby.JoinLobbyByCode(clientLobbyCode, OnJoinLobbyByCodeSuccess, OnJoinLobbyByCodeError);
     }
     private void OnJoinLobbyByCodeSuccess()
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Lobby);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
     }
     private void OnJoinLobbyByCodeError(Unity.Services.Lobbies.LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
     }
 
 
@@ -139,8 +139,8 @@ public class MainMenuCanvasController : SceneGeneralController
 
     public void SearchForLobbies(string filter)
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "SearchingLobbies", null);
-        SAIM.S.SAILobby.SearchForLobbies(filter, OnGetLobbiesSucces, OnGetLobbiesError);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "SearchingLobbies", null);
+        SAIM.S.TORVAVOLobby.SearchForLobbies(filter, OnGetLobbiesSucces, OnGetLobbiesError);
     }
     /// <summary>
     /// Results go to whichever panel is current, so the search panel must still be open, and must
@@ -148,14 +148,14 @@ public class MainMenuCanvasController : SceneGeneralController
     /// </summary>
     private void OnGetLobbiesSucces(List<Unity.Services.Lobbies.Models.Lobby> lobbiesList)
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
         panelsAndGameobjectsDict[currentPanel].GetComponent<SearchLobbiesPanelController>().InstantiateSearchedLobbies(lobbiesList);
     }
     private void OnGetLobbiesError(Unity.Services.Lobbies.LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
     }
 
 
@@ -163,19 +163,19 @@ public class MainMenuCanvasController : SceneGeneralController
 
     public void JoinSelectedLobby(string playerName, string lobbyID)
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "JoiningSelectedLobby", null);
-        SAIM.S.SAILobby.JoinLobbyByID(lobbyID, OnJoinSelectedLobbySuccess, OnJoinSelectedLobbyError);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "JoiningSelectedLobby", null);
+        SAIM.S.TORVAVOLobby.JoinLobbyByID(lobbyID, OnJoinSelectedLobbySuccess, OnJoinSelectedLobbyError);
     }
     private void OnJoinSelectedLobbySuccess()
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Lobby);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
     }
     private void OnJoinSelectedLobbyError(Unity.Services.Lobbies.LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
     }
 
 
@@ -185,7 +185,7 @@ public class MainMenuCanvasController : SceneGeneralController
     {
         // The not-signed branch shows the error but does not return, so the login below still
         // runs.
-        if (!SAIM.S.SAIAuth.IsPlayerSigned())
+        if (!SAIM.S.TORVAVOAuth.IsPlayerSigned())
         {
             OnLogInError(404);
         }
@@ -194,21 +194,21 @@ public class MainMenuCanvasController : SceneGeneralController
         // set and the code itself is used as the user name.
         if(SAIM.S.baypassLoginInEditor && Application.isEditor)
         {
-            SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "LogginngIn", null);
-            SAIM.S.SAIPlayer.SetLoggedUserBackendID((ulong)UnityEngine.Random.Range(0, 10000));
-            SAIM.S.SAIPlayer.SetLoggedUserName(userCode);
+            SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "LogginngIn", null);
+            SAIM.S.TORVAVOPlayer.SetLoggedUserBackendID((ulong)UnityEngine.Random.Range(0, 10000));
+            SAIM.S.TORVAVOPlayer.SetLoggedUserName(userCode);
             OnLogInSuccess();
         } 
         else
         {
-            SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "LogginngIn", null);
-            SAIM.S.SAIBackend.LogInUserByCode(userCode, OnLogInSuccess, OnLogInError);
+            SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "LogginngIn", null);
+            SAIM.S.TORVAVOBackend.LogInUserByCode(userCode, OnLogInSuccess, OnLogInError);
         }
     }
     private void OnLogInSuccess()
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        print("Loged user " + SAIM.S.SAIPlayer.GetPlayerInfo().loggedUserName);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        print("Loged user " + SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName);
         ChangePanel(PanelName.ConnectionOptions);
     }
     /// <summary>
@@ -217,13 +217,13 @@ public class MainMenuCanvasController : SceneGeneralController
     /// </summary>
     private void OnLogInError(long errorCode)
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
         string key = "LoginFailed";
         if(errorCode == 401)
         {
             key = "UnauthorizedUser";
         }
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, key, null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, key, null);
     }
         
 
@@ -232,7 +232,7 @@ public class MainMenuCanvasController : SceneGeneralController
     /// </summary>
     public void LogOut()
     {
-        SAIM.S.SAIPlayer.SetLoggedUserName("");
+        SAIM.S.TORVAVOPlayer.SetLoggedUserName("");
         ChangePanel(PanelName.Login);
     }
 
@@ -243,12 +243,12 @@ public class MainMenuCanvasController : SceneGeneralController
 
     public void StartGameSolo()
     {
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Game);
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Game);
     }
 
     public void ExitAppButtonClicked()
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Confirmation, "SureCloseApp", Application.Quit);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Confirmation, "SureCloseApp", Application.Quit);
     }
 
     [Serializable]

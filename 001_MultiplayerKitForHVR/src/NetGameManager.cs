@@ -24,7 +24,7 @@ public class NetGameManager : MonoBehaviour
 
     public GameObject VRRig;
 
-    public Dictionary<ulong, SAIPlayerManager.PlayerInfo> netPlayers = new Dictionary<ulong, SAIPlayerManager.PlayerInfo>();
+    public Dictionary<ulong, TORVAVOPlayerManager.PlayerInfo> netPlayers = new Dictionary<ulong, TORVAVOPlayerManager.PlayerInfo>();
 
     private void Awake()
     {
@@ -49,15 +49,15 @@ public class NetGameManager : MonoBehaviour
         // The connected and disconnect handlers return early unless this peer is the server.
         NetworkManager.Singleton.OnClientConnectedCallback += OnClientConnected;
         NetworkManager.Singleton.OnClientDisconnectCallback += OnClientDisconnect;
-        SAIM.S.SAILobby.LeftLobbyEvent += LobbyLeft;
-        SAIM.S.SAILobby.KickedFromLobbyEvent += KickedFromLobby;
+        SAIM.S.TORVAVOLobby.LeftLobbyEvent += LobbyLeft;
+        SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += KickedFromLobby;
 
-        SAIPlayerManager.PlayerInfo info = SAIM.S.SAIPlayer.GetPlayerInfo();
+        TORVAVOPlayerManager.PlayerInfo info = SAIM.S.TORVAVOPlayer.GetPlayerInfo();
 
         //Share player info
         NetworkManager.Singleton.NetworkConfig.ConnectionData = Encoding.ASCII.GetBytes(AuthenticationService.Instance.PlayerId);
 
-        bool modoVR = info.VRMode == SAIPlayerManager.PlayerVRMode.VR;
+        bool modoVR = info.VRMode == TORVAVOPlayerManager.PlayerVRMode.VR;
 
         // The VR rig and the UI input module are switched together so only one input path drives
         // the UI.
@@ -65,7 +65,7 @@ public class NetGameManager : MonoBehaviour
 
         SetEventSystem(modoVR);
 
-        if (SAIM.S.SAILobby.PlayerIsHost())
+        if (SAIM.S.TORVAVOLobby.PlayerIsHost())
         {
             // Start is delayed half a second through Invoke; both branches use the same delay.
             Invoke(nameof(StartServer), .5f);
@@ -80,13 +80,13 @@ public class NetGameManager : MonoBehaviour
     {
         // Offline sessions listen on a fixed local address and port; online sessions use the relay
         // allocation instead.
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
             NetworkManager.Singleton.GetComponent<UnityTransport>().SetConnectionData("127.0.0.1", 7000);
         }
         else
         {
-            NetworkManager.Singleton.GetComponent<UnityTransport>().SetRelayServerData(SAIM.S.SAIRelay.GetRelayServerData());
+            NetworkManager.Singleton.GetComponent<UnityTransport>().SetRelayServerData(SAIM.S.TORVAVORelay.GetRelayServerData());
         }
 
         NetworkManager.Singleton.StartHost();
@@ -96,7 +96,7 @@ public class NetGameManager : MonoBehaviour
     {
         // The relay join code is read from the joined lobby's data under the game-start key, so
         // the host must have written it before clients reach this point.
-        RelayServerData relayServerData = await SAIM.S.SAIRelay.JoinRelay(SAIM.S.SAILobby.GetJoinedLobby().Data[SAIM.S.SAILobby.lobbyGameStartKey].Value);
+        RelayServerData relayServerData = await SAIM.S.TORVAVORelay.JoinRelay(SAIM.S.TORVAVOLobby.GetJoinedLobby().Data[SAIM.S.TORVAVOLobby.lobbyGameStartKey].Value);
         NetworkManager.Singleton.GetComponent<UnityTransport>().SetRelayServerData(relayServerData);
         NetworkManager.Singleton.StartClient();
         
@@ -128,7 +128,7 @@ public class NetGameManager : MonoBehaviour
 
         // The prefab is chosen from the VR mode stored during approval, matched by network client
         // id, so ApprovalCheck must run first for this client.
-        if (netPlayers.Values.ToList().Find(x => x.netID == clientID).VRMode == SAIPlayerManager.PlayerVRMode.VR)
+        if (netPlayers.Values.ToList().Find(x => x.netID == clientID).VRMode == TORVAVOPlayerManager.PlayerVRMode.VR)
         {
             GameObject PlayerInstance = Instantiate(PlayerPrefabVR);
             // Spawning as player object gives ownership to the connecting client; approval turns
@@ -164,7 +164,7 @@ public class NetGameManager : MonoBehaviour
 
         string playerID = Encoding.ASCII.GetString(data);
 
-        SAIPlayerManager.PlayerInfo info = SAIM.S.SAILobby.GetPlayerLobbyInfo(playerID);
+        TORVAVOPlayerManager.PlayerInfo info = SAIM.S.TORVAVOLobby.GetPlayerLobbyInfo(playerID);
 
         // Unknown ids are rejected with a reason and Pending cleared, so the decision is final at
         // once.
@@ -197,12 +197,12 @@ public class NetGameManager : MonoBehaviour
 
     public void KickedFromLobby(object sender, EventArgs args)
     {
-        SAIM.S.SAIScene.LoadSceneAndCanvasPanel(SAISceneManager.AppScene.MainMenu, 1);
+        SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu, 1);
     }
 
     public void LobbyLeft(object sender, EventArgs args)
     {
-        SAIM.S.SAIScene.LoadSceneAndCanvasPanel(SAISceneManager.AppScene.MainMenu, 1);
+        SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu, 1);
     }
 
     /// <summary>

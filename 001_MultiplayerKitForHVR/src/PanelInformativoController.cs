@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BackEndDataStructures.Parser;
+using static BackEndDataStructures.Parser;
 using TMPro;
 using Unity.Collections;
 using UnityEngine;
@@ -59,14 +59,14 @@ public class PanelInformativoController : MonoBehaviour
 
         // The statement text is a localization key, the exercise id as a string, in the exercises
         // table.
-        SAIM.S.SAILocalization.SetLocalizeKey(enunciateText.GetComponent<I2.Loc.Localize>(),
-                                              SAILocalizationManager.localizationTables.Ejercicios,
+        SAIM.S.TORVAVOLocalization.SetLocalizeKey(enunciateText.GetComponent<I2.Loc.Localize>(),
+                                              TORVAVOLocalizationManager.localizationTables.Ejercicios,
                                               currentEjInfo.id.ToString());
         // EJERCICIO ---
 
         showSolutionsButton.SetActive(true);
 
-        voiceChatMutedIcon.SetActive(!SAIM.S.SAIChat.voiceChatEnabled);
+        voiceChatMutedIcon.SetActive(!SAIM.S.TORVAVOChat.voiceChatEnabled);
 
         // Draws the current step once, then follows later changes of the networked step value.
         StepChanged(UT6GC.currentStep.Value);
@@ -84,11 +84,11 @@ public class PanelInformativoController : MonoBehaviour
     {
         backToLobbyButton.SetActive(true);
 
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
             backToLobbyButton.SetActive(false);
         }
-        else if (!SAIM.S.SAILobby.PlayerIsHost())
+        else if (!SAIM.S.TORVAVOLobby.PlayerIsHost())
         {
             backToLobbyButton.SetActive(false);
         }
@@ -124,18 +124,18 @@ public class PanelInformativoController : MonoBehaviour
 
     public void GoBackToLobbyButtonClicked()
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing,"GoingBackToLobby",null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing,"GoingBackToLobby",null);
 
         // The scene changes to the lobby only after the game-start key has been reset in the lobby
         // service.
-        SAIM.S.SAILobby.ResetLobyGameStartedKey(OnResetLobbyGameStartSuccess, OnResetLobbyGameStartError);
+        SAIM.S.TORVAVOLobby.ResetLobyGameStartedKey(OnResetLobbyGameStartSuccess, OnResetLobbyGameStartError);
     }
 
     private void OnResetLobbyGameStartSuccess()
     {
         print("Lobby reset success");
 
-        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Lobby);
+        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
     }
 
     private void OnResetLobbyGameStartError(string newValue)
@@ -146,13 +146,13 @@ public class PanelInformativoController : MonoBehaviour
 
     public void GoBackToMainMenuButtonClicked()
     {
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing,"ExitingGame",null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing,"ExitingGame",null);
 
         // Offline there is no lobby to leave, so the main menu loads directly; online, LobbyLeft
         // or KickedFromLobby handles the scene change.
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
-            SAIM.S.SAIScene.LoadSceneAndCanvasPanel(SAISceneManager.AppScene.MainMenu,1);
+            SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu,1);
         }
         else
         {
@@ -163,21 +163,21 @@ public class PanelInformativoController : MonoBehaviour
     public void LeaveLobby()
     {
         // The host closes the lobby for everyone; other players only leave it.
-        if (SAIM.S.SAILobby.PlayerIsHost())
+        if (SAIM.S.TORVAVOLobby.PlayerIsHost())
         {
-            SAIM.S.SAILobby.CloseLobby();
+            SAIM.S.TORVAVOLobby.CloseLobby();
         }
         else
         {
-            SAIM.S.SAILobby.LeaveLobby();
+            SAIM.S.TORVAVOLobby.LeaveLobby();
         }
     }
 
     public void SwitchVoiceChat()
     {
-        SAIM.S.SAIChat.SwitchVoiceChat();
+        SAIM.S.TORVAVOChat.SwitchVoiceChat();
 
-        voiceChatMutedIcon.SetActive(!SAIM.S.SAIChat.voiceChatEnabled);
+        voiceChatMutedIcon.SetActive(!SAIM.S.TORVAVOChat.voiceChatEnabled);
     }
 
     #endregion
@@ -247,7 +247,7 @@ public class PanelInformativoController : MonoBehaviour
         ClearInstantiatedSolutionsList();
 
         //sink detection depending on player rol  
-        Dictionary<int, float> points = UT6GC.GetRolCurrentPoints(SAIM.S.SAIPlayer.GetPlayerInfo().rol);
+        Dictionary<int, float> points = UT6GC.GetRolCurrentPoints(SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol);
 
         // Interactions 1 and 23 score only if the local player did them, so a teammate's
         // completion earns nothing here.
@@ -272,7 +272,7 @@ public class PanelInformativoController : MonoBehaviour
         }
 
         // Offline sessions keep the score local and send nothing.
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection != SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection != TORVAVOPlayerManager.PlayerConnection.Offline)
         {
             List<ExerciseItem> itemList = new List<ExerciseItem>();
             foreach (int interactionID in points.Keys)

@@ -40,21 +40,21 @@ public class PlayerConnectionParametersController : MonoBehaviour
     private void SetupConnectionMenuDropDowns()
     {
         //Setup all players VR Modes
-        var newTermsDropdown = new System.Collections.Generic.List<SAILocalizationManager.LocalizeDropdownTerm>();
+        var newTermsDropdown = new System.Collections.Generic.List<TORVAVOLocalizationManager.LocalizeDropdownTerm>();
         // Enum.GetValues returns members sorted by value, so the option index matches the enum
         // value only while no member is skipped.
-        foreach (SAIPlayerManager.PlayerVRMode mode in System.Enum.GetValues(typeof(SAIPlayerManager.PlayerVRMode)))
+        foreach (TORVAVOPlayerManager.PlayerVRMode mode in System.Enum.GetValues(typeof(TORVAVOPlayerManager.PlayerVRMode)))
         {
             //No add NoVR mode for Android players
-            if (mode == SAIPlayerManager.PlayerVRMode.NoVR && Application.platform == RuntimePlatform.Android)
+            if (mode == TORVAVOPlayerManager.PlayerVRMode.NoVR && Application.platform == RuntimePlatform.Android)
             {
                 continue;
             }
             else
             {
-                SAILocalizationManager.LocalizeDropdownTerm term;
+                TORVAVOLocalizationManager.LocalizeDropdownTerm term;
 
-                term.table = SAILocalizationManager.localizationTables.Global;
+                term.table = TORVAVOLocalizationManager.localizationTables.Global;
                 term.key = mode.ToString();
 
                 newTermsDropdown.Add(term);
@@ -62,21 +62,21 @@ public class PlayerConnectionParametersController : MonoBehaviour
         }
 
         // Hand the keys to the localizer so the option labels follow the current language.
-        SAIM.S.SAILocalization.SetLocalizeDropdownKeys(locClientVRModeSelector, newTermsDropdown);
+        SAIM.S.TORVAVOLocalization.SetLocalizeDropdownKeys(locClientVRModeSelector, newTermsDropdown);
 
         //Setup all players roles
-        newTermsDropdown = new System.Collections.Generic.List<SAILocalizationManager.LocalizeDropdownTerm>();
-        foreach (SAIPlayerManager.PlayerRol rol in System.Enum.GetValues(typeof(SAIPlayerManager.PlayerRol)))
+        newTermsDropdown = new System.Collections.Generic.List<TORVAVOLocalizationManager.LocalizeDropdownTerm>();
+        foreach (TORVAVOPlayerManager.PlayerRol rol in System.Enum.GetValues(typeof(TORVAVOPlayerManager.PlayerRol)))
         {
-            if (offlineModePanel && rol == SAIPlayerManager.PlayerRol.Spectator)
+            if (offlineModePanel && rol == TORVAVOPlayerManager.PlayerRol.Spectator)
             {
                 continue;
             }
             else
             {
-                SAILocalizationManager.LocalizeDropdownTerm term;
+                TORVAVOLocalizationManager.LocalizeDropdownTerm term;
 
-                term.table = SAILocalizationManager.localizationTables.Global;
+                term.table = TORVAVOLocalizationManager.localizationTables.Global;
                 term.key = rol.ToString();
 
                 newTermsDropdown.Add(term);
@@ -84,21 +84,21 @@ public class PlayerConnectionParametersController : MonoBehaviour
 
         }
 
-        SAIM.S.SAILocalization.SetLocalizeDropdownKeys(locClientRolSelector, newTermsDropdown);
+        SAIM.S.TORVAVOLocalization.SetLocalizeDropdownKeys(locClientRolSelector, newTermsDropdown);
 
         //Setup all players interactor modes
-        newTermsDropdown = new System.Collections.Generic.List<SAILocalizationManager.LocalizeDropdownTerm>();
-        foreach (SAIPlayerManager.InteractorMode mode in System.Enum.GetValues(typeof(SAIPlayerManager.InteractorMode)))
+        newTermsDropdown = new System.Collections.Generic.List<TORVAVOLocalizationManager.LocalizeDropdownTerm>();
+        foreach (TORVAVOPlayerManager.InteractorMode mode in System.Enum.GetValues(typeof(TORVAVOPlayerManager.InteractorMode)))
         {
-            SAILocalizationManager.LocalizeDropdownTerm term;
+            TORVAVOLocalizationManager.LocalizeDropdownTerm term;
 
-            term.table = SAILocalizationManager.localizationTables.Global;
+            term.table = TORVAVOLocalizationManager.localizationTables.Global;
             term.key = mode.ToString();
 
             newTermsDropdown.Add(term);
         }
 
-        SAIM.S.SAILocalization.SetLocalizeDropdownKeys(locClientInteractorSelector, newTermsDropdown);
+        SAIM.S.TORVAVOLocalization.SetLocalizeDropdownKeys(locClientInteractorSelector, newTermsDropdown);
     }
 
     /// <summary>
@@ -106,34 +106,34 @@ public class PlayerConnectionParametersController : MonoBehaviour
     /// </summary>
     public void SetPlayerVRMode(int newValue)
     {
-        SAIM.S.SAIPlayer.SetPlayerVRMode((SAIPlayerManager.PlayerVRMode)newValue);
+        SAIM.S.TORVAVOPlayer.SetPlayerVRMode((TORVAVOPlayerManager.PlayerVRMode)newValue);
     }
 
     public void SetPlayerRol(int newValue)
     {
-        SAIM.S.SAIPlayer.SetPlayerRol((SAIPlayerManager.PlayerRol)newValue);
+        SAIM.S.TORVAVOPlayer.SetPlayerRol((TORVAVOPlayerManager.PlayerRol)newValue);
     }
 
 
     public void SetPlayerInteractor(int newValue)
     {
-        SAIM.S.SAIPlayer.SetPlayerInteractorMode((SAIPlayerManager.InteractorMode)newValue);
+        SAIM.S.TORVAVOPlayer.SetPlayerInteractorMode((TORVAVOPlayerManager.InteractorMode)newValue);
     }
 
     private void SetRolDropdownValue()
     {
         // SetValueWithoutNotify selects the stored value without firing the change handler, so
         // opening the menu does not write the same value back to the player manager.
-        rolDropdown.SetValueWithoutNotify((int)SAIM.S.SAIPlayer.GetPlayerInfo().rol);
+        rolDropdown.SetValueWithoutNotify((int)SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol);
     }
 
     private void SetVRModeDropdownValue()
     {
-        VRModeDropdown.SetValueWithoutNotify((int)SAIM.S.SAIPlayer.GetPlayerInfo().VRMode);
+        VRModeDropdown.SetValueWithoutNotify((int)SAIM.S.TORVAVOPlayer.GetPlayerInfo().VRMode);
     }
 
     private void SetInteractorDropdownValue()
     {
-        interactorDropdown.SetValueWithoutNotify((int)SAIM.S.SAIPlayer.GetPlayerInfo().InteractorMode);
+        interactorDropdown.SetValueWithoutNotify((int)SAIM.S.TORVAVOPlayer.GetPlayerInfo().InteractorMode);
     }
 }

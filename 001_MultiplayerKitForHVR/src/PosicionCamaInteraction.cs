@@ -39,6 +39,12 @@ public partial class PosicionCamaInteraction : ButtonPanelInteraction
 
         public NetworkVariable<UT6Data.Posicion> selectedOption = new NetworkVariable<UT6Data.Posicion>(UT6Data.Posicion.Supino);
 
+        [ServerRpc(RequireOwnership = false)]
+        void SetSelectedOptionServerRpc(UT6Data.Posicion posicion)
+        {
+            selectedOption.Value = posicion;
+        }
+
 
         public override void StateDone()
         {

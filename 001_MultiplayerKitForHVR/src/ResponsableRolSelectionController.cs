@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ResponsableRolSelectionController : MonoBehaviour
 {
-    public SAIPlayerManager.PlayerRol thisOptionRol;
+    public TORVAVOPlayerManager.PlayerRol thisOptionRol;
 
     private void Start() {  }
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BackEndDataStructures.Parser;
+using static BackEndDataStructures.Parser;
 using static UnityEngine.Networking.UnityWebRequest;
 using System;
 using System.Text;
@@ -50,9 +50,9 @@ public class SAIBackendManager : MonoBehaviour
             {
                 string responseCollection = uwr.downloadHandler.text;
                 ReciberLoginResponseUserInfo reciberCollection = JsonUtility.FromJson<ReciberLoginResponseUserInfo>(responseCollection);
-                SAIM.S.SAIPlayer.SetLoggedUserName(reciberCollection.user.username);
-                SAIM.S.SAIPlayer.SetLoggedUserAccessToken(reciberCollection.access_token);
-                SAIM.S.SAIPlayer.SetLoggedUserBackendID(reciberCollection.user.id);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserName(reciberCollection.user.username);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserAccessToken(reciberCollection.access_token);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserBackendID(reciberCollection.user.id);
                 onSuccess?.Invoke();
             } 
             else
@@ -88,7 +88,7 @@ public class SAIBackendManager : MonoBehaviour
         var uwr = new UnityWebRequest();
         uwr.timeout = 10;
 
-        string authString = SAIM.S.SAIPlayer.GetPlayerInfo().loggedUserAccessToken;
+        string authString = SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserAccessToken;
         SenderUserExercisePuntuation sup = new SenderUserExercisePuntuation();
         sup.userId = userID;
         sup.exerciseId = exerciseID;

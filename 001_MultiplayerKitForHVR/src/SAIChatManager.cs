@@ -14,8 +14,8 @@ public class SAIChatManager : MonoBehaviour
 
     public void Start()
     {
-        SAIM.S.SAILobby.JoinedLobbyEvent += JoinedLobbyEvent;
-        SAIM.S.SAILobby.KickedFromLobbyEvent += KickedFromLobbyEvent;
+        SAIM.S.TORVAVOLobby.JoinedLobbyEvent += JoinedLobbyEvent;
+        SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += KickedFromLobbyEvent;
     }
 
     private void KickedFromLobbyEvent(object sender, System.EventArgs e)
@@ -26,7 +26,7 @@ public class SAIChatManager : MonoBehaviour
     private void JoinedLobbyEvent(object sender, SAILobbyManager.LobbyEventArgs e)
     {
         // The lobby code is the channel name, so everyone in one lobby shares one voice channel.
-        SAIM.S.SAIChat.Login(SAIM.S.SAIPlayer.GetPlayerInfo().loggedUserName, e.lobby.LobbyCode);
+        SAIM.S.TORVAVOChat.Login(SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName, e.lobby.LobbyCode);
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using UnityEngine;
 public class SAIColorManager : MonoBehaviour
 {
     public RolColor[] rolColors;
-    private Dictionary<SAIPlayerManager.PlayerRol, Color> rolColorsDict = new Dictionary<SAIPlayerManager.PlayerRol, Color>();
+    private Dictionary<TORVAVOPlayerManager.PlayerRol, Color> rolColorsDict = new Dictionary<TORVAVOPlayerManager.PlayerRol, Color>();
 
     
 
@@ -26,10 +26,10 @@ public class SAIColorManager : MonoBehaviour
 
     public Color GetCurrentPlayerRolColor()
     {
-        return rolColorsDict[SAIM.S.SAIPlayer.GetPlayerInfo().rol];
+        return rolColorsDict[SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol];
     }
 
-    public Color GetCertainRolColor(SAIPlayerManager.PlayerRol rol)
+    public Color GetCertainRolColor(TORVAVOPlayerManager.PlayerRol rol)
     {
         return rolColorsDict[rol];
     }
@@ -37,7 +37,7 @@ public class SAIColorManager : MonoBehaviour
     [Serializable]
     public struct RolColor
     {
-        public SAIPlayerManager.PlayerRol rol;
+        public TORVAVOPlayerManager.PlayerRol rol;
         public Color color;
     }
 }

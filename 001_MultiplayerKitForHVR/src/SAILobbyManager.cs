@@ -157,14 +157,14 @@ public class SAILobbyManager : MonoBehaviour
                     // while the code stays set.
                     if (!gameStartedForLocalPlayer)
                     {
-                        SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Game);
+                        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Game);
                         gameStartedForLocalPlayer = true;
                         GameStartedEvent?.Invoke(this, EventArgs.Empty);
                     }
                 }
                 else if (gameStartedForLocalPlayer)
                 {
-                    SAIM.S.SAIScene.LoadScene(SAISceneManager.AppScene.Lobby);
+                    SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
                     gameStartedForLocalPlayer = false;
 
                     // The host keeps its ready state. Other players are reset to not ready, so
@@ -172,7 +172,7 @@ public class SAILobbyManager : MonoBehaviour
                     if (PlayerIsHost())
                         return;
 
-                    UpdateThisPlayerLobbyData(false, SAIM.S.SAILobby.playerIsReadyKey, false.ToString(), OnChangePlayerReadyValueSuccess, OnChangePlayerReadyValueError);
+                    UpdateThisPlayerLobbyData(false, SAIM.S.TORVAVOLobby.playerIsReadyKey, false.ToString(), OnChangePlayerReadyValueSuccess, OnChangePlayerReadyValueError);
                 }
             }
         }
@@ -183,13 +183,13 @@ public class SAILobbyManager : MonoBehaviour
         print("Player ready value reset");
         // The stored string is "True" or "False", from bool.ToString(), so bool.Parse reads it
         // back.
-        SAIM.S.SAIPlayer.SetPlayerReadyValue(bool.Parse(newValue));
+        SAIM.S.TORVAVOPlayer.SetPlayerReadyValue(bool.Parse(newValue));
     }
 
     private void OnChangePlayerReadyValueError(LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public class SAILobbyManager : MonoBehaviour
     {
         bool hostMigrated = false;
 
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Client)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Client)
         {
             if (AuthenticationService.Instance.PlayerId == joinedLobby.HostId)
             {
@@ -216,7 +216,7 @@ public class SAILobbyManager : MonoBehaviour
     /// </summary>
     public bool PlayerIsHost()
     {
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
             return true;
         }
@@ -240,7 +240,7 @@ public class SAILobbyManager : MonoBehaviour
     private async void CreateLobby(bool isPrivate, Action onSuccess, Action<LobbyServiceException> onError)
     {
         try {
-            SAIM.S.SAIPlayer.SetPlayerReadyValue(false);
+            SAIM.S.TORVAVOPlayer.SetPlayerReadyValue(false);
 
             CreateLobbyOptions options = new CreateLobbyOptions
             {
@@ -252,7 +252,7 @@ public class SAILobbyManager : MonoBehaviour
                 Data = new Dictionary<string, DataObject>
                 {
                     { lobbyGameStartKey, new DataObject(DataObject.VisibilityOptions.Public, "0") },
-                    { lobbyExerciseIDKey, new DataObject(DataObject.VisibilityOptions.Public, SAIM.S.SAIPlayer.GetOfflineExercise().ToString()) },
+                    { lobbyExerciseIDKey, new DataObject(DataObject.VisibilityOptions.Public, SAIM.S.TORVAVOPlayer.GetOfflineExercise().ToString()) },
                 }
             };
 
@@ -369,7 +369,7 @@ public class SAILobbyManager : MonoBehaviour
     private async void JoinLobbyByCode(Action onSuccess, Action<LobbyServiceException> onError)
     {
         try {
-            SAIM.S.SAIPlayer.SetPlayerReadyValue(false);
+            SAIM.S.TORVAVOPlayer.SetPlayerReadyValue(false);
 
             JoinLobbyByCodeOptions options = new JoinLobbyByCodeOptions
             {
@@ -409,7 +409,7 @@ public class SAILobbyManager : MonoBehaviour
     private async void JoinLobbyByID(Action onSuccess, Action<LobbyServiceException> onError)
     {
         try {
-            SAIM.S.SAIPlayer.SetPlayerReadyValue(false);
+            SAIM.S.TORVAVOPlayer.SetPlayerReadyValue(false);
 
             JoinLobbyByIdOptions options = new JoinLobbyByIdOptions
             {
@@ -590,25 +590,25 @@ public class SAILobbyManager : MonoBehaviour
             response = new Player {
                 Data = new Dictionary<string, PlayerDataObject> {
                     {
-                        playerVRModeKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.SAIPlayer.GetPlayerInfo().VRMode).ToString())
+                        playerVRModeKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().VRMode).ToString())
                     },
                     {
-                        lobbyBackendIDKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.SAIPlayer.GetPlayerInfo().backendID).ToString())
+                        lobbyBackendIDKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().backendID).ToString())
                     },
                     {
-                        playerRolKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.SAIPlayer.GetPlayerInfo().rol).ToString())
+                        playerRolKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol).ToString())
                     },
                     {
-                        playerInteractorKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.SAIPlayer.GetPlayerInfo().InteractorMode).ToString())
+                        playerInteractorKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().InteractorMode).ToString())
                     },
                     {
-                        playerConnectionKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.SAIPlayer.GetPlayerInfo().connection).ToString())
+                        playerConnectionKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection).ToString())
                     },
                     {
-                        playerIsReadyKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((bool) SAIM.S.SAIPlayer.GetPlayerInfo().isReady).ToString())
+                        playerIsReadyKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((bool) SAIM.S.TORVAVOPlayer.GetPlayerInfo().isReady).ToString())
                     },
                     {
-                        loggedUserKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, SAIM.S.SAIPlayer.GetPlayerInfo().loggedUserName)
+                        loggedUserKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName)
                     },
                 },
             };
@@ -624,8 +624,8 @@ public class SAILobbyManager : MonoBehaviour
         return response;
     }
 
-    public List<SAIPlayerManager.PlayerInfo> GetAllLobbyPlayersInfo() {
-        List<SAIPlayerManager.PlayerInfo> response = new List<SAIPlayerManager.PlayerInfo>();
+    public List<TORVAVOPlayerManager.PlayerInfo> GetAllLobbyPlayersInfo() {
+        List<TORVAVOPlayerManager.PlayerInfo> response = new List<TORVAVOPlayerManager.PlayerInfo>();
 
         foreach (Player player in joinedLobby.Players)
         {
@@ -638,12 +638,12 @@ public class SAILobbyManager : MonoBehaviour
     /// <summary>
     ///Get the different players roles on the current session exercise.
     /// </summary>
-    public List<SAIPlayerManager.PlayerRol> GetCurrentPlayerRoles() {
-        List<SAIPlayerManager.PlayerRol> response = new List<SAIPlayerManager.PlayerRol>();
+    public List<TORVAVOPlayerManager.PlayerRol> GetCurrentPlayerRoles() {
+        List<TORVAVOPlayerManager.PlayerRol> response = new List<TORVAVOPlayerManager.PlayerRol>();
 
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection != SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection != TORVAVOPlayerManager.PlayerConnection.Offline)
         {
-            foreach (SAIPlayerManager.PlayerInfo player in GetAllLobbyPlayersInfo())
+            foreach (TORVAVOPlayerManager.PlayerInfo player in GetAllLobbyPlayersInfo())
             {
                 if (!response.Contains(player.rol))
                 {
@@ -652,7 +652,7 @@ public class SAILobbyManager : MonoBehaviour
             }
         }
         else { 
-            response.Add(SAIM.S.SAIPlayer.GetPlayerInfo().rol);
+            response.Add(SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol);
         }
 
         return response;
@@ -662,10 +662,10 @@ public class SAILobbyManager : MonoBehaviour
     /// The local player comes from player info, not lobby data. Another player needs every key
     /// present and parseable, or Parse or the indexer throws. An unknown id returns null.
     /// </summary>
-    public SAIPlayerManager.PlayerInfo GetPlayerLobbyInfo(string ID) {
+    public TORVAVOPlayerManager.PlayerInfo GetPlayerLobbyInfo(string ID) {
         if (ID == AuthenticationService.Instance.PlayerId)
         {
-            return SAIM.S.SAIPlayer.GetPlayerInfo();
+            return SAIM.S.TORVAVOPlayer.GetPlayerInfo();
         }
         else
         {
@@ -673,16 +673,16 @@ public class SAILobbyManager : MonoBehaviour
             {
                 if (player.Id == ID)
                 {
-                    return new SAIPlayerManager.PlayerInfo
+                    return new TORVAVOPlayerManager.PlayerInfo
                     {
-                        VRMode = (SAIPlayerManager.PlayerVRMode)int.Parse(player.Data[SAIM.S.SAILobby.playerVRModeKey].Value),
-                        rol = (SAIPlayerManager.PlayerRol)int.Parse(player.Data[SAIM.S.SAILobby.playerRolKey].Value),
-                        InteractorMode = (SAIPlayerManager.InteractorMode)int.Parse(player.Data[SAIM.S.SAILobby.playerInteractorKey].Value),
-                        connection = (SAIPlayerManager.PlayerConnection)int.Parse(player.Data[SAIM.S.SAILobby.playerConnectionKey].Value),
-                        isReady = bool.Parse(player.Data[SAIM.S.SAILobby.playerIsReadyKey].Value),
-                        loggedUserName = player.Data[SAIM.S.SAILobby.loggedUserKey].Value,
+                        VRMode = (TORVAVOPlayerManager.PlayerVRMode)int.Parse(player.Data[SAIM.S.TORVAVOLobby.playerVRModeKey].Value),
+                        rol = (TORVAVOPlayerManager.PlayerRol)int.Parse(player.Data[SAIM.S.TORVAVOLobby.playerRolKey].Value),
+                        InteractorMode = (TORVAVOPlayerManager.InteractorMode)int.Parse(player.Data[SAIM.S.TORVAVOLobby.playerInteractorKey].Value),
+                        connection = (TORVAVOPlayerManager.PlayerConnection)int.Parse(player.Data[SAIM.S.TORVAVOLobby.playerConnectionKey].Value),
+                        isReady = bool.Parse(player.Data[SAIM.S.TORVAVOLobby.playerIsReadyKey].Value),
+                        loggedUserName = player.Data[SAIM.S.TORVAVOLobby.loggedUserKey].Value,
                         authID = player.Id,
-                        backendID = ulong.Parse(player.Data[SAIM.S.SAILobby.lobbyBackendIDKey].Value),
+                        backendID = ulong.Parse(player.Data[SAIM.S.TORVAVOLobby.lobbyBackendIDKey].Value),
                     };
                 }
             }
@@ -704,21 +704,21 @@ public class SAILobbyManager : MonoBehaviour
     //Callback 1
     public void StarHostingLobby(string lobbyName, bool isPrivate, Action onSuccess, Action<LobbyServiceException> onError)
     {
-        SAIM.S.SAIPlayer.SetPlayerConnection(SAIPlayerManager.PlayerConnection.Host);
+        SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Host);
 
         this.lobbyName = lobbyName;
         CreateLobby(isPrivate, onSuccess, onError);
     }
 
     public void StarOffline(Action onSuccess) {
-        SAIM.S.SAIPlayer.SetPlayerConnection(SAIPlayerManager.PlayerConnection.Offline);
+        SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Offline);
         onSuccess();
     }
 
     //Callback 2
     public void JoinLobbyByCode(string lobbyCode, Action onSuccess, Action<LobbyServiceException> onError)
     {
-        SAIM.S.SAIPlayer.SetPlayerConnection(SAIPlayerManager.PlayerConnection.Client);
+        SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Client);
 
         this.lobbyCode = lobbyCode;
         JoinLobbyByCode(onSuccess, onError);
@@ -726,7 +726,7 @@ public class SAILobbyManager : MonoBehaviour
 
     public void JoinLobbyByID(string lobbyID, Action onSuccess, Action<LobbyServiceException> onError)
     {
-        SAIM.S.SAIPlayer.SetPlayerConnection(SAIPlayerManager.PlayerConnection.Client);
+        SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Client);
 
         this.lobbyID = lobbyID;
         JoinLobbyByID(onSuccess, onError);
@@ -746,7 +746,7 @@ public class SAILobbyManager : MonoBehaviour
         try
         {
             print("Start game");
-            relayCode = await SAIM.S.SAIRelay.CreateRelay();
+            relayCode = await SAIM.S.TORVAVORelay.CreateRelay();
         }
         catch (LobbyServiceException e)
         {
@@ -871,7 +871,7 @@ public class SAILobbyManager : MonoBehaviour
     private async Task RemovePlayerAsync(string lobbyId, string playerId)
     {
         //Necesitamos saber si hay un lobby activo. Cuando estamos offline no lo hay
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection != SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection != TORVAVOPlayerManager.PlayerConnection.Offline)
             try
             {
                 // The host deletes the lobby for everyone, while any other player only leaves it.

@@ -10,17 +10,17 @@ public class SAIM : MonoBehaviour
     public TORVAVOPlayerManager.PlayerVRMode fastMode;
 
     [Space(10)]
-    public TORVAVOLobbyManager TORVAVOLobby;
+    public SAILobbyManager TORVAVOLobby;
     public TORVAVORelayManager TORVAVORelay;
     public SAIXRManager SAIXR;
     public TORVAVOSceneManager TORVAVOScene;
-    public TORVAVOAuthManager TORVAVOAuth;
+    public SAIAuthManager TORVAVOAuth;
     public TORVAVOPlayerManager TORVAVOPlayer;
     public TORVAVOPopUpManager TORVAVOPopUp;
     public TORVAVOLocalizationManager TORVAVOLocalization;
-    public TORVAVOBackendManager TORVAVOBackend;
-    public TORVAVOColorManager TORVAVOColors;
-    public TORVAVOChatManager TORVAVOChat;
+    public SAIBackendManager TORVAVOBackend;
+    public SAIColorManager TORVAVOColors;
+    public SAIChatManager TORVAVOChat;
     public UT6DataManager UT6DataM;
     
 

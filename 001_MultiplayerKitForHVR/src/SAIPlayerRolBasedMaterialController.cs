@@ -9,12 +9,12 @@ public partial class SAIPlayerRolBasedMaterialController : NetworkBehaviour
     /// <summary>
     /// Filled in Awake from the inspector list; a duplicate role there makes Add throw.
     /// </summary>
-    Dictionary<SAIPlayerManager.PlayerRol, Material> rolBasedMaterialsDict = new Dictionary<SAIPlayerManager.PlayerRol, Material>();
+    Dictionary<TORVAVOPlayerManager.PlayerRol, Material> rolBasedMaterialsDict = new Dictionary<TORVAVOPlayerManager.PlayerRol, Material>();
 
     [System.Serializable]
     public struct RolAndMaterial
     {
-        public SAIPlayerManager.PlayerRol rol;
+        public TORVAVOPlayerManager.PlayerRol rol;
         public Material material;
     }
     
@@ -22,7 +22,7 @@ public partial class SAIPlayerRolBasedMaterialController : NetworkBehaviour
 
     public Renderer[] playerDyeableRenderers;
 
-    private SAIPlayerManager.PlayerRol currentRol;
+    private TORVAVOPlayerManager.PlayerRol currentRol;
 
     private void Awake()
     {
@@ -49,15 +49,22 @@ public partial class SAIPlayerRolBasedMaterialController : NetworkBehaviour
     {
         // The owner is matched by network id in the server's player table, which only the server
         // fills.
-        SAIPlayerManager.PlayerRol r = NetGameManager.S.netPlayers.Values.ToList().Find(p => p.netID == ownerID).rol;
+        TORVAVOPlayerManager.PlayerRol r = NetGameManager.S.netPlayers.Values.ToList().Find(p => p.netID == ownerID).rol;
 
         // The reply goes only to the client that asked.
         SetRolClientRpc(r, RpcHelper.OnlyOnClient(localClientId));
     }
 
+    [ClientRpc]
+    void SetRolClientRpc(TORVAVOPlayerManager.PlayerRol rol, ClientRpcParams clientRpcParams = default)
+    {
+        currentRol = rol;
+        SetMaterial(rol);
+    }
+
     // METODOS FUNCIONALIDAD CAMBIO MATERIAL -----
 
-    public void SetMaterial(SAIPlayerManager.PlayerRol rol)
+    public void SetMaterial(TORVAVOPlayerManager.PlayerRol rol)
     {
         // Assigning material gives each renderer its own instance; the role must exist in the
         // dictionary.

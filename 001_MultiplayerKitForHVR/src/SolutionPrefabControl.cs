@@ -29,7 +29,7 @@ public class SolutionPrefabControl : MonoBehaviour
         thisLabelInteraction = SAIM.S.UT6DataM.GetInteracciones()[index];
 
         // The localization key is "int" plus the index. For example, index 12 uses "int12".
-        SAIM.S.SAILocalization.SetLocalizeKey(descriptionTxt,SAILocalizationManager.localizationTables.Interacciones,"int"+index);
+        SAIM.S.TORVAVOLocalization.SetLocalizeKey(descriptionTxt,TORVAVOLocalizationManager.localizationTables.Interacciones,"int"+index);
         SetLabelRolText();
     }
 
@@ -37,7 +37,7 @@ public class SolutionPrefabControl : MonoBehaviour
     {
         thisLabelInteraction = SAIM.S.UT6DataM.GetInteracciones()[index];
 
-        SAIM.S.SAILocalization.SetLocalizeKey(descriptionTxt,SAILocalizationManager.localizationTables.Interacciones, "int" + index);
+        SAIM.S.TORVAVOLocalization.SetLocalizeKey(descriptionTxt,TORVAVOLocalizationManager.localizationTables.Interacciones, "int" + index);
         SetLabelRolText();
 
         // F2 gives two decimals, so 7.5 shows as "7.50". The decimal separator follows the current

@@ -73,4 +73,16 @@ public class TORVAVOLocalizationManager : MonoBehaviour
         Interacciones,
         Paneles
     }
+
+    /// <summary>
+    /// Pop-up message keys (PopUpMessages table); each value is its own name.
+    /// </summary>
+    public static class MessageLocalization
+    {
+        public const string SureCloseLobby = nameof(SureCloseLobby), SureLeaveLobby = nameof(SureLeaveLobby),
+            AllPlayersMustReady = nameof(AllPlayersMustReady), SpectatorPlayerCantAlone = nameof(SpectatorPlayerCantAlone),
+            InitializatingGame = nameof(InitializatingGame), LobbyConnectionFailed = nameof(LobbyConnectionFailed),
+            GettingPlayerReady = nameof(GettingPlayerReady), ChangingPlayerRol = nameof(ChangingPlayerRol),
+            ChangingLobbyExercise = nameof(ChangingLobbyExercise);
+    }
 }

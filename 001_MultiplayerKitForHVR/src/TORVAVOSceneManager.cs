@@ -158,6 +158,14 @@ public class TORVAVOSceneManager : MonoBehaviour
         MainMenu, Lobby, Game
     }
 
+    /// <summary>
+    /// Main menu panels that other scenes open (MainMenuCanvasController.PanelName indexes).
+    /// </summary>
+    public static class MainMenuCanvasPanels
+    {
+        public const int MainMenu = (int)MainMenuCanvasController.PanelName.ConnectionOptions;
+    }
+
     [System.Serializable]
     public struct AppSceneAndIndex
     {

@@ -52,7 +52,7 @@ public class UT6DataManager : MonoBehaviour
         {
             // Matching is case-insensitive against the localized name or the id text. For example,
             // "3" matches ids 3, 13 and 30.
-            if (SAIM.S.SAILocalization.GetLocalizedString(SAILocalizationManager.localizationTables.Ejercicios, ejercicio.id.ToString()).ToLower().Contains(filter.ToLower())
+            if (SAIM.S.TORVAVOLocalization.GetLocalizedString(TORVAVOLocalizationManager.localizationTables.Ejercicios, ejercicio.id.ToString()).ToLower().Contains(filter.ToLower())
                 || ejercicio.id.ToString().ToLower().Contains(filter.ToLower()))
             {
                 filteredEjercicios.Add(ejercicio.id, ejercicio);

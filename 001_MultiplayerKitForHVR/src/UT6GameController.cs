@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BackEndDataStructures.Parser;
+using static BackEndDataStructures.Parser;
 using Unity.Collections;
 using Unity.Mathematics;
 using Unity.Netcode;
@@ -21,10 +21,10 @@ public class UT6GameController : NetworkBehaviour
     PanelInformativoController pizarraController;
     MonitorController monitorController;
     EnfermeraFakeController enfermeraFakeController;
-    List<SAIPlayerManager.PlayerRol> currentRoles;
+    List<TORVAVOPlayerManager.PlayerRol> currentRoles;
     Dictionary<int, UT6Data.Interaccion> interactionData;
 
-    System.Action<SAIPlayerManager.PlayerRol, float> pointsAction;
+    System.Action<TORVAVOPlayerManager.PlayerRol, float> pointsAction;
     List<FixedString4096Bytes> UserExercisePuntuations;
     List<int> showedInteractions = new List<int>();
     private void Start()
@@ -102,7 +102,7 @@ public class UT6GameController : NetworkBehaviour
         if (NetworkManager.Singleton.IsServer) //Solamente el server es quien le va diciendo a los clientes los pasos que tienen que resolver
         {
             Interaction.OnInteractionDone += OnInteractionDone;
-            currentRoles = SAIM.S.SAILobby.GetCurrentPlayerRoles();
+            currentRoles = SAIM.S.TORVAVOLobby.GetCurrentPlayerRoles();
             // Steps start one second after spawn, and only on the server.
             Invoke("StartTaskSystem", 1);
         }
@@ -118,15 +118,15 @@ public class UT6GameController : NetworkBehaviour
     {
         int selectedEJ;
 
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().connection == SAIPlayerManager.PlayerConnection.Offline)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
-            selectedEJ = SAIM.S.SAIPlayer.GetOfflineExercise();
+            selectedEJ = SAIM.S.TORVAVOPlayer.GetOfflineExercise();
         }
         else
         {
             // The lobby stores the exercise as "ej" followed by its index; the prefix is stripped
             // before parsing.
-            selectedEJ = int.Parse(SAIM.S.SAILobby.GetJoinedLobby().Data[SAIM.S.SAILobby.lobbyExerciseIDKey].Value.Replace("ej", ""));
+            selectedEJ = int.Parse(SAIM.S.TORVAVOLobby.GetJoinedLobby().Data[SAIM.S.TORVAVOLobby.lobbyExerciseIDKey].Value.Replace("ej", ""));
         }
 
         currentEJ = SAIM.S.UT6DataM.GetEjercicios()[selectedEJ];
@@ -181,7 +181,7 @@ public class UT6GameController : NetworkBehaviour
             foreach (string role in roles)
             {
                 // Each role token must parse as an int; a non-numeric token throws.
-                if (currentRoles.Contains((SAIPlayerManager.PlayerRol)int.Parse(role)))
+                if (currentRoles.Contains((TORVAVOPlayerManager.PlayerRol)int.Parse(role)))
                     theresPlayerForRole = true;
             }
 
@@ -205,7 +205,7 @@ public class UT6GameController : NetworkBehaviour
 
         foreach (string role in roles)
         {
-            if (((int)SAIM.S.SAIPlayer.GetPlayerInfo().rol) == int.Parse(role))
+            if (((int)SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol) == int.Parse(role))
                 return true;
         }
 
@@ -237,7 +237,7 @@ public class UT6GameController : NetworkBehaviour
         }
     }
 
-    public Dictionary<int, float> GetRolCurrentPoints(SAIPlayerManager.PlayerRol rol)
+    public Dictionary<int, float> GetRolCurrentPoints(TORVAVOPlayerManager.PlayerRol rol)
     {
         Dictionary<int, float> pointsDictionary = new Dictionary<int, float>();
 
@@ -373,10 +373,10 @@ public class UT6GameController : NetworkBehaviour
     public void SendUserPuntuation(float finalNote, List<ExerciseItem> items)
     {
 
-        int backendUserID = (int)SAIM.S.SAIPlayer.GetPlayerInfo().backendID;
+        int backendUserID = (int)SAIM.S.TORVAVOPlayer.GetPlayerInfo().backendID;
         int exerciseID = currentEJ.id;
 
-        string rol = SAIM.S.SAIPlayer.GetPlayerInfo().rol.ToString();
+        string rol = SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol.ToString();
         // Local time, formatted day-month-year.
         string currentTime = System.DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss");
 
@@ -413,11 +413,11 @@ public class UT6GameController : NetworkBehaviour
         {
             userId = backendUserID,
             exerciseId = exerciseID,
-            UT = SAIM.S.SAIBackend.UT_number,
+            UT = SAIM.S.TORVAVOBackend.UT_number,
             role = rol,
             submittedTime = currentTime,
             finalGrade = finalNote,
-            items = SAIM.S.SAIBackend.RemoveHandWashingInteractionsFromItemList(items).ToArray(),
+            items = SAIM.S.TORVAVOBackend.RemoveHandWashingInteractionsFromItemList(items).ToArray(),
             handWashInit = itemInit,
             handWashEnd = itemEnd
         });
@@ -425,8 +425,8 @@ public class UT6GameController : NetworkBehaviour
         // The score is also sent to the server so the spectator can see every player's result.
         AddUserExercisePuntuations(json);
 
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Processing, "SendingPuntuation");
-        SAIM.S.SAIBackend.SendCurrentUserPuntuation(backendUserID, exerciseID, rol, currentTime, finalNote, items, itemInit, itemEnd, OnSendPuntuationSuccess, OnSendPuntuationError);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, "SendingPuntuation");
+        SAIM.S.TORVAVOBackend.SendCurrentUserPuntuation(backendUserID, exerciseID, rol, currentTime, finalNote, items, itemInit, itemEnd, OnSendPuntuationSuccess, OnSendPuntuationError);
     }
 
     public void AddUserExercisePuntuations(FixedString4096Bytes str)
@@ -444,7 +444,7 @@ public class UT6GameController : NetworkBehaviour
 
         // Results go to clients once scores arrive from all lobby players but one, so one player
         // is not expected to send a score.
-        if (SAIM.S.SAILobby.GetJoinedLobby().Players.Count - 1 <= UserExercisePuntuations.Count)
+        if (SAIM.S.TORVAVOLobby.GetJoinedLobby().Players.Count - 1 <= UserExercisePuntuations.Count)
         {
             GetUsersExerciseClientRpc(UserExercisePuntuations.ToArray());
         }
@@ -454,27 +454,27 @@ public class UT6GameController : NetworkBehaviour
     [ClientRpc]
     void GetUsersExerciseClientRpc(FixedString4096Bytes[] UserExercisePuntuations)
     {
-        Debug.Log("GetUsersExerciseClientRpc -> " + SAIM.S.SAIPlayer.GetPlayerInfo().rol);
+        Debug.Log("GetUsersExerciseClientRpc -> " + SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol);
 
 
-        if (SAIM.S.SAIPlayer.GetPlayerInfo().rol == SAIPlayerManager.PlayerRol.Spectator)
+        if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol == TORVAVOPlayerManager.PlayerRol.Spectator)
         {
             //Panel informativo es solo para el Spectator
-            pizarraController.NotasEvaluador(UserExercisePuntuations.ToList());
+            pizarraController.NotasEvaluador(UserExercisePuntuations);
         }
     }
 
     void OnSendPuntuationSuccess(string sendedJson)
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.FeedBack, "PuntuationsSended");
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.FeedBack, "PuntuationsSended");
         print("Puntuation sended");
         print(sendedJson);
     }
 
     void OnSendPuntuationError(long errorCode)
     {
-        SAIM.S.SAIPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
         string popUpString = "ErrorSendingPuntuation";
 
         // 403 and 503 get specific messages; any other code shows the generic error.
@@ -490,7 +490,7 @@ public class UT6GameController : NetworkBehaviour
                 break;
         }
 
-        SAIM.S.SAIPopUp.ShowPopUpPanel(SAIPopUpManager.PopUpType.Error, popUpString);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, popUpString);
     }
 
     public void HideCertainInteraction(int id)

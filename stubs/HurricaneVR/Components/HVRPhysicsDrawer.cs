@@ -1,0 +1,31 @@
+// Stand-in for HurricaneVR's HVRPhysicsDrawer (HurricaneVR.Framework.Components); not the real package.
+using UnityEngine;
+
+namespace HurricaneVR.Framework.Components
+{
+    // A drawer sliding between the local positions StartPosition (closed) and EndPosition (open). Its
+    // state is read from the transform: whoever moves it changes Travel, Opened and Closed.
+    public class HVRPhysicsDrawer : MonoBehaviour
+    {
+        public Vector3 StartPosition;
+        public Vector3 EndPosition;
+        // Fractions of the travel past which the drawer counts as opened or closed.
+        public float OpenedThreshold = 0.95f;
+        public float ClosedThreshold = 0.05f;
+
+        // 0 at StartPosition, 1 at EndPosition (projected on the slide).
+        public float Travel
+        {
+            get
+            {
+                var path = EndPosition - StartPosition;
+                float len2 = path.sqrMagnitude;
+                if (len2 <= 0f) return 0f;
+                return Mathf.Clamp01(Vector3.Dot(transform.localPosition - StartPosition, path) / len2);
+            }
+        }
+
+        public bool Opened => Travel >= OpenedThreshold;
+        public bool Closed => Travel <= ClosedThreshold;
+    }
+}
