@@ -5,7 +5,10 @@ public static class AppC
 {
     public static class URL
     {
-        public static string DomainName { get { return "https://www.training-portal.example/"; } }
+        /// <summary>
+        /// The portal's address: the SAI_PORTAL_URL setting (an environment variable) when set.
+        /// </summary>
+        public static string DomainName { get { return System.Environment.GetEnvironmentVariable("SAI_PORTAL_URL") ?? "https://www.training-portal.example/"; } }
         public static string ForntDomainName { get { return "https://www.training-portal.example/"; } }
         /// <summary>
         /// Built once on first use by concatenation. DomainName ends with a slash, so the paths

@@ -402,11 +402,11 @@ public class PanelInformativoController : MonoBehaviour
             spc = puntuationLabel.GetComponent<SolutionPrefabControl>();
             if (exercisePuntuationUser.handWashEnd.correct)
             {
-                spc.InitEjSolutionWithPuntuation(32, exercisePuntuationUser.handWashEnd.grade, true);
+                spc.InitEjSolutionWithPuntuation(23, exercisePuntuationUser.handWashEnd.grade, true);
             }
             else
             {
-                spc.InitEjSolutionWithPuntuation(32, 0, false);
+                spc.InitEjSolutionWithPuntuation(23, 0, false);
             }
             instantiatedSolutions.Add(spc);
         }

@@ -48,7 +48,6 @@ namespace Unity.Services.Core
             if (State != ServicesInitializationState.Initialized)
                 throw new ServicesInitializationException($"You are attempting to access the {service} service before initialization. Call UnityServices.InitializeAsync() first.");
         }
-        internal static void RaiseFailed(Exception e) => InitializeFailed?.Invoke(e);
     }
 
     public class ServicesInitializationException : Exception

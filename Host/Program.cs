@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Starts the program as the engine would (boot scene, then the player loop) and takes a player's
+    /// typed commands from standard input; --editor plays the editor.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            bool editor = Array.IndexOf(args, "--editor") >= 0;
+            Engine.FrameMilliseconds = 20;
+            Boot.Start(editor);
+            Engine.Run(1f);
+            Console.Write(Commands.Screen());
+
+            var lines = new BlockingCollection<string>();
+            new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+            while (!Application.HasQuit)
+            {
+                if (lines.TryTake(out string line))
+                {
+                    try
+                    {
+                        if (!Commands.Run(line)) break;
+                        Console.Write(Commands.Screen());
+                    }
+                    catch (Exception e) { Console.WriteLine("Error: " + e.Message); }
+                }
+                else if (lines.IsCompleted) break;
+                else Engine.Step();
+            }
+            return 0;
+        }
+    }
+}
