@@ -50,7 +50,11 @@ namespace Host
                     field.text = text;
                     field.onEndEdit.Invoke(text);
                     break;
-                case "choose": Need(w[1]).GetComponent<TMP_Dropdown>().value = int.Parse(w[2]); break;
+                case "choose":
+                    var chosen = Need(w[1]);
+                    if (chosen.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown) dropdown.value = int.Parse(w[2]);
+                    else chosen.GetComponent<Dropdown>().value = int.Parse(w[2]);
+                    break;
                 case "toggle": var toggle = Need(w[1]).GetComponent<Toggle>(); toggle.isOn = !toggle.isOn; break;
                 case "slide": Need(w[1]).GetComponent<Slider>().value = float.Parse(w[2], CultureInfo.InvariantCulture); break;
                 case "key": UnityEngine.Input.Press(Enum.Parse<KeyCode>(w[1], true)); break;
@@ -73,6 +77,8 @@ namespace Host
         {
             var sb = new StringBuilder();
             foreach (var t in UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
+                sb.AppendLine(Path(t.transform) + ": " + t.text);
+            foreach (var t in UnityEngine.Object.FindObjectsByType<Text>(FindObjectsSortMode.None).Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
                 sb.AppendLine(Path(t.transform) + ": " + t.text);
             var popUp = UnityEngine.Object.FindObjectsByType<PopUpPanel>(FindObjectsSortMode.None).FirstOrDefault();
             sb.AppendLine("Pop-up: " + (popUp != null ? popUp.GetType().Name.Replace("Controller", "") + " " + popUp.messageText.text : "none"));

@@ -86,8 +86,9 @@ namespace Unity.Services.Bellelia
 
     public static class BelleliaService
     {
-        static readonly StandInBelleliaService instance = new StandInBelleliaService();
+        static StandInBelleliaService instance = new StandInBelleliaService();
         public static IBelleliaService Instance => instance;
+        static BelleliaService() { UnityEngine.Engine.OnReset += () => instance = new StandInBelleliaService(); }
     }
 
     internal sealed class StandInBelleliaService : IBelleliaService

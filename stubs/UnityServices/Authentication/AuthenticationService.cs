@@ -64,8 +64,10 @@ namespace Unity.Services.Authentication
 
     public static class AuthenticationService
     {
-        static readonly StandInAuthenticationService instance = new StandInAuthenticationService();
+        static StandInAuthenticationService instance = new StandInAuthenticationService();
         public static IAuthenticationService Instance => instance;
+        // A fresh start of the program (Engine.Reset) is signed out, as a new process is.
+        static AuthenticationService() { UnityEngine.Engine.OnReset += () => instance = new StandInAuthenticationService(); }
     }
 
     internal sealed class StandInAuthenticationService : IAuthenticationService

@@ -27,6 +27,8 @@ namespace Unity.Services.Core
         internal static string EnvironmentName =>
             Options != null && Options.Values.TryGetValue(Environments.EnvironmentsOptionsExtensions.EnvironmentNameKey, out object v) && v is string s ? s : "production";
 
+        static UnityServices() { UnityEngine.Engine.OnReset += () => { lock (Gate) { initTask = null; State = ServicesInitializationState.Uninitialized; } }; }
+
         public static Task InitializeAsync() => InitializeAsync(new InitializationOptions());
 
         public static Task InitializeAsync(InitializationOptions options)

@@ -163,6 +163,8 @@ namespace Unity.Services.Lobbies
         const int PollMs = 250;
         static readonly object Registry = new object();
         static readonly List<LobbySubscription> Active = new List<LobbySubscription>();
+        // A fresh start of the program (Engine.Reset) holds no subscriptions.
+        static LobbySubscription() { UnityEngine.Engine.OnReset += () => { foreach (var s in Active.ToList()) s.Stop(); }; }
 
         readonly string lobbyId, playerId;
         readonly SynchronizationContext context;
