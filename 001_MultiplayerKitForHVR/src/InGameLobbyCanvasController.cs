@@ -47,7 +47,7 @@ public class InGameLobbyCanvasController : MonoBehaviour
 
     public void LobbyClosed(object sender, System.EventArgs args)
     {
-       
+        SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu, TORVAVOSceneManager.MainMenuCanvasPanels.MainMenu);
     }
     public void ConnectionWithLobbyLost(object sender, System.EventArgs args)
     {

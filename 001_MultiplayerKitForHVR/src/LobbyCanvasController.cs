@@ -30,6 +30,7 @@ public class LobbyCanvasController : MonoBehaviour
             }
         }
         SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += KickedFromLobby;
+        SAIM.S.TORVAVOLobby.LeftLobbyEvent += LobbyLeft;
         SAIM.S.TORVAVOLobby.LobbyClosedEvent += LobbyClosed;
         SAIM.S.TORVAVOLobby.GameStartedEvent += GameStarted;
         SAIM.S.TORVAVOLobby.JoinedLobbyUpdateEvent += JoinedLobbyUpdated;
@@ -85,7 +86,7 @@ public class LobbyCanvasController : MonoBehaviour
 
     public void LobbyClosed(object sender, System.EventArgs args)
     {
-       
+        SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu, TORVAVOSceneManager.MainMenuCanvasPanels.MainMenu);
     }
     public void ConnectionWithLobbyLost(object sender, System.EventArgs args)
     {
@@ -206,6 +207,7 @@ public class LobbyCanvasController : MonoBehaviour
     {
         SAIM.S.TORVAVOLobby.JoinedLobbyUpdateEvent -= JoinedLobbyUpdated;
         SAIM.S.TORVAVOLobby.KickedFromLobbyEvent -= KickedFromLobby;
+        SAIM.S.TORVAVOLobby.LeftLobbyEvent -= LobbyLeft;
         SAIM.S.TORVAVOLobby.LobbyClosedEvent -= LobbyClosed;
         SAIM.S.TORVAVOLobby.GameStartedEvent -= GameStarted;
     }

@@ -41,6 +41,7 @@ public class SAIChatManager : MonoBehaviour
         var channelOptions = new ChannelOptions();
         channelOptions.MakeActiveChannelUponJoining = true;
         await BelleliaService.Instance.JoinGroupChannelAsync(_lobbyName, ChatCapability.AudioOnly, channelOptions);
+        MuteMicrophone(!voiceChatEnabled);
     }
 
     private void SwitchOnVoiceChat()

@@ -127,8 +127,10 @@ namespace UnityEngine
             Object result;
             if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject))
             {
-                var so = ScriptableObject.CreateInstance(type);
+                var so = (ScriptableObject)Activator.CreateInstance(type, true);
                 JsonUtility.FromJsonOverwrite(text, so);
+                // A loaded asset wakes once its data is in.
+                type.GetMethod("Awake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(so, null);
                 result = so;
             }
             else if (type.IsAssignableFrom(typeof(TextAsset))) result = new TextAsset(text);

@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Component> pendingWake = new List<Component>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
-        static readonly LoopContext context = new LoopContext();
+        static LoopContext context = new LoopContext();
         static int deferDepth;
         static long frame;
 
@@ -163,9 +163,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is Coroutine)) { c.stack.Push(nested); continue; }
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-                else if (y is WaitForSecondsRealtime wr) c.resumeAt = Time.time + wr.waitTime;
                 c.waitingFor = y;
                 return;
             }
@@ -181,8 +180,9 @@ namespace UnityEngine
                 case WaitForEndOfFrame _: return phase == "end";
                 default:
                     if (phase != "update" || c.lastFrame == frame) return false;
-                    if (w is WaitForSeconds || w is WaitForSecondsRealtime) return Time.time >= c.resumeAt - 1e-5f;
+                    if (w is WaitForSeconds) return Time.time >= c.resumeAt - 1e-5f;
                     if (w is Coroutine other) return other.done;
+                    if (w is CustomYieldInstruction custom) return !custom.keepWaiting;
                     if (w is AsyncOperation op) return op.isDone;
                     return true;
             }
@@ -313,7 +313,10 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); pendingWake.Clear();
-            Exceptions.Clear(); context.Clear(); deferDepth = 0; frame = 0;
+            // A fresh loop context: what the old run still posts goes nowhere, and the caller's
+            // thread (where the start program and the tests type their commands) runs on the loop.
+            Exceptions.Clear(); context = new LoopContext(); deferDepth = 0; frame = 0;
+            SynchronizationContext.SetSynchronizationContext(context);
             Time.ResetTime();
             SceneManagement.SceneManager.ResetScenes();
             Input.ResetInput();
@@ -333,7 +336,6 @@ namespace UnityEngine
                 int n = queue.Count;
                 while (n-- > 0 && queue.TryDequeue(out var item)) Guard(() => { item.Item1(item.Item2); return null; });
             }
-            public void Clear() { while (queue.TryDequeue(out _)) { } }
         }
     }
 }

@@ -133,7 +133,8 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             foreach (var c in Colliders())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !triggers) continue;
+                // As in the engine, a collider the ray starts inside is not hit.
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !triggers || c.bounds.Contains(origin)) continue;
                 if (c.bounds.IntersectRay(ray, out float d) && d <= maxDistance)
                     hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
             }
@@ -162,7 +163,7 @@ namespace UnityEngine
                 body.transform.position += body.velocity * Time.fixedDeltaTime;
                 var own = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body).ToArray();
                 if (own.Length == 0 || body.velocity.y > 0) continue;
-                foreach (var ground in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != body && !own.Contains(c)))
+                foreach (var ground in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != body && !own.Contains(c) && (c.attachedRigidbody == null || c.attachedRigidbody.detectCollisions)))
                     foreach (var mine in own)
                     {
                         if (GetIgnoreLayerCollision(mine.gameObject.layer, ground.gameObject.layer) || !mine.bounds.Intersects(ground.bounds)) continue;
