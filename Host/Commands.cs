@@ -76,10 +76,11 @@ namespace Host
         public static string Screen()
         {
             var sb = new StringBuilder();
-            foreach (var t in UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
-                sb.AppendLine(Path(t.transform) + ": " + t.text);
-            foreach (var t in UnityEngine.Object.FindObjectsByType<Text>(FindObjectsSortMode.None).Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
-                sb.AppendLine(Path(t.transform) + ": " + t.text);
+            var texts = UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Select(t => ((Component)t, t.text))
+                .Concat(UnityEngine.Object.FindObjectsByType<Text>(FindObjectsSortMode.None).Select(t => ((Component)t, t.text)));
+            // Texts under a faded-out canvas group are not seen.
+            foreach (var (t, text) in texts.Where(t => ((Behaviour)t.Item1).isActiveAndEnabled && !string.IsNullOrEmpty(t.text) && !t.Item1.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f)))
+                sb.AppendLine(Path(t.transform) + ": " + text);
             var popUp = UnityEngine.Object.FindObjectsByType<PopUpPanel>(FindObjectsSortMode.None).FirstOrDefault();
             sb.AppendLine("Pop-up: " + (popUp != null ? popUp.GetType().Name.Replace("Controller", "") + " " + popUp.messageText.text : "none"));
             return sb.ToString();

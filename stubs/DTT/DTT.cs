@@ -8,5 +8,5 @@ namespace DTT.UI.ProceduralUI
 namespace DTT.SkipTheBeat
 {
     // The game only imports this namespace (InteractSocket.cs) and uses nothing from it.
-    public static class SkipTheBeatPlaceholder { }
+    static class SkipTheBeatPlaceholder { }
 }

@@ -13,46 +13,36 @@ namespace I2.Loc
 
     public static class LocalizationManager
     {
-        /// <summary>The terms file's name inside the Resources folder.</summary>
-        public const string GlobalSourceFile = "I2Languages.tsv";
-
         static readonly List<LanguageSourceData> sources = new List<LanguageSourceData>();
         static string currentLanguage;
         static bool initialized;
 
         public static event OnLocalizeCallback OnLocalizeEvent;
 
-        static LocalizationManager() { Engine.OnReset += ResetState; }
-
-        static void ResetState()
+        static LocalizationManager()
         {
-            sources.Clear();
-            currentLanguage = null;
-            initialized = false;
-            OnLocalizeEvent = null;
+            Engine.OnReset += () => { sources.Clear(); currentLanguage = null; initialized = false; OnLocalizeEvent = null; };
         }
 
         public static List<LanguageSourceData> Sources { get { InitializeIfNeeded(); return sources; } }
 
         public static void InitializeIfNeeded()
         {
-            if (initialized) return;
-            initialized = true;
-            UpdateSources();
+            if (!initialized) UpdateSources();
         }
 
-        /// <summary>Registers the global source (re-reading the Resources terms file), as I2 does at start.</summary>
+        // Registers the global source (re-reading the Resources terms file), as I2 does at start.
         public static bool UpdateSources()
         {
             initialized = true;
-            string path = Path.Combine(Resources.Root, GlobalSourceFile);
-            var global = sources.FirstOrDefault(s => s.IsGlobalSource);
+            string path = Path.Combine(Resources.Root, "I2Languages.tsv");
+            var global = sources.FirstOrDefault();
             if (!File.Exists(path))
             {
                 if (global == null) Debug.LogWarning("I2 Localization: no language source at " + path);
                 return global != null;
             }
-            if (global == null) { global = new LanguageSourceData { IsGlobalSource = true }; sources.Insert(0, global); }
+            if (global == null) sources.Add(global = new LanguageSourceData());
             global.LoadFile(path);
             // No saved choice and no device language here: the start language is the source's first.
             if (GetSupportedLanguage(currentLanguage) == null) currentLanguage = GetAllLanguages().FirstOrDefault();
@@ -68,149 +58,90 @@ namespace I2.Loc
                 string supported = GetSupportedLanguage(value);
                 if (string.IsNullOrEmpty(supported) || supported == currentLanguage) return;
                 currentLanguage = supported;
-                LocalizeAll(true);
+                LocalizeAll();
             }
         }
 
-        public static string GetSupportedLanguage(string language)
+        static string GetSupportedLanguage(string language)
         {
             if (string.IsNullOrEmpty(language)) return null;
             var all = GetAllLanguages();
             return all.FirstOrDefault(l => l == language) ?? all.FirstOrDefault(l => string.Equals(l, language, StringComparison.OrdinalIgnoreCase));
         }
 
-        public static List<string> GetAllLanguages(bool SkipDisabled = true)
+        public static List<string> GetAllLanguages()
         {
             InitializeIfNeeded();
-            var list = new List<string>();
-            foreach (var s in sources)
-                foreach (var l in s.GetLanguages(SkipDisabled))
-                    if (!list.Contains(l)) list.Add(l);
-            return list;
+            return sources.SelectMany(s => s.languages).Distinct().ToList();
         }
 
-        public static bool TryGetTranslation(string Term, out string Translation, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null, bool allowLocalizedParameters = true)
+        // The term's text in the current language; null when no source has the term.
+        public static string GetTranslation(string Term)
         {
-            Translation = null;
-            if (string.IsNullOrEmpty(Term)) return false;
+            if (string.IsNullOrEmpty(Term)) return null;
             InitializeIfNeeded();
-            string language = overrideLanguage ?? currentLanguage;
             foreach (var s in sources)
-                if (s.TryGetTranslation(Term, out Translation, language)) return true;
-            Translation = null;
-            return false;
+                if (s.TryGetTranslation(Term, out string translation)) return translation;
+            return null;
         }
 
-        /// <summary>The term's text in the current language; null when no source has the term.</summary>
-        public static string GetTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null, bool allowLocalizedParameters = true)
-            => TryGetTranslation(Term, out var t, FixForRTL, maxLineLengthForRTL, ignoreRTLnumbers, applyParameters, localParametersRoot, overrideLanguage, allowLocalizedParameters) ? t : null;
-
-        public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null, bool allowLocalizedParameters = true)
-            => GetTranslation(Term, FixForRTL, maxLineLengthForRTL, ignoreRTLnumbers, applyParameters, localParametersRoot, overrideLanguage, allowLocalizedParameters);
-
-        /// <summary>Re-localizes every active Localize and LocalizeDropdown, then raises OnLocalizeEvent.</summary>
-        public static void LocalizeAll(bool Force = false)
+        // Re-localizes every active Localize and LocalizeDropdown, then raises OnLocalizeEvent.
+        public static void LocalizeAll()
         {
             InitializeIfNeeded();
-            foreach (var l in UnityEngine.Object.FindObjectsByType<Localize>(FindObjectsSortMode.None)) l.OnLocalize(Force);
+            foreach (var l in UnityEngine.Object.FindObjectsByType<Localize>(FindObjectsSortMode.None)) l.OnLocalize(true);
             foreach (var d in UnityEngine.Object.FindObjectsByType<LocalizeDropdown>(FindObjectsSortMode.None)) d.OnLocalize();
             OnLocalizeEvent?.Invoke();
         }
     }
 
-    [Serializable]
-    public class LanguageData
-    {
-        public string Name;
-        public string Code;
-        public byte Flags;
-        public bool IsEnabled() => (Flags & 1) == 0;
-    }
-
-    [Serializable]
-    public class TermData
-    {
-        public string Term;
-        public string[] Languages = new string[0];
-    }
-
     public class LanguageSourceData
     {
-        public List<LanguageData> mLanguages = new List<LanguageData>();
-        public List<TermData> mTerms = new List<TermData>();
-        public bool IsGlobalSource;
-        /// <summary>The file the source was read from.</summary>
-        public string SourcePath { get; private set; }
-        readonly Dictionary<string, TermData> dictionary = new Dictionary<string, TermData>(StringComparer.Ordinal);
-
-        static readonly Dictionary<string, string> codes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
-        {
-            ["Spanish"] = "es", ["English"] = "en", ["French"] = "fr", ["German"] = "de", ["Italian"] = "it", ["Portuguese"] = "pt", ["Catalan"] = "ca", ["Basque"] = "eu", ["Galician"] = "gl",
-        };
+        internal readonly List<string> languages = new List<string>();
+        readonly Dictionary<string, string[]> terms = new Dictionary<string, string[]>(StringComparer.Ordinal);
+        string sourcePath;
 
         internal void LoadFile(string path)
         {
-            SourcePath = path;
+            sourcePath = path;
             var lines = File.ReadAllLines(path);
-            mLanguages.Clear(); mTerms.Clear(); dictionary.Clear();
+            languages.Clear(); terms.Clear();
             if (lines.Length == 0) return;
-            foreach (var name in lines[0].TrimEnd('\r').Split('\t').Skip(1))
-            {
-                string n = name.Trim();
-                mLanguages.Add(new LanguageData { Name = n, Code = codes.TryGetValue(n, out var c) ? c : "" });
-            }
+            languages.AddRange(lines[0].TrimEnd('\r').Split('\t').Skip(1).Select(n => n.Trim()));
             foreach (var raw in lines.Skip(1))
             {
-                string line = raw.TrimEnd('\r');
-                if (line.Trim().Length == 0) continue;
-                var cells = line.Split('\t');
+                var cells = raw.TrimEnd('\r').Split('\t');
                 string term = cells[0].Trim();
                 if (term.Length == 0) continue;
-                var texts = new string[mLanguages.Count];
+                var texts = new string[languages.Count];
                 for (int i = 0; i < texts.Length; i++) texts[i] = i + 1 < cells.Length ? cells[i + 1] : "";
-                if (dictionary.TryGetValue(term, out var existing)) existing.Languages = texts;
-                else { var data = new TermData { Term = term, Languages = texts }; mTerms.Add(data); dictionary[term] = data; }
+                terms[term] = texts;
             }
         }
 
-        public List<string> GetLanguages(bool skipDisabled = true) => mLanguages.Where(l => !skipDisabled || l.IsEnabled()).Select(l => l.Name).ToList();
-        public List<string> GetTermsList(string Category = null) => mTerms.Select(t => t.Term).Where(t => Category == null || t.StartsWith(Category + "/", StringComparison.Ordinal)).ToList();
-        public int GetLanguageIndex(string language, bool AllowDiscartingRegion = true, bool SkipDisabled = true) =>
-            mLanguages.FindIndex(l => (!SkipDisabled || l.IsEnabled()) && string.Equals(l.Name, language, StringComparison.OrdinalIgnoreCase));
-        public bool ContainsTerm(string term) => term != null && dictionary.ContainsKey(term);
-        public TermData GetTermData(string term, bool allowCategoryMistmatch = false) => term != null && dictionary.TryGetValue(term, out var d) ? d : null;
-
-        /// <summary>The term's text in the language; an empty cell falls back to the first language that has one.</summary>
-        public bool TryGetTranslation(string term, out string Translation, string overrideLanguage = null, string overrideSpecialization = null, bool skipDisabled = false, bool allowCategoryMistmatch = false)
+        // The term's text in the current language; an empty cell falls back to the first language that has one.
+        internal bool TryGetTranslation(string term, out string Translation)
         {
             Translation = null;
-            var data = GetTermData(term);
-            if (data == null) return false;
-            int index = GetLanguageIndex(overrideLanguage ?? LocalizationManager.CurrentLanguage, true, false);
-            if (index >= 0 && index < data.Languages.Length && !string.IsNullOrEmpty(data.Languages[index])) Translation = data.Languages[index];
-            else Translation = data.Languages.FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? "";
+            if (!terms.TryGetValue(term, out var texts)) return false;
+            string language = LocalizationManager.CurrentLanguage;
+            int index = languages.FindIndex(l => string.Equals(l, language, StringComparison.OrdinalIgnoreCase));
+            Translation = index >= 0 && !string.IsNullOrEmpty(texts[index]) ? texts[index] : texts.FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? "";
             return true;
         }
 
-        /// <summary>
-        /// As I2's download of the linked spreadsheet: on a later frame the source is read again (here
-        /// from its local file; nothing is fetched from the web) and everything is re-localized, which
-        /// raises LocalizationManager.OnLocalizeEvent. With justCheck nothing is applied.
-        /// </summary>
-        public void Import_Google(bool ForceUpdate, bool justCheck = false)
-        {
-            if (justCheck) return;
-            OnLaterFrame(() =>
-            {
-                if (SourcePath != null && File.Exists(SourcePath)) LoadFile(SourcePath);
-                LocalizationManager.LocalizeAll(true);
-            });
-        }
-
-        static void OnLaterFrame(Action action)
+        // As I2's download of the linked spreadsheet: on a later frame the source is read again (here
+        // from its local file; nothing is fetched from the web) and everything is re-localized, which
+        // raises LocalizationManager.OnLocalizeEvent.
+        public void Import_Google(bool ForceUpdate)
         {
             long frame = Engine.FrameCount;
-            void Check() { if (Engine.FrameCount > frame) action(); else Engine.Schedule(0f, Check); }
+            void Check()
+            {
+                if (Engine.FrameCount <= frame) { Engine.Schedule(0f, Check); return; }
+                if (sourcePath != null && File.Exists(sourcePath)) LoadFile(sourcePath);
+                LocalizationManager.LocalizeAll();
+            }
             Engine.Schedule(0f, Check);
         }
     }
@@ -219,16 +150,10 @@ namespace I2.Loc
     public struct LocalizedString
     {
         public string mTerm;
-        public bool mRTL_IgnoreArabicFix;
-        public int mRTL_MaxLineLength;
-        public bool mRTL_ConvertNumbers;
-        public bool m_DontLocalizeParameters;
-
-        public LocalizedString(LocalizedString str) { this = str; }
 
         public static implicit operator string(LocalizedString s) => s.ToString();
         public static implicit operator LocalizedString(string term) => new LocalizedString { mTerm = term };
 
-        public override string ToString() => LocalizationManager.GetTranslation(mTerm, !mRTL_IgnoreArabicFix, mRTL_MaxLineLength, !mRTL_ConvertNumbers, true);
+        public override string ToString() => LocalizationManager.GetTranslation(mTerm);
     }
 }

@@ -8,48 +8,32 @@ using UnityEngine;
 
 namespace I2.Loc
 {
-    [AddComponentMenu("I2/Localization/I2 Localize")]
     public class Localize : MonoBehaviour
     {
         public string mTerm = string.Empty;
-        public string mTermSecondary = string.Empty;
-        [NonSerialized] public string FinalTerm, FinalSecondaryTerm;
         [NonSerialized] public string LastLocalizedLanguage;
-
-        public string Term { get => mTerm; set => SetTerm(value); }
-        public string SecondaryTerm { get => mTermSecondary; set => SetTerm(null, value); }
 
         void OnEnable() => OnLocalize();
 
         public void SetTerm(string primary)
         {
-            if (!string.IsNullOrEmpty(primary)) FinalTerm = mTerm = primary;
+            if (!string.IsNullOrEmpty(primary)) mTerm = primary;
             OnLocalize(true);
         }
 
-        public void SetTerm(string primary, string secondary)
-        {
-            if (!string.IsNullOrEmpty(primary)) FinalTerm = mTerm = primary;
-            FinalSecondaryTerm = mTermSecondary = secondary;
-            OnLocalize(true);
-        }
-
-        /// <summary>Writes the translation into the text; a term with no translation leaves the text as it is.</summary>
+        // Writes the translation into the text; a term with no translation leaves the text as it is.
         public void OnLocalize(bool Force = false)
         {
             if (!Force && (!enabled || gameObject == null || !gameObject.activeInHierarchy)) return;
             string language = LocalizationManager.CurrentLanguage;
             if (!Force && LastLocalizedLanguage == language) return;
             LastLocalizedLanguage = language;
-            if (string.IsNullOrEmpty(mTerm)) return;
             string translation = LocalizationManager.GetTranslation(mTerm);
-            if (translation == null) return;
             var target = GetComponent<TMP_Text>();
-            if (target != null) target.text = translation;
+            if (translation != null && target != null) target.text = translation;
         }
     }
 
-    [AddComponentMenu("I2/Localization/Localize Dropdown")]
     public class LocalizeDropdown : MonoBehaviour
     {
         public List<string> _Terms = new List<string>();
@@ -58,14 +42,11 @@ namespace I2.Loc
 
         public void OnLocalize()
         {
-            if (!enabled || gameObject == null || !gameObject.activeInHierarchy) return;
-            if (string.IsNullOrEmpty(LocalizationManager.CurrentLanguage)) return;
-            UpdateLocalization();
+            if (enabled && gameObject != null && gameObject.activeInHierarchy && !string.IsNullOrEmpty(LocalizationManager.CurrentLanguage))
+                UpdateLocalizationTMPro();
         }
 
-        public void UpdateLocalization() => UpdateLocalizationTMPro();
-
-        /// <summary>Replaces the TMP_Dropdown's options with the translations of _Terms, in order.</summary>
+        // Replaces the TMP_Dropdown's options with the translations of _Terms, in order.
         public void UpdateLocalizationTMPro()
         {
             var dropdown = GetComponent<TMP_Dropdown>();

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text.Json;
 using System.Threading;
 
@@ -13,7 +14,8 @@ namespace Unity.Services.StandIn
     internal sealed class StoreData
     {
         public Dictionary<string, LobbyRec> Lobbies { get; set; } = new Dictionary<string, LobbyRec>();
-        public Dictionary<string, AllocationRec> Allocations { get; set; } = new Dictionary<string, AllocationRec>();
+        // Host allocation id -> its join code (null until asked for).
+        public Dictionary<string, string> Allocations { get; set; } = new Dictionary<string, string>();
         public Dictionary<string, AccountRec> Accounts { get; set; } = new Dictionary<string, AccountRec>();
     }
 
@@ -24,14 +26,9 @@ namespace Unity.Services.StandIn
         public string Name { get; set; }
         public int MaxPlayers { get; set; }
         public bool IsPrivate { get; set; }
-        public bool IsLocked { get; set; }
         public string Password { get; set; }
         public string HostId { get; set; }
-        public string EnvironmentId { get; set; }
         public DateTime Created { get; set; }
-        public DateTime LastUpdated { get; set; }
-        public DateTime LastHeartbeat { get; set; }
-        public int Version { get; set; }
         public Dictionary<string, DataRec> Data { get; set; } = new Dictionary<string, DataRec>();
         public List<PlayerRec> Players { get; set; } = new List<PlayerRec>();
     }
@@ -40,54 +37,24 @@ namespace Unity.Services.StandIn
     {
         public string Value { get; set; }
         public int Visibility { get; set; }
-        public int Index { get; set; }
     }
 
     internal sealed class PlayerRec
     {
         public string Id { get; set; }
-        public string ConnectionInfo { get; set; }
-        public string AllocationId { get; set; }
-        public DateTime Joined { get; set; }
-        public DateTime LastUpdated { get; set; }
         public Dictionary<string, DataRec> Data { get; set; } = new Dictionary<string, DataRec>();
-    }
-
-    internal sealed class AllocationRec
-    {
-        public string AllocationId { get; set; }
-        public string Region { get; set; }
-        public string Host { get; set; }
-        public int Port { get; set; }
-        public string Key { get; set; }
-        public string ConnectionData { get; set; }
-        public int MaxConnections { get; set; }
-        public string JoinCode { get; set; }
-        public string HostAllocationId { get; set; }
-        public string PlayerId { get; set; }
-        public DateTime Created { get; set; }
     }
 
     internal sealed class AccountRec
     {
-        public string Username { get; set; }
         public string PlayerId { get; set; }
-        public string Salt { get; set; }
         public string PasswordHash { get; set; }
-        public DateTime Created { get; set; }
     }
 
     internal static class ServiceStore
     {
-        public const string StoreVariable = "SAI_LOBBY_STORE";
         static readonly object Gate = new object();
         static StoreData memory = new StoreData();
-        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { WriteIndented = true };
-
-        public static string FilePath
-        {
-            get { string p = Environment.GetEnvironmentVariable(StoreVariable); return string.IsNullOrWhiteSpace(p) ? null : p; }
-        }
 
         public static T Read<T>(Func<StoreData, T> read) => Transact(d => (read(d), false));
 
@@ -96,17 +63,18 @@ namespace Unity.Services.StandIn
         {
             lock (Gate)
             {
-                string path = FilePath;
-                if (path == null) return work(memory).result;
+                string path = Environment.GetEnvironmentVariable("SAI_LOBBY_STORE");
+                if (string.IsNullOrWhiteSpace(path)) return work(memory).result;
                 using (FileStream fs = OpenLocked(path))
                 {
-                    StoreData data = Load(fs);
+                    StoreData data = new StoreData();
+                    try { if (fs.Length > 0) data = JsonSerializer.Deserialize<StoreData>(fs) ?? data; }
+                    catch (JsonException) { }
                     var (result, changed) = work(data);
                     if (changed)
                     {
-                        fs.Position = 0;
                         fs.SetLength(0);
-                        JsonSerializer.Serialize(fs, data, Json);
+                        JsonSerializer.Serialize(fs, data);
                         fs.Flush(true);
                     }
                     return result;
@@ -114,35 +82,25 @@ namespace Unity.Services.StandIn
             }
         }
 
-        static StoreData Load(FileStream fs)
-        {
-            if (fs.Length == 0) return new StoreData();
-            fs.Position = 0;
-            try { return JsonSerializer.Deserialize<StoreData>(fs, Json) ?? new StoreData(); }
-            catch (JsonException) { return new StoreData(); }
-        }
-
         static FileStream OpenLocked(string path)
         {
             string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-            var rnd = new Random();
+            Directory.CreateDirectory(dir);
             DateTime giveUp = DateTime.UtcNow.AddSeconds(15);
             while (true)
             {
                 try { return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
-                catch (IOException) when (DateTime.UtcNow < giveUp) { Thread.Sleep(rnd.Next(3, 20)); }
-                catch (UnauthorizedAccessException) when (DateTime.UtcNow < giveUp) { Thread.Sleep(rnd.Next(3, 20)); }
+                catch (Exception e) when ((e is IOException || e is UnauthorizedAccessException) && DateTime.UtcNow < giveUp) { Thread.Sleep(Random.Shared.Next(3, 20)); }
             }
         }
 
-        const string CodeAlphabet = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
-        public static string NewCode(Func<string, bool> taken)
+        // A random code of `length` characters from `alphabet` that `taken` does not refuse.
+        public static string NewCode(Func<string, bool> taken, int length = 6, string alphabet = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789")
         {
             while (true)
             {
-                var chars = new char[6];
-                for (int i = 0; i < chars.Length; i++) chars[i] = CodeAlphabet[System.Security.Cryptography.RandomNumberGenerator.GetInt32(CodeAlphabet.Length)];
+                var chars = new char[length];
+                for (int i = 0; i < length; i++) chars[i] = alphabet[RandomNumberGenerator.GetInt32(alphabet.Length)];
                 string code = new string(chars);
                 if (!taken(code)) return code;
             }

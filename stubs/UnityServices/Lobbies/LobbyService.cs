@@ -4,7 +4,6 @@
 // "Who is calling" is AuthenticationService.Instance.PlayerId at the time of the call.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,10 +18,9 @@ namespace Unity.Services.Lobbies
         Task<Lobby> CreateLobbyAsync(string lobbyName, int maxPlayers, CreateLobbyOptions options = default);
         Task<Lobby> JoinLobbyByCodeAsync(string lobbyCode, JoinLobbyByCodeOptions options = default);
         Task<Lobby> JoinLobbyByIdAsync(string lobbyId, JoinLobbyByIdOptions options = default);
-        Task<Lobby> QuickJoinLobbyAsync(QuickJoinLobbyOptions options = default);
+        Task<Lobby> QuickJoinLobbyAsync();
         Task<QueryResponse> QueryLobbiesAsync(QueryLobbiesOptions options = default);
         Task<Lobby> GetLobbyAsync(string lobbyId);
-        Task<List<string>> GetJoinedLobbiesAsync();
         Task<Lobby> UpdateLobbyAsync(string lobbyId, UpdateLobbyOptions options);
         Task<Lobby> UpdatePlayerAsync(string lobbyId, string playerId, UpdatePlayerOptions options);
         Task RemovePlayerAsync(string lobbyId, string playerId);
@@ -73,21 +71,16 @@ namespace Unity.Services.Lobbies
         {
             if (string.IsNullOrWhiteSpace(lobbyName)) throw Err(LobbyExceptionReason.ValidationError, "Lobby name must not be empty.");
             if (lobbyName.Length > 64) throw Err(LobbyExceptionReason.ValidationError, "Lobby name must be at most 64 characters.");
-            if (maxPlayers < 1 || maxPlayers > 100) throw Err(LobbyExceptionReason.ValidationError, "maxPlayers must be between 1 and 100.");
-            string password = string.IsNullOrEmpty(options?.Password) ? null : options.Password;
-            if (password != null && (password.Length < 8 || password.Length > 64)) throw Err(LobbyExceptionReason.ValidationError, "Password must be between 8 and 64 characters.");
             PlayerRec player = NewPlayerRec(caller, options?.Player);
-            DateTime now = DateTime.UtcNow;
             return ServiceStore.Transact(d =>
             {
                 var rec = new LobbyRec
                 {
                     Id = Guid.NewGuid().ToString(), LobbyCode = ServiceStore.NewCode(code => d.Lobbies.Values.Any(l => l.LobbyCode == code)),
-                    Name = lobbyName, MaxPlayers = maxPlayers, IsPrivate = options?.IsPrivate ?? false, IsLocked = options?.IsLocked ?? false,
-                    Password = password, HostId = caller, EnvironmentId = Core.UnityServices.EnvironmentName,
-                    Created = now, LastUpdated = now, LastHeartbeat = now, Version = 1,
+                    Name = lobbyName, MaxPlayers = maxPlayers, IsPrivate = options?.IsPrivate ?? false,
+                    Password = string.IsNullOrEmpty(options?.Password) ? null : options.Password, HostId = caller, Created = DateTime.UtcNow,
                 };
-                MergeData(rec.Data, options?.Data);
+                Merge(rec.Data, options?.Data, o => o.Value, o => (int)o.Visibility);
                 rec.Players.Add(player);
                 d.Lobbies[rec.Id] = rec;
                 return (View(rec, caller), true);
@@ -108,39 +101,25 @@ namespace Unity.Services.Lobbies
             return ServiceStore.Transact(d => Join(Find(d, lobbyId), caller, player, options?.Password));
         });
 
-        public Task<Lobby> QuickJoinLobbyAsync(QuickJoinLobbyOptions options = default) => Run(caller =>
+        public Task<Lobby> QuickJoinLobbyAsync() => Run(caller => ServiceStore.Transact(d =>
         {
-            PlayerRec player = NewPlayerRec(caller, options?.Player);
-            return ServiceStore.Transact(d =>
-            {
-                LobbyRec rec = d.Lobbies.Values
-                    .Where(l => !l.IsPrivate && !l.IsLocked && l.Password == null && l.Players.Count < l.MaxPlayers && !l.Players.Any(p => p.Id == caller))
-                    .Where(l => Matches(l, options?.Filter))
-                    .OrderBy(l => l.Created).FirstOrDefault();
-                if (rec == null) throw Err(LobbyExceptionReason.NoOpenLobbies, "No open lobbies available for quick join.");
-                return Join(rec, caller, player, null);
-            });
-        });
+            LobbyRec rec = d.Lobbies.Values
+                .Where(l => !l.IsPrivate && l.Password == null && l.Players.Count < l.MaxPlayers && !IsMember(l, caller))
+                .OrderBy(l => l.Created).FirstOrDefault();
+            if (rec == null) throw Err(LobbyExceptionReason.NoOpenLobbies, "No open lobbies available for quick join.");
+            return Join(rec, caller, NewPlayerRec(caller, null), null);
+        }));
 
         public Task<QueryResponse> QueryLobbiesAsync(QueryLobbiesOptions options = default) => Run(caller =>
         {
             options ??= new QueryLobbiesOptions();
-            if (options.Count < 1 || options.Count > 100) throw Err(LobbyExceptionReason.ValidationError, "Count must be between 1 and 100.");
-            if (options.Skip < 0) throw Err(LobbyExceptionReason.ValidationError, "Skip must not be negative.");
+            bool asc = options.Order?.FirstOrDefault()?.Asc ?? false; // Created is the only order field
             return ServiceStore.Read(d =>
             {
-                IEnumerable<LobbyRec> q = d.Lobbies.Values.Where(l => !l.IsPrivate && !l.IsLocked && Matches(l, options.Filters));
-                IOrderedEnumerable<LobbyRec> ordered = null;
-                foreach (QueryOrder o in options.Order ?? new List<QueryOrder>())
-                {
-                    Func<LobbyRec, IComparable> key = l => OrderKey(l, o.Field);
-                    ordered = ordered == null
-                        ? (o.Asc ? q.OrderBy(key) : q.OrderByDescending(key))
-                        : (o.Asc ? ordered.ThenBy(key) : ordered.ThenByDescending(key));
-                }
-                q = ordered ?? q.OrderByDescending(l => l.Created);
-                var results = q.Skip(options.Skip).Take(options.Count).Select(l => View(l, caller)).ToList();
-                return new QueryResponse(results, null);
+                // Name EQ is the only filter.
+                var q = d.Lobbies.Values.Where(l => !l.IsPrivate && (options.Filters ?? new List<QueryFilter>()).All(f => f == null || l.Name == f.Value));
+                q = asc ? q.OrderBy(l => l.Created) : q.OrderByDescending(l => l.Created);
+                return new QueryResponse(q.Take(options.Count).Select(l => View(l, caller)).ToList());
             });
         });
 
@@ -151,57 +130,20 @@ namespace Unity.Services.Lobbies
             return View(rec, caller);
         }));
 
-        public Task<List<string>> GetJoinedLobbiesAsync() => Run(caller => ServiceStore.Read(d =>
-            d.Lobbies.Values.Where(l => IsMember(l, caller)).Select(l => l.Id).ToList()));
-
         public Task<Lobby> UpdateLobbyAsync(string lobbyId, UpdateLobbyOptions options) => Run(caller => ServiceStore.Transact(d =>
         {
-            LobbyRec rec = Require(d, lobbyId);
-            if (rec.HostId != caller) throw Err(LobbyExceptionReason.Forbidden, "Only the lobby host can update the lobby.");
+            LobbyRec rec = RequireHost(d, lobbyId, caller, "update the lobby");
             if (options == null) throw Err(LobbyExceptionReason.ValidationError, "Update options must not be null.");
-            if (options.Name != null)
-            {
-                if (string.IsNullOrWhiteSpace(options.Name) || options.Name.Length > 64) throw Err(LobbyExceptionReason.ValidationError, "Invalid lobby name.");
-                rec.Name = options.Name;
-            }
-            if (options.MaxPlayers.HasValue)
-            {
-                int m = options.MaxPlayers.Value;
-                if (m < 1 || m > 100 || m < rec.Players.Count) throw Err(LobbyExceptionReason.ValidationError, "MaxPlayers must be between 1 and 100 and not below the current player count.");
-                rec.MaxPlayers = m;
-            }
-            if (options.IsPrivate.HasValue) rec.IsPrivate = options.IsPrivate.Value;
-            if (options.IsLocked.HasValue) rec.IsLocked = options.IsLocked.Value;
-            if (options.Password != null)
-            {
-                if (options.Password.Length == 0) rec.Password = null;
-                else if (options.Password.Length < 8 || options.Password.Length > 64) throw Err(LobbyExceptionReason.ValidationError, "Password must be between 8 and 64 characters.");
-                else rec.Password = options.Password;
-            }
-            if (options.HostId != null)
-            {
-                if (!IsMember(rec, options.HostId)) throw Err(LobbyExceptionReason.PlayerNotFound, "The new host is not a member of the lobby.");
-                rec.HostId = options.HostId;
-            }
-            MergeData(rec.Data, options.Data);
-            Touch(rec);
+            Merge(rec.Data, options.Data, o => o.Value, o => (int)o.Visibility);
             return (View(rec, caller), true);
         }));
 
         public Task<Lobby> UpdatePlayerAsync(string lobbyId, string playerId, UpdatePlayerOptions options) => Run(caller => ServiceStore.Transact(d =>
         {
             LobbyRec rec = Require(d, lobbyId);
-            PlayerRec p = rec.Players.FirstOrDefault(x => x.Id == playerId);
-            if (p == null) throw Err(LobbyExceptionReason.PlayerNotFound, $"Player {playerId} is not in lobby {lobbyId}.");
+            PlayerRec p = rec.Players.FirstOrDefault(x => x.Id == playerId) ?? throw NotIn(playerId, lobbyId);
             if (playerId != caller && rec.HostId != caller) throw Err(LobbyExceptionReason.Forbidden, "You can only update your own player data.");
-            if (options != null)
-            {
-                if (options.ConnectionInfo != null) p.ConnectionInfo = options.ConnectionInfo;
-                if (options.AllocationId != null) p.AllocationId = options.AllocationId;
-                MergePlayerData(p.Data, options.Data);
-            }
-            p.LastUpdated = DateTime.UtcNow;
-            Touch(rec);
+            Merge(p.Data, options?.Data, o => o.Value, o => (int)o.Visibility);
             return (View(rec, caller), true);
         }));
 
@@ -215,12 +157,11 @@ namespace Unity.Services.Lobbies
                 {
                     LobbyRec rec = Require(d, lobbyId);
                     int index = rec.Players.FindIndex(x => x.Id == playerId);
-                    if (index < 0) throw Err(LobbyExceptionReason.PlayerNotFound, $"Player {playerId} is not in lobby {lobbyId}.");
+                    if (index < 0) throw NotIn(playerId, lobbyId);
                     if (!self && rec.HostId != caller) throw Err(LobbyExceptionReason.Forbidden, "Only the lobby host can remove other players.");
                     rec.Players.RemoveAt(index);
-                    if (rec.Players.Count == 0) { d.Lobbies.Remove(rec.Id); return (true, true); }
-                    if (rec.HostId == playerId) rec.HostId = rec.Players[0].Id; // host migration to the longest-standing member
-                    Touch(rec);
+                    if (rec.Players.Count == 0) d.Lobbies.Remove(rec.Id);
+                    else if (rec.HostId == playerId) rec.HostId = rec.Players[0].Id; // host migration to the longest-standing member
                     return (true, true);
                 });
             }
@@ -233,44 +174,28 @@ namespace Unity.Services.Lobbies
 
         public Task DeleteLobbyAsync(string lobbyId) => Run(caller => ServiceStore.Transact(d =>
         {
-            LobbyRec rec = Require(d, lobbyId);
-            if (rec.HostId != caller) throw Err(LobbyExceptionReason.Forbidden, "Only the lobby host can delete the lobby.");
-            d.Lobbies.Remove(rec.Id);
+            d.Lobbies.Remove(RequireHost(d, lobbyId, caller, "delete the lobby").Id);
             return (true, true);
         }));
 
-        public Task SendHeartbeatPingAsync(string lobbyId) => Run(caller => ServiceStore.Transact(d =>
-        {
-            LobbyRec rec = Require(d, lobbyId);
-            if (rec.HostId != caller) throw Err(LobbyExceptionReason.Forbidden, "Only the lobby host can send heartbeats.");
-            rec.LastHeartbeat = DateTime.UtcNow;
-            return (true, true);
-        }));
+        public Task SendHeartbeatPingAsync(string lobbyId) => Run(caller => ServiceStore.Read(d => RequireHost(d, lobbyId, caller, "send heartbeats")));
 
         public Task<ILobbyEvents> SubscribeToLobbyEventsAsync(string lobbyId, LobbyEventCallbacks lobbyEventCallbacks)
         {
             SynchronizationContext context = SynchronizationContext.Current;
             return Run<ILobbyEvents>(caller =>
             {
-                Lobby current = ReadForSubscription(lobbyId, caller);
-                return LobbySubscription.Start(lobbyId, caller, lobbyEventCallbacks, context, current);
+                ServiceStore.Read(d => IsMember(Require(d, lobbyId), caller)
+                    ? true : throw Err(LobbyExceptionReason.Forbidden, "Only lobby members can subscribe to lobby events."));
+                return LobbySubscription.Start(lobbyId, caller, lobbyEventCallbacks, context);
             });
         }
 
-        // ---------- helpers used by subscriptions ----------
-
-        internal static Lobby ReadForSubscription(string lobbyId, string playerId) => ServiceStore.Read(d =>
-        {
-            LobbyRec rec = Require(d, lobbyId);
-            if (!IsMember(rec, playerId)) throw Err(LobbyExceptionReason.Forbidden, "Only lobby members can subscribe to lobby events.");
-            return View(rec, playerId);
-        });
-
-        internal static (bool exists, bool member, Lobby view) Peek(string lobbyId, string playerId) => ServiceStore.Read(d =>
+        // For subscriptions: whether the lobby still exists, and whether the player is still in it.
+        internal static (bool exists, bool member) Peek(string lobbyId, string playerId) => ServiceStore.Read(d =>
         {
             LobbyRec rec = Find(d, lobbyId);
-            if (rec == null) return (false, false, (Lobby)null);
-            return (true, IsMember(rec, playerId), View(rec, playerId));
+            return (rec != null, rec != null && IsMember(rec, playerId));
         });
 
         // ---------- internals ----------
@@ -280,151 +205,56 @@ namespace Unity.Services.Lobbies
         static LobbyRec Require(StoreData d, string id) =>
             Find(d, id) ?? throw Err(LobbyExceptionReason.LobbyNotFound, $"Lobby {id} was not found.");
 
-        static bool IsMember(LobbyRec rec, string playerId) => rec.Players.Any(p => p.Id == playerId);
+        static LobbyRec RequireHost(StoreData d, string id, string caller, string what)
+        {
+            LobbyRec rec = Require(d, id);
+            return rec.HostId == caller ? rec : throw Err(LobbyExceptionReason.Forbidden, $"Only the lobby host can {what}.");
+        }
 
-        static void Touch(LobbyRec rec) { rec.Version++; rec.LastUpdated = DateTime.UtcNow; }
+        static LobbyServiceException NotIn(string playerId, string lobbyId) =>
+            Err(LobbyExceptionReason.PlayerNotFound, $"Player {playerId} is not in lobby {lobbyId}.");
+
+        static bool IsMember(LobbyRec rec, string playerId) => rec.Players.Any(p => p.Id == playerId);
 
         static (Lobby, bool) Join(LobbyRec rec, string caller, PlayerRec player, string password)
         {
             if (rec == null) throw Err(LobbyExceptionReason.LobbyNotFound, "Lobby not found.");
             if (IsMember(rec, caller)) return (View(rec, caller), false);
-            if (rec.IsLocked) throw Err(LobbyExceptionReason.LobbyLocked, "The lobby is locked.");
             if (rec.Password != null && rec.Password != password) throw Err(LobbyExceptionReason.IncorrectPassword, "Incorrect lobby password.");
             if (rec.Players.Count >= rec.MaxPlayers) throw Err(LobbyExceptionReason.LobbyFull, "The lobby is full.");
             rec.Players.Add(player);
-            Touch(rec);
             return (View(rec, caller), true);
         }
 
         static PlayerRec NewPlayerRec(string caller, Player p)
         {
             if (p?.Id != null && p.Id != caller) throw Err(LobbyExceptionReason.ValidationError, "Player id does not match the signed-in player.");
-            DateTime now = DateTime.UtcNow;
-            var rec = new PlayerRec { Id = caller, ConnectionInfo = p?.ConnectionInfo, AllocationId = p?.AllocationId, Joined = now, LastUpdated = now };
-            MergePlayerData(rec.Data, p?.Data);
+            var rec = new PlayerRec { Id = caller };
+            Merge(rec.Data, p?.Data, o => o.Value, o => (int)o.Visibility);
             return rec;
         }
 
-        static void MergeData(Dictionary<string, DataRec> target, Dictionary<string, DataObject> changes)
+        // Lobby data and player data alike: a null value removes the key.
+        static void Merge<T>(Dictionary<string, DataRec> target, Dictionary<string, T> changes, Func<T, string> value, Func<T, int> visibility) where T : class
         {
             if (changes == null) return;
             foreach (var kv in changes)
             {
-                if (kv.Value == null || kv.Value.Value == null) target.Remove(kv.Key);
-                else target[kv.Key] = new DataRec { Value = kv.Value.Value, Visibility = (int)kv.Value.Visibility, Index = (int)kv.Value.Index };
+                if (kv.Value == null || value(kv.Value) == null) target.Remove(kv.Key);
+                else target[kv.Key] = new DataRec { Value = value(kv.Value), Visibility = visibility(kv.Value) };
             }
         }
 
-        static void MergePlayerData(Dictionary<string, DataRec> target, Dictionary<string, PlayerDataObject> changes)
-        {
-            if (changes == null) return;
-            foreach (var kv in changes)
-            {
-                if (kv.Value == null || kv.Value.Value == null) target.Remove(kv.Key);
-                else target[kv.Key] = new DataRec { Value = kv.Value.Value, Visibility = (int)kv.Value.Visibility };
-            }
-        }
-
-        // What `viewer` may see: non-members get public data only and no lobby code; private data only for its owner (host for lobby data).
+        // What `viewer` may see: public data (1) for all, member data (2) and the lobby code for members only.
         static Lobby View(LobbyRec rec, string viewer)
         {
             bool member = IsMember(rec, viewer);
-            bool Visible(int visibility, string owner) => visibility == 1 || (visibility == 2 && member) || (visibility == 3 && owner == viewer);
-            var data = rec.Data.Where(kv => Visible(kv.Value.Visibility, rec.HostId))
-                .ToDictionary(kv => kv.Key, kv => new DataObject((DataObject.VisibilityOptions)kv.Value.Visibility, kv.Value.Value, (DataObject.IndexOptions)kv.Value.Index));
-            var players = rec.Players.Select(p => new Player(p.Id, member ? p.ConnectionInfo : null,
-                p.Data.Where(kv => Visible(kv.Value.Visibility, p.Id)).ToDictionary(kv => kv.Key, kv => new PlayerDataObject((PlayerDataObject.VisibilityOptions)kv.Value.Visibility, kv.Value.Value)),
-                member ? p.AllocationId : null, p.Joined, p.LastUpdated)).ToList();
-            return new Lobby(rec.Id, member ? rec.LobbyCode : null, null, rec.EnvironmentId, rec.Name, rec.MaxPlayers, rec.MaxPlayers - rec.Players.Count,
-                rec.IsPrivate, rec.IsLocked, rec.Password != null, players, data, rec.HostId, rec.Created, rec.LastUpdated, rec.Version);
-        }
-
-        static bool Matches(LobbyRec l, List<QueryFilter> filters)
-        {
-            if (filters == null) return true;
-            foreach (QueryFilter f in filters)
-            {
-                if (f == null) continue;
-                if (!FilterMatches(l, f)) return false;
-            }
-            return true;
-        }
-
-        static bool FilterMatches(LobbyRec l, QueryFilter f)
-        {
-            object actual; bool numeric = false, date = false;
-            switch (f.Field)
-            {
-                case QueryFilter.FieldOptions.Name: actual = l.Name; break;
-                case QueryFilter.FieldOptions.MaxPlayers: actual = (double)l.MaxPlayers; numeric = true; break;
-                case QueryFilter.FieldOptions.AvailableSlots: actual = (double)(l.MaxPlayers - l.Players.Count); numeric = true; break;
-                case QueryFilter.FieldOptions.Created: actual = l.Created; date = true; break;
-                case QueryFilter.FieldOptions.LastUpdated: actual = l.LastUpdated; date = true; break;
-                default:
-                {
-                    string name = f.Field.ToString(); // S1..S5, N1..N5: indexed lobby data
-                    numeric = name[0] == 'N';
-                    var idx = (DataObject.IndexOptions)Enum.Parse(typeof(DataObject.IndexOptions), name);
-                    DataRec rec = l.Data.Values.FirstOrDefault(x => x.Index == (int)idx);
-                    if (rec == null) return false;
-                    if (numeric)
-                    {
-                        if (!double.TryParse(rec.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double n)) return false;
-                        actual = n;
-                    }
-                    else actual = rec.Value;
-                    break;
-                }
-            }
-            if (f.Op == QueryFilter.OpOptions.CONTAINS)
-            {
-                if (numeric || date) throw Err(LobbyExceptionReason.ValidationError, $"CONTAINS is not valid for field {f.Field}.");
-                return ((string)actual ?? "").IndexOf(f.Value ?? "", StringComparison.OrdinalIgnoreCase) >= 0;
-            }
-            int cmp;
-            if (numeric)
-            {
-                if (!double.TryParse(f.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double v)) throw Err(LobbyExceptionReason.ValidationError, $"Filter value '{f.Value}' is not a number.");
-                cmp = ((double)actual).CompareTo(v);
-            }
-            else if (date)
-            {
-                if (!DateTime.TryParse(f.Value, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out DateTime v))
-                    throw Err(LobbyExceptionReason.ValidationError, $"Filter value '{f.Value}' is not a date.");
-                cmp = ((DateTime)actual).CompareTo(v);
-            }
-            else cmp = string.CompareOrdinal((string)actual, f.Value);
-            switch (f.Op)
-            {
-                case QueryFilter.OpOptions.EQ: return cmp == 0;
-                case QueryFilter.OpOptions.NE: return cmp != 0;
-                case QueryFilter.OpOptions.LT: return cmp < 0;
-                case QueryFilter.OpOptions.LE: return cmp <= 0;
-                case QueryFilter.OpOptions.GT: return cmp > 0;
-                case QueryFilter.OpOptions.GE: return cmp >= 0;
-                default: throw Err(LobbyExceptionReason.ValidationError, $"Unknown filter operator {f.Op}.");
-            }
-        }
-
-        static IComparable OrderKey(LobbyRec l, QueryOrder.FieldOptions field)
-        {
-            switch (field)
-            {
-                case QueryOrder.FieldOptions.Name: return l.Name;
-                case QueryOrder.FieldOptions.MaxPlayers: return l.MaxPlayers;
-                case QueryOrder.FieldOptions.AvailableSlots: return l.MaxPlayers - l.Players.Count;
-                case QueryOrder.FieldOptions.Created: return l.Created;
-                case QueryOrder.FieldOptions.LastUpdated: return l.LastUpdated;
-                case QueryOrder.FieldOptions.ID: return l.Id;
-                default:
-                {
-                    string name = field.ToString();
-                    var idx = (DataObject.IndexOptions)Enum.Parse(typeof(DataObject.IndexOptions), name);
-                    string v = l.Data.Values.FirstOrDefault(x => x.Index == (int)idx)?.Value;
-                    if (name[0] == 'N') return double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out double n) ? n : double.MinValue;
-                    return v ?? "";
-                }
-            }
+            bool Visible(DataRec r) => r.Visibility == 1 || (r.Visibility == 2 && member);
+            var data = rec.Data.Where(kv => Visible(kv.Value))
+                .ToDictionary(kv => kv.Key, kv => new DataObject((DataObject.VisibilityOptions)kv.Value.Visibility, kv.Value.Value));
+            var players = rec.Players.Select(p => new Player(p.Id, p.Data.Where(kv => Visible(kv.Value))
+                .ToDictionary(kv => kv.Key, kv => new PlayerDataObject((PlayerDataObject.VisibilityOptions)kv.Value.Visibility, kv.Value.Value)))).ToList();
+            return new Lobby(rec.Id, member ? rec.LobbyCode : null, rec.Name, rec.MaxPlayers, rec.IsPrivate, rec.Password != null, players, data, rec.HostId);
         }
     }
 }
