@@ -39,7 +39,7 @@ public class InputTests
     static void Click(string path) => Play.Do("look " + path, "mouse left");
 
     [Fact]
-    public void NoVrControls()
+    public void No_VR_and_touch_controls()
     {
         using var game = new Game(0);
         Assert.Null(Commands.Find("PlayerNoVR(Clone)/NoVR/HUD/Touch"));
@@ -58,7 +58,7 @@ public class InputTests
     }
 
     [Fact]
-    public void NoVr_TakeDropPlaceAndPress()
+    public void NoVR_take_drop_place_and_press()
     {
         using var game = new Game(1);
         Click("Int1/Trigger");
@@ -106,7 +106,7 @@ public class InputTests
     }
 
     [Fact]
-    public void NoVr_TouchLookWalkZoomAndJump()
+    public void Touch_look_walk_zoom_and_jump()
     {
         using var game = new Game(0, RuntimePlatform.IPhonePlayer);
         var touch = Find("PlayerNoVR(Clone)/NoVR/HUD/Touch").GetComponent<UiTouchConroller>();
@@ -177,7 +177,7 @@ public class InputTests
     }
 
     [Fact]
-    public void VrInputRules()
+    public void VR_input_rules()
     {
         var (inputs, _, right, menu) = Rig();
         right.JoystickAxis = new Vector2(0, 0.8f);
@@ -192,7 +192,7 @@ public class InputTests
     }
 
     [Fact]
-    public void VrInputRules_GripPointerSideAndDeadZone()
+    public void VR_input_rules_grip_pointer_side_and_dead_zone()
     {
         var (inputs, left, right, menu) = Rig();
         // Grip held: no teleport.

@@ -54,7 +54,7 @@ public class KitTests
     }
 
     [Fact]
-    public void MultiplayerKit()
+    public void Multiplayer_kit()
     {
         TMP_Text code = null;
         Scene(() => { code = Menu(); B.Add<TestLobby>("Lobby", null); });
@@ -66,7 +66,7 @@ public class KitTests
     }
 
     [Fact]
-    public void NetworkManagerUI_ServerClientAndNoRelay()
+    public void NetworkManagerUI_server_client_and_no_relay()
     {
         TMP_Text code = null;
         Scene(() => code = Menu());
@@ -107,7 +107,7 @@ public class KitTests
     }
 
     [Fact]
-    public void AvatarParts_FollowTheOwnersRig()
+    public void Avatar_parts_follow_the_owners_rig()
     {
         Transform cam = null, rigHand = null, finger = null, body = null, head = null, hand = null, index = null, marker = null;
         HVRTeleportMarker rigMarker = null; NetworkedPlayerColor colour = null;
@@ -176,7 +176,7 @@ public class KitTests
     }
 
     [Fact]
-    public void Grabbables_OwnershipPhysicsAndReturn()
+    public void Grabbables_ownership_physics_and_return()
     {
         GameObject item = null, held = null; HVRSocket tray = null;
         Scene(() =>
@@ -218,7 +218,7 @@ public class KitTests
     }
 
     [Fact]
-    public void KitAssets_ActOnEveryPeer()
+    public void Kit_assets_act_on_every_peer()
     {
         DemoGlassRotate glass = null; NetworkButtonScript button = null; Keypad keypad = null;
         GameObject bottle = null, hologram = null; NetworkedBowAnimator bow = null; Rigidbody valve = null;

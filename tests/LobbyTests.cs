@@ -116,7 +116,7 @@ public abstract class LobbyPlay : IDisposable
 public class LobbyTests : LobbyPlay
 {
     [Fact]
-    public void HostALobby()
+    public void Host_a_lobby()
     {
         LogIn();
         string name = Id("Sala");
@@ -132,7 +132,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void HostingNeedsANameAndReportsAServiceFailure()
+    public void Hosting_needs_a_name_and_reports_a_service_failure()
     {
         LogIn();
         Play.Do("click Canvas/ConnectionOptions/StartHostingButton", "click Canvas/StartHosting/HostButton");
@@ -143,7 +143,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void JoinALobbyByCode()
+    public void Join_a_lobby_by_code()
     {
         LogIn();
         var lobby = OtherHosts(Id("Sala"));
@@ -157,7 +157,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void JoiningAnUnknownCodeShowsConnectionFailed()
+    public void Joining_an_unknown_code_shows_connection_failed()
     {
         LogIn();
         JoinByCode("000000");
@@ -168,7 +168,7 @@ public class LobbyTests : LobbyPlay
     static LobbyLabelController[] Labels => Commands.Find("Canvas/SearchLobbies/Lobbies")?.GetComponentsInChildren<LobbyLabelController>() ?? new LobbyLabelController[0];
 
     [Fact]
-    public void SearchLobbiesAndJoinOne()
+    public void Search_lobbies_and_join_one()
     {
         LogIn();
         var lobby = OtherHosts(Id("Sala"));
@@ -183,7 +183,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void SearchListsNewestFirstWithoutPrivateOnesAndOffersReconnectOnlyToStartPlayers()
+    public void Search_lists_newest_first_without_private_ones_and_offers_reconnect_only_to_start_players()
     {
         LogIn();
         string a = Id("A"), b = Id("B"), c = Id("C"), d = Id("D");
@@ -203,7 +203,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void LobbyScreen()
+    public void Lobby_screen()
     {
         LogIn();
         Host(Id("Sala"));
@@ -234,7 +234,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void MemberTogglesReadyAndLeavesAfterConfirmation()
+    public void Member_toggles_ready_and_leaves_after_confirmation()
     {
         LogIn();
         var lobby = JoinOthersLobby();
@@ -255,7 +255,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void LobbyLife()
+    public void Lobby_life()
     {
         LogIn();
         Host(Id("Sala"));
@@ -276,7 +276,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void MemberFollowsTheHostIntoTheGameAndBackNotReady()
+    public void Member_follows_the_host_into_the_game_and_back_not_ready()
     {
         LogIn();
         var lobby = JoinOthersLobby();
@@ -290,7 +290,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void StartRefusesASpectatorAlone()
+    public void Start_refuses_a_spectator_alone()
     {
         LogIn();
         Host(Id("Sala"));
@@ -302,7 +302,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void HostKeepsTheLobbyAliveEvery20Seconds()
+    public void Host_keeps_the_lobby_alive_every_20_seconds()
     {
         LogIn();
         Host(Id("Sala"));
@@ -316,7 +316,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void MemberPromotedToHostClosesTheLobby()
+    public void Member_promoted_to_host_closes_the_lobby()
     {
         LogIn();
         var lobby = JoinOthersLobby();
@@ -325,7 +325,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void QuittingInALobbyLeavesItFirst()
+    public void Quitting_in_a_lobby_leaves_it_first()
     {
         LogIn();
         var lobby = JoinOthersLobby();
@@ -338,7 +338,7 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
-    public void EditorFastLogin()
+    public void Editor_fast_login()
     {
         AuthenticationService.Instance.SignOut();
         Play.Boot(editor: true);

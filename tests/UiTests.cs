@@ -24,7 +24,7 @@ public class UiTests
     }
 
     [Fact]
-    public void UiColours()
+    public void UI_colours()
     {
         ColorManager.customColors = null;
         Image title = null; Button button = null;
@@ -41,7 +41,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Palette_ReplacedAndRepainted()
+    public void Palette_replaced_and_repainted()
     {
         Image graphic = null, icon = null, title = null; Button button = null; ColoredContentPage page = null;
         Woken(() =>
@@ -78,7 +78,7 @@ public class UiTests
     }
 
     [Fact]
-    public void UiHelpersAndProps()
+    public void UI_helpers_and_props()
     {
         TMP_InputField name = null; SIToggle toggle = null; GameObject panel = null;
         Woken(() =>
@@ -110,7 +110,7 @@ public class UiTests
     }
 
     [Fact]
-    public void AnimateOnEnable_ShowsAfterDelayAndHides()
+    public void AnimateOnEnable_shows_after_delay_and_hides()
     {
         AnimateOnEnable anim = null;
         Woken(() =>
@@ -139,7 +139,7 @@ public class UiTests
     }
 
     [Fact]
-    public void FormSliderAndSearchFilter_FollowTheirFields()
+    public void FormSlider_and_search_filter_follow_their_fields()
     {
         FormSlider form = null; GenericSearchFilterAreaController filter = null;
         int searches = 0;
@@ -176,7 +176,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Props_FollowTheirGroupAndCues()
+    public void Props_follow_their_group_and_cues()
     {
         GameObject group = null, monitor = null, cable = null, cover = null, hint = null, bed = null;
         Transform label = null, electrode = null; MeshRenderer rope = null; TextMeshProUGUI date = null;

@@ -11,7 +11,7 @@ public class VoiceChatTests : LobbyPlay
     static bool Open => !V.IsInputDeviceMuted && !V.IsOutputDeviceMuted;
 
     [Fact]
-    public void VoiceChat()
+    public void Voice_chat()
     {
         LogIn();
         V.UnmuteInputDevice(); V.UnmuteOutputDevice();
@@ -36,7 +36,7 @@ public class VoiceChatTests : LobbyPlay
     }
 
     [Fact]
-    public void MemberJoinsTheChannelOfTheLobbyCodeAndLeavesVoiceChatWhenKicked()
+    public void Member_joins_the_channel_of_the_lobby_code_and_leaves_voice_chat_when_kicked()
     {
         LogIn();
         var lobby = JoinOthersLobby();
@@ -50,7 +50,7 @@ public class VoiceChatTests : LobbyPlay
     static InGameLobbyMemberLabelController[] Members => Commands.Find("Canvas/LobbyPanel/Members")?.GetComponentsInChildren<InGameLobbyMemberLabelController>() ?? new InGameLobbyMemberLabelController[0];
 
     [Fact]
-    public void InGameLobbyOverlay()
+    public void In_game_lobby_overlay()
     {
         LogIn();
         string name = Id("Sala");
@@ -75,7 +75,7 @@ public class VoiceChatTests : LobbyPlay
     }
 
     [Fact]
-    public void KickedInGameGoesToTheMainMenu()
+    public void Kicked_in_game_goes_to_the_main_menu()
     {
         LogIn();
         var lobby = JoinOthersLobby();
