@@ -23,23 +23,15 @@ namespace Unity.Netcode
         public bool HasNetworkObject => NetworkObject != null;
         public NetworkManager NetworkManager => HasNetworkObject ? NetworkObject.NetworkManager : NetworkManager.Singleton;
 
-        bool Running => NetworkManager != null && NetworkManager.IsListening;
-        public bool IsServer => Running && NetworkManager.IsServer;
-        public bool IsClient => Running && NetworkManager.IsClient;
-        public bool IsHost => Running && NetworkManager.IsHost;
+        public bool IsServer => NetworkManager != null && NetworkManager.IsListening && NetworkManager.IsServer;
         public bool IsOwner => HasNetworkObject && NetworkObject.IsOwner;
-        public bool IsOwnedByServer => HasNetworkObject && NetworkObject.IsOwnedByServer;
-        public bool IsLocalPlayer => HasNetworkObject && NetworkObject.IsLocalPlayer;
         public bool IsSpawned => HasNetworkObject && NetworkObject.IsSpawned;
         public ulong OwnerClientId => HasNetworkObject ? NetworkObject.OwnerClientId : 0;
-        public ulong NetworkObjectId => HasNetworkObject ? NetworkObject.NetworkObjectId : 0;
 
         public virtual void OnNetworkSpawn() { }
         public virtual void OnNetworkDespawn() { }
         public virtual void OnGainedOwnership() { }
         public virtual void OnLostOwnership() { }
-        protected virtual void OnOwnershipChanged(ulong previous, ulong current) { }
-        internal void InvokeOwnershipChanged(ulong previous, ulong current) => OnOwnershipChanged(previous, current);
 
         public virtual void OnDestroy() { }
 

@@ -50,9 +50,6 @@ namespace Unity.Netcode
         {
             public bool Approved;
             public bool CreatePlayerObject;
-            public uint? PlayerPrefabHash;
-            public Vector3? Position;
-            public Quaternion? Rotation;
             public bool Pending;
             public string Reason;
         }
@@ -60,34 +57,22 @@ namespace Unity.Netcode
         [field: NonSerialized] public Action<ConnectionApprovalRequest, ConnectionApprovalResponse> ConnectionApprovalCallback { get; set; }
         [field: NonSerialized] public event Action<ulong> OnClientConnectedCallback;
         [field: NonSerialized] public event Action<ulong> OnClientDisconnectCallback;
-        [field: NonSerialized] public event Action OnServerStarted;
 
         [field: NonSerialized] public bool IsServer { get; private set; }
         [field: NonSerialized] public bool IsClient { get; private set; }
         public bool IsHost => IsServer && IsClient;
         [field: NonSerialized] public bool IsListening { get; private set; }
         [field: NonSerialized] public bool IsConnectedClient { get; private set; }
-        [field: NonSerialized] public bool ShutdownInProgress { get; private set; }
         [field: NonSerialized] public ulong LocalClientId { get; private set; }
-        [field: NonSerialized] public string DisconnectReason { get; private set; } = "";
 
         [NonSerialized] internal readonly Dictionary<ulong, NetworkObject> spawned = new Dictionary<ulong, NetworkObject>();
         [NonSerialized] readonly Dictionary<ulong, NetworkClient> clients = new Dictionary<ulong, NetworkClient>();
         [NonSerialized] NetworkClient localClient;
         [NonSerialized] ulong nextObjectId;
         [NonSerialized] ConnectionApprovalResponse pendingApproval;
-        [NonSerialized] bool connectPending;
+        [NonSerialized] bool connectPending, shuttingDown;
 
         public NetworkClient LocalClient => localClient ??= new NetworkClient { manager = this, ClientId = LocalClientId };
-
-        public IReadOnlyDictionary<ulong, NetworkClient> ConnectedClients { get { ServerOnly(nameof(ConnectedClients)); return clients; } }
-        public IReadOnlyList<ulong> ConnectedClientsIds { get { ServerOnly(nameof(ConnectedClientsIds)); return clients.Keys.ToList(); } }
-        public IReadOnlyList<NetworkClient> ConnectedClientsList { get { ServerOnly(nameof(ConnectedClientsList)); return clients.Values.ToList(); } }
-
-        void ServerOnly(string what)
-        {
-            if (IsListening && !IsServer) throw new NotServerException(what + " should only be accessed on server.");
-        }
 
         void Awake()
         {
@@ -103,7 +88,7 @@ namespace Unity.Netcode
         // Starting
         bool CanStart(string what)
         {
-            if (IsListening || ShutdownInProgress)
+            if (IsListening || shuttingDown)
             {
                 Debug.LogWarning("Cannot start " + what + " while an instance is already running");
                 return false;
@@ -116,13 +101,12 @@ namespace Unity.Netcode
                 return false;
             }
             spawned.Clear(); clients.Clear(); nextObjectId = 0; localClient = null;
-            DisconnectReason = "";
             return true;
         }
 
         public bool StartHost()
         {
-            if (!CanStart("Host") || !NetworkConfig.NetworkTransport.StartServer()) return false;
+            if (!CanStart("Host")) return false;
             IsServer = IsClient = IsListening = true;
             LocalClientId = ServerClientId;
             var response = new ConnectionApprovalResponse { Approved = true, CreatePlayerObject = NetworkConfig.PlayerPrefab != null };
@@ -134,27 +118,25 @@ namespace Unity.Netcode
             AddClient(ServerClientId, response);
             IsConnectedClient = true;
             SpawnSceneObjects();
-            OnServerStarted?.Invoke();
             OnClientConnectedCallback?.Invoke(ServerClientId);
             return true;
         }
 
         public bool StartServer()
         {
-            if (!CanStart("Server") || !NetworkConfig.NetworkTransport.StartServer()) return false;
+            if (!CanStart("Server")) return false;
             IsServer = IsListening = true;
             IsClient = false;
             LocalClientId = ServerClientId;
             SpawnSceneObjects();
-            OnServerStarted?.Invoke();
             return true;
         }
 
-        /// The client joins a server that exists only in this process: it gets id 1, as the first
-        /// remote client of a real host would, and its connection is handled on the next frame.
+        // The client joins a server that exists only in this process: it gets id 1, as the first
+        // remote client of a real host would, and its connection is handled on the next frame.
         public bool StartClient()
         {
-            if (!CanStart("Client") || !NetworkConfig.NetworkTransport.StartClient()) return false;
+            if (!CanStart("Client")) return false;
             IsClient = IsListening = true;
             IsServer = false;
             LocalClientId = 1;
@@ -201,7 +183,6 @@ namespace Unity.Netcode
             if (!response.Approved)
             {
                 ulong id = LocalClientId;
-                DisconnectReason = response.Reason ?? "";
                 ShutdownInternal();
                 OnClientDisconnectCallback?.Invoke(id);
                 return;
@@ -218,10 +199,7 @@ namespace Unity.Netcode
             clients[clientId] = client;
             if (response.CreatePlayerObject && NetworkConfig.PlayerPrefab != null)
             {
-                var go = response.Position.HasValue || response.Rotation.HasValue
-                    ? Instantiate(NetworkConfig.PlayerPrefab, response.Position ?? Vector3.zero, response.Rotation ?? Quaternion.identity)
-                    : Instantiate(NetworkConfig.PlayerPrefab);
-                var no = go.GetComponent<NetworkObject>();
+                var no = Instantiate(NetworkConfig.PlayerPrefab).GetComponent<NetworkObject>();
                 if (no == null) Debug.LogError("The player prefab has no NetworkObject on its root");
                 else Spawn(no, clientId, true, false);
             }
@@ -236,7 +214,7 @@ namespace Unity.Netcode
         // Spawning
         internal void Spawn(NetworkObject no, ulong owner, bool asPlayer, bool sceneObject)
         {
-            no.OnSpawned(this, ++nextObjectId, owner, asPlayer, sceneObject);
+            no.OnSpawned(this, ++nextObjectId, owner, sceneObject);
             spawned[no.NetworkObjectId] = no;
             if (asPlayer && clients.TryGetValue(owner, out var client)) client.PlayerObject = no;
             no.InvokeNetworkSpawn();
@@ -253,51 +231,31 @@ namespace Unity.Netcode
         internal NetworkObject FindSpawned(ulong id) => spawned.TryGetValue(id, out var no) && no ? no : null;
 
         // Stopping
-        public void DisconnectClient(ulong clientId) => DisconnectClient(clientId, null);
-        public void DisconnectClient(ulong clientId, string reason)
-        {
-            if (!IsServer) throw new NotServerException("Only server can disconnect remote clients. Please use `Shutdown()` instead.");
-            if (clientId == ServerClientId)
-            {
-                Debug.LogWarning("Disconnecting the local server-host client is not allowed. Use NetworkManager.Shutdown instead.");
-                return;
-            }
-            if (!clients.TryGetValue(clientId, out var client)) return;
-            foreach (var no in spawned.Values.Where(o => o && o.OwnerClientId == clientId).ToArray())
-            {
-                if (no.IsPlayerObject || !no.DontDestroyWithOwner) no.Despawn(true);
-                else no.ChangeOwnership(ServerClientId);
-            }
-            clients.Remove(clientId);
-            OnClientDisconnectCallback?.Invoke(clientId);
-        }
-
         public void Shutdown(bool discardMessageQueue = false)
         {
-            if (!IsListening || ShutdownInProgress) return;
+            if (!IsListening || shuttingDown) return;
             ShutdownInternal();
         }
 
         void ShutdownInternal()
         {
-            ShutdownInProgress = true;
+            shuttingDown = true;
             try
             {
                 foreach (var no in spawned.Values.ToArray())
                 {
                     if (ReferenceEquals(no, null) || !no.IsSpawned) continue;
-                    bool destroy = no.IsSceneObject != true;
+                    bool destroy = !no.IsSceneObject;
                     no.DespawnInternal();
                     if (destroy && no) Destroy(no.gameObject);
                 }
                 spawned.Clear(); clients.Clear();
                 connectPending = false; pendingApproval = null;
-                NetworkConfig.NetworkTransport?.Shutdown();
             }
             finally
             {
                 IsServer = IsClient = IsListening = IsConnectedClient = false;
-                ShutdownInProgress = false;
+                shuttingDown = false;
             }
         }
     }

@@ -10,23 +10,15 @@ namespace Unity.Netcode
 {
     public sealed class NetworkObject : MonoBehaviour
     {
-        public bool DontDestroyWithOwner;
-
         [NonSerialized] NetworkManager manager;
         [NonSerialized] List<NetworkBehaviour> behaviours;
         [field: NonSerialized] public ulong NetworkObjectId { get; private set; }
         [field: NonSerialized] public ulong OwnerClientId { get; private set; }
         [field: NonSerialized] public bool IsSpawned { get; private set; }
-        [field: NonSerialized] public bool IsPlayerObject { get; private set; }
-        [field: NonSerialized] public bool? IsSceneObject { get; private set; }
+        [NonSerialized] internal bool IsSceneObject;
 
         public NetworkManager NetworkManager => manager ? manager : NetworkManager.Singleton;
         public bool IsOwner { get { var nm = NetworkManager; return nm != null && OwnerClientId == nm.LocalClientId; } }
-        public bool IsOwnedByServer => OwnerClientId == NetworkManager.ServerClientId;
-        public bool IsLocalPlayer { get { var nm = NetworkManager; return nm != null && IsPlayerObject && OwnerClientId == nm.LocalClientId; } }
-
-        internal IReadOnlyList<NetworkBehaviour> ChildNetworkBehaviours =>
-            behaviours ?? GetComponentsInChildren<NetworkBehaviour>(true).Where(b => ReferenceEquals(b.NetworkObject, this)).ToList();
 
         NetworkManager ServerManager(string action)
         {
@@ -36,27 +28,21 @@ namespace Unity.Netcode
             return nm;
         }
 
-        public void Spawn(bool destroyWithScene = false) => SpawnWithOwnership(NetworkManager.ServerClientId, destroyWithScene);
-        public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false) => SpawnAs(clientId, false);
-        public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false) => SpawnAs(clientId, true);
-
-        void SpawnAs(ulong clientId, bool asPlayer)
+        public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false)
         {
             var nm = ServerManager("spawn objects");
             if (IsSpawned) throw new SpawnStateException("Object is already spawned");
-            nm.Spawn(this, clientId, asPlayer, false);
+            nm.Spawn(this, clientId, true, false);
         }
 
-        internal void OnSpawned(NetworkManager nm, ulong id, ulong owner, bool asPlayer, bool sceneObject)
+        internal void OnSpawned(NetworkManager nm, ulong id, ulong owner, bool sceneObject)
         {
             manager = nm;
             NetworkObjectId = id;
             OwnerClientId = owner;
-            IsPlayerObject = asPlayer;
             IsSceneObject = sceneObject;
             IsSpawned = true;
-            behaviours = null;
-            behaviours = ChildNetworkBehaviours.ToList();
+            behaviours = GetComponentsInChildren<NetworkBehaviour>(true).Where(b => ReferenceEquals(b.NetworkObject, this)).ToList();
         }
 
         internal void InvokeNetworkSpawn()
@@ -72,14 +58,6 @@ namespace Unity.Netcode
                 b.BindVariables();
                 Guard(b.OnNetworkSpawn);
             }
-        }
-
-        public void Despawn(bool destroy = true)
-        {
-            ServerManager("despawn objects");
-            if (!IsSpawned) throw new SpawnStateException("Object is not spawned");
-            DespawnInternal();
-            if (destroy) Destroy(gameObject);
         }
 
         internal void DespawnInternal()
@@ -107,11 +85,8 @@ namespace Unity.Netcode
             {
                 if (previous == local) Guard(b.OnLostOwnership);
                 if (newOwnerClientId == local) Guard(b.OnGainedOwnership);
-                Guard(() => b.InvokeOwnershipChanged(previous, newOwnerClientId));
             }
         }
-
-        public void RemoveOwnership() => ChangeOwnership(NetworkManager.ServerClientId);
 
         void OnDestroy()
         {
@@ -125,10 +100,9 @@ namespace Unity.Netcode
         }
     }
 
-    public struct NetworkObjectReference : IEquatable<NetworkObjectReference>
+    public struct NetworkObjectReference
     {
         ulong networkObjectId;
-        public ulong NetworkObjectId { get => networkObjectId; set => networkObjectId = value; }
 
         public NetworkObjectReference(NetworkObject networkObject)
         {
@@ -153,14 +127,5 @@ namespace Unity.Netcode
         }
 
         public static implicit operator NetworkObjectReference(NetworkObject networkObject) => new NetworkObjectReference(networkObject);
-        public static implicit operator NetworkObjectReference(GameObject gameObject) => new NetworkObjectReference(gameObject);
-        public static implicit operator NetworkObject(NetworkObjectReference reference) =>
-            reference.TryGet(out var no) ? no : throw new InvalidOperationException("Could not resolve NetworkObject " + reference.networkObjectId);
-        public static implicit operator GameObject(NetworkObjectReference reference) => ((NetworkObject)reference).gameObject;
-
-        public bool Equals(NetworkObjectReference other) => networkObjectId == other.networkObjectId;
-        public override bool Equals(object obj) => obj is NetworkObjectReference r && Equals(r);
-        public override int GetHashCode() => networkObjectId.GetHashCode();
-        public override string ToString() => "NetworkObjectReference(" + networkObjectId + ")";
     }
 }

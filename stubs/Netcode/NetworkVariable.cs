@@ -9,44 +9,26 @@ using UnityEngine;
 
 namespace Unity.Netcode
 {
-    public enum NetworkVariableReadPermission { Everyone, Owner }
+    public enum NetworkVariableReadPermission { Everyone }
     public enum NetworkVariableWritePermission { Server, Owner }
 
     [Serializable]
-    public abstract class NetworkVariableBase : IDisposable
+    public abstract class NetworkVariableBase
     {
         public const NetworkVariableReadPermission DefaultReadPerm = NetworkVariableReadPermission.Everyone;
         public const NetworkVariableWritePermission DefaultWritePerm = NetworkVariableWritePermission.Server;
 
-        public NetworkVariableReadPermission ReadPerm;
         public NetworkVariableWritePermission WritePerm;
         [NonSerialized] NetworkBehaviour behaviour;
-        [NonSerialized] bool dirty;
 
         protected NetworkVariableBase(NetworkVariableReadPermission readPerm = DefaultReadPerm, NetworkVariableWritePermission writePerm = DefaultWritePerm)
         {
-            ReadPerm = readPerm;
             WritePerm = writePerm;
         }
 
         [field: NonSerialized] public string Name { get; private set; }
-        protected NetworkBehaviour GetBehaviour() => behaviour;
 
-        public void Initialize(NetworkBehaviour networkBehaviour) => Initialize(networkBehaviour, Name);
         internal void Initialize(NetworkBehaviour networkBehaviour, string name) { behaviour = networkBehaviour; Name = name; }
-
-        public virtual void SetDirty(bool isDirty) => dirty = isDirty;
-        public virtual bool IsDirty() => dirty;
-        public virtual void ResetDirty() => dirty = false;
-
-        public bool CanClientWrite(ulong clientId)
-        {
-            switch (WritePerm)
-            {
-                case NetworkVariableWritePermission.Owner: return behaviour == null || clientId == behaviour.OwnerClientId;
-                default: return clientId == NetworkManager.ServerClientId;
-            }
-        }
 
         // Unbound (not yet spawned) or not running: anyone may write, as in Unity.
         protected void CheckWrite()
@@ -72,8 +54,6 @@ namespace Unity.Netcode
             }
             return false;
         }
-
-        public virtual void Dispose() { }
     }
 
     [Serializable]
@@ -88,7 +68,7 @@ namespace Unity.Netcode
             : base(readPerm, writePerm) => m_InternalValue = value;
         NetworkVariable() : this(default) { }
 
-        public virtual T Value
+        public T Value
         {
             get => m_InternalValue;
             set
@@ -97,7 +77,6 @@ namespace Unity.Netcode
                 CheckWrite();
                 T previous = m_InternalValue;
                 m_InternalValue = value;
-                SetDirty(true);
                 OnValueChanged?.Invoke(previous, m_InternalValue);
             }
         }
@@ -107,10 +86,7 @@ namespace Unity.Netcode
 
     public struct NetworkListEvent<T>
     {
-        public enum EventType : byte { Add, Insert, Remove, RemoveAt, Value, Clear, Full }
-        public EventType Type;
         public T Value;
-        public T PreviousValue;
         public int Index;
     }
 
@@ -121,62 +97,14 @@ namespace Unity.Netcode
 
         readonly List<T> list = new List<T>();
 
-        public NetworkList() : this(null) { }
-        public NetworkList(IEnumerable<T> values = default, NetworkVariableReadPermission readPerm = DefaultReadPerm, NetworkVariableWritePermission writePerm = DefaultWritePerm)
-            : base(readPerm, writePerm)
-        {
-            if (values != null) list.AddRange(values);
-        }
-
-        void Changed(NetworkListEvent<T>.EventType type, int index, T value, T previous = default)
-        {
-            SetDirty(true);
-            OnListChanged?.Invoke(new NetworkListEvent<T> { Type = type, Index = index, Value = value, PreviousValue = previous });
-        }
-
         public int Count => list.Count;
-        public int LastModifiedTick => 0;
         public List<T>.Enumerator GetEnumerator() => list.GetEnumerator();
-        public bool Contains(T item) => list.Contains(item);
-        public int IndexOf(T item) => list.IndexOf(item);
 
         public void Add(T item)
         {
             CheckWrite();
             list.Add(item);
-            Changed(NetworkListEvent<T>.EventType.Add, list.Count - 1, item);
-        }
-
-        public void Insert(int index, T item)
-        {
-            CheckWrite();
-            list.Insert(index, item);
-            Changed(NetworkListEvent<T>.EventType.Insert, index, item);
-        }
-
-        public bool Remove(T item)
-        {
-            CheckWrite();
-            int index = list.IndexOf(item);
-            if (index < 0) return false;
-            list.RemoveAt(index);
-            Changed(NetworkListEvent<T>.EventType.Remove, index, item);
-            return true;
-        }
-
-        public void RemoveAt(int index)
-        {
-            CheckWrite();
-            T item = list[index];
-            list.RemoveAt(index);
-            Changed(NetworkListEvent<T>.EventType.RemoveAt, index, item);
-        }
-
-        public void Clear()
-        {
-            CheckWrite();
-            list.Clear();
-            Changed(NetworkListEvent<T>.EventType.Clear, 0, default);
+            OnListChanged?.Invoke(new NetworkListEvent<T> { Index = list.Count - 1, Value = item });
         }
 
         public T this[int index]
@@ -185,9 +113,8 @@ namespace Unity.Netcode
             set
             {
                 CheckWrite();
-                T previous = list[index];
                 list[index] = value;
-                Changed(NetworkListEvent<T>.EventType.Value, index, value, previous);
+                OnListChanged?.Invoke(new NetworkListEvent<T> { Index = index, Value = value });
             }
         }
     }

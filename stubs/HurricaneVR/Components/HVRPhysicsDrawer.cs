@@ -4,17 +4,14 @@ using UnityEngine;
 namespace HurricaneVR.Framework.Components
 {
     // A drawer sliding between the local positions StartPosition (closed) and EndPosition (open). Its
-    // state is read from the transform: whoever moves it changes Travel, Opened and Closed.
+    // state is read from the transform: past 95% of the travel it is opened, under 5% closed.
     public class HVRPhysicsDrawer : MonoBehaviour
     {
         public Vector3 StartPosition;
         public Vector3 EndPosition;
-        // Fractions of the travel past which the drawer counts as opened or closed.
-        public float OpenedThreshold = 0.95f;
-        public float ClosedThreshold = 0.05f;
 
         // 0 at StartPosition, 1 at EndPosition (projected on the slide).
-        public float Travel
+        float Travel
         {
             get
             {
@@ -25,7 +22,7 @@ namespace HurricaneVR.Framework.Components
             }
         }
 
-        public bool Opened => Travel >= OpenedThreshold;
-        public bool Closed => Travel <= ClosedThreshold;
+        public bool Opened => Travel >= 0.95f;
+        public bool Closed => Travel <= 0.05f;
     }
 }

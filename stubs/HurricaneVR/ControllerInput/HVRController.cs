@@ -9,9 +9,6 @@ namespace HurricaneVR.Framework.ControllerInput
     public struct HVRButtonState
     {
         public bool Active;
-        public bool JustActivated;
-        public bool JustDeactivated;
-        public float Value;
     }
 
     // One hand's controller. There is no device here: its state is plain fields that whoever plays the
@@ -20,15 +17,7 @@ namespace HurricaneVR.Framework.ControllerInput
     {
         public HVRHandSide Side;
         public Vector2 JoystickAxis;
-        public Vector2 TrackpadAxis;
-        public float Grip;
-        public float Trigger;
         public HVRButtonState GripButtonState;
-        public HVRButtonState TriggerButtonState;
-        public HVRButtonState PrimaryButtonState;
-        public HVRButtonState SecondaryButtonState;
-        public HVRButtonState JoystickButtonState;
-        public HVRButtonState MenuButtonState;
     }
 
     // Keeps the two controllers (Instance: the first one awake, else any found).

@@ -3,7 +3,6 @@ using System;
 using HurricaneVR.Framework.Components;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace HurricaneVR.TechDemo.Scripts
 {
@@ -14,13 +13,12 @@ namespace HurricaneVR.TechDemo.Scripts
     }
 
     // A code lock. Its child DemoKeypadButtons (wired in Start) type into Entry, shown on Display padded
-    // with '*'; entering the right Code unlocks it (Unlocked).
+    // with '*'; entering the right Code unlocks it.
     public class DemoKeypad : MonoBehaviour
     {
         public string Code = "1234";
         public string Entry = "";
         public TMP_Text Display;
-        public UnityEvent Unlocked = new UnityEvent();
 
         [NonSerialized] DemoKeypadButton[] buttons;
 
@@ -59,11 +57,7 @@ namespace HurricaneVR.TechDemo.Scripts
             UpdateDisplay();
         }
 
-        protected virtual void Unlock()
-        {
-            IsUnlocked = true;
-            Unlocked.Invoke();
-        }
+        protected void Unlock() => IsUnlocked = true;
 
         protected void UpdateDisplay()
         {

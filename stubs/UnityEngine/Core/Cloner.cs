@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly Assembly stubs = typeof(Cloner).Assembly;
         static readonly HashSet<Type> engineBases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(RectTransform), typeof(GameObject) };
 
-        public static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3 position, Quaternion rotation)? pose)
+        public static Object Clone(Object original, Transform parent)
         {
             if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceRoot = original as GameObject ?? (original as Component)?.gameObject;
@@ -33,24 +33,15 @@ namespace UnityEngine
                 foreach (var pair in map.ToArray())
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
                 root.name = sourceRoot.name + "(Clone)";
-                if (pose.HasValue) { root.transform.SetParent(parent, false); root.transform.SetPositionAndRotation(pose.Value.position, pose.Value.rotation); }
-                else if (parent != null)
-                {
-                    if (worldPositionStays) { root.transform.SetPositionAndRotation(sourceRoot.transform.position, sourceRoot.transform.rotation); root.transform.SetParent(parent, true); }
-                    else root.transform.SetParent(parent, false);
-                }
+                if (parent != null) root.transform.SetParent(parent, false);
             });
             return original is GameObject ? root : map[original];
         }
 
         static GameObject CloneObject(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, isStatic = source.isStatic };
-            if (source.transform is RectTransform sr)
-            {
-                var r = go.AddComponent<RectTransform>();
-                r.sizeDelta = sr.sizeDelta; r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.pivot = sr.pivot; r.offsetMin = sr.offsetMin; r.offsetMax = sr.offsetMax;
-            }
+            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            if (source.transform is RectTransform) go.AddComponent<RectTransform>();
             go.transform.SetLocalPositionAndRotation(source.transform.localPosition, source.transform.localRotation);
             go.transform.localScale = source.transform.localScale;
             map[source] = go; map[source.transform] = go.transform;
@@ -58,7 +49,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.destroyed) continue;
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
-                go.AttachClone(copy);
+                go.Attach(copy);
                 if (c is Behaviour b) ((Behaviour)copy).enabledRaw = b.enabled;
                 Engine.ComponentAdded(copy);
                 map[c] = copy;

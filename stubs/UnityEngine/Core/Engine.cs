@@ -25,21 +25,18 @@ namespace UnityEngine
         static int deferDepth;
         static long frame;
 
-        /// <summary>Exceptions thrown by game code inside the loop; they are logged as Unity does and kept here.</summary>
+        // Exceptions thrown by game code inside the loop; logged as Unity does and kept here.
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Milliseconds each frame is held to, so the loop keeps pace with real time (0: as fast as it can).</summary>
+        // Milliseconds each frame is held to, so the loop keeps pace with real time (0: as fast as it can).
         public static int FrameMilliseconds;
-        /// <summary>Called once per frame after FixedUpdate (the physics step).</summary>
-        public static event Action PhysicsStep;
-        /// <summary>Called by Reset so each stand-in can clear its process-wide state.</summary>
         public static event Action OnReset;
 
-        class Timer { public MonoBehaviour owner; public MethodInfo method; public Action action; public float due, repeat; }
+        class Timer { public MonoBehaviour owner; public MethodInfo method; public Action action; public float due; }
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static IEnumerable<GameObject> AllGameObjects() => objects.Where(o => !o.destroyed).ToArray();
 
-        /// <summary>Runs a builder with Awake and OnEnable held back until it ends, as a scene's objects wake only once all their fields are set.</summary>
+        // Awake and OnEnable are held back until the builder ends, as a scene's objects wake only once all their fields are set.
         public static void Build(Action builder)
         {
             deferDepth++;
@@ -137,7 +134,6 @@ namespace UnityEngine
         // Coroutines
         internal static void StartCoroutine(Coroutine c)
         {
-            c.stack.Push(c.routine);
             coroutines.Add(c);
             Advance(c);
         }
@@ -177,11 +173,9 @@ namespace UnityEngine
             switch (w)
             {
                 case WaitForFixedUpdate _: return phase == "fixed";
-                case WaitForEndOfFrame _: return phase == "end";
                 default:
                     if (phase != "update" || c.lastFrame == frame) return false;
                     if (w is WaitForSeconds) return Time.time >= c.resumeAt - 1e-5f;
-                    if (w is Coroutine other) return other.done;
                     if (w is CustomYieldInstruction custom) return !custom.keepWaiting;
                     if (w is AsyncOperation op) return op.isDone;
                     return true;
@@ -195,21 +189,18 @@ namespace UnityEngine
         }
 
         // Invoke and timers
-        internal static void Invoke(MonoBehaviour owner, MethodInfo m, float time, float repeat) =>
-            timers.Add(new Timer { owner = owner, method = m, due = Time.time + Math.Max(0f, time), repeat = repeat });
-        internal static void Schedule(float delay, Action action) => timers.Add(new Timer { action = action, due = Time.time + delay, repeat = -1 });
-        internal static void CancelInvoke(MonoBehaviour owner, string name) => timers.RemoveAll(t => t.owner == (object)owner && (name == null || t.method.Name == name));
-        internal static bool IsInvoking(MonoBehaviour owner, string name) => timers.Any(t => t.owner == (object)owner && t.method.Name == name);
+        internal static void Invoke(MonoBehaviour owner, MethodInfo m, float time) =>
+            timers.Add(new Timer { owner = owner, method = m, due = Time.time + Math.Max(0f, time) });
+        internal static void Schedule(float delay, Action action) => timers.Add(new Timer { action = action, due = Time.time + delay });
 
         static void RunTimers()
         {
             foreach (var t in timers.ToArray())
             {
                 if (Time.time < t.due - 1e-5f || !timers.Contains(t)) continue;
-                if (t.repeat > 0) t.due += t.repeat; else timers.Remove(t);
+                timers.Remove(t);
                 if (t.action != null) Guard(() => { t.action(); return null; });
                 else if (t.owner) Guard(() => t.method.Invoke(t.owner, null));
-                else timers.Remove(t);
             }
         }
 
@@ -235,7 +226,7 @@ namespace UnityEngine
                 if (c.awoken) Call(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
-                if (c is MonoBehaviour mb) { StopCoroutine(x => x.owner == mb); CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) { StopCoroutine(x => x.owner == mb); timers.RemoveAll(t => t.owner == (object)mb); }
             }
             else o.destroyed = true;
         }
@@ -243,7 +234,6 @@ namespace UnityEngine
         // The loop
         public static long FrameCount => frame;
 
-        /// <summary>Runs one frame of the player loop.</summary>
         public static void Step()
         {
             var previous = SynchronizationContext.Current;
@@ -258,14 +248,12 @@ namespace UnityEngine
                     if (!b.started && b.awoken) { b.started = true; Call(b, "Start"); }
                 foreach (var b in Behaviours()) if (b.started) Call(b, "FixedUpdate");
                 Physics.Simulate();
-                PhysicsStep?.Invoke();
                 RunCoroutines("fixed");
                 foreach (var b in Behaviours()) if (b.started) Call(b, "Update");
                 context.Pump();
                 RunCoroutines("update");
                 RunTimers();
                 foreach (var b in Behaviours()) if (b.started) Call(b, "LateUpdate");
-                RunCoroutines("end");
                 Input.EndFrame();
                 while (destroyQueue.Count > 0)
                 {
@@ -288,14 +276,13 @@ namespace UnityEngine
             return list.Where(b => b.isActiveAndEnabled);
         }
 
-        /// <summary>Runs frames for the given game time.</summary>
         public static void Run(float seconds)
         {
             float end = Time.time + seconds;
             while (Time.time < end - 1e-5f) Step();
         }
 
-        /// <summary>Runs frames until the condition holds; false if it still doesn't after the given real time.</summary>
+        // False if the condition still doesn't hold after the given real time.
         public static bool RunUntil(Func<bool> condition, float realSeconds = 10f)
         {
             var watch = Stopwatch.StartNew();
@@ -308,7 +295,6 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Destroys every object and clears the loop, time, scenes and the stand-ins' state.</summary>
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);

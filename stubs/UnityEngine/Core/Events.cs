@@ -9,16 +9,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         [SerializeField] internal List<Delegate> persistentCalls = new List<Delegate>();
         [NonSerialized] internal List<Delegate> runtimeCalls = new List<Delegate>();
-        public int GetPersistentEventCount() => persistentCalls.Count;
-        public string GetPersistentMethodName(int index) => persistentCalls[index].Method.Name;
-        public Object GetPersistentTarget(int index) => persistentCalls[index].Target as Object;
         public void RemoveAllListeners() => runtimeCalls.Clear();
         protected void AddCall(Delegate d) { if (d != null) runtimeCalls.Add(d); }
         protected void RemoveCall(Delegate d) => runtimeCalls.Remove(d);
@@ -38,7 +34,6 @@ namespace UnityEngine.Events
     [Serializable] public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll();
     }
     [Serializable] public class UnityEvent<T0> : UnityEventBase
@@ -50,14 +45,7 @@ namespace UnityEngine.Events
     [Serializable] public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
-    }
-    [Serializable] public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
     }
 }
 
@@ -65,11 +53,10 @@ namespace UnityEditor.Events
 {
     using UnityEngine.Events;
 
-    /// <summary>Adds listeners as the inspector does (persistent: kept and re-pointed by Instantiate).</summary>
+    // Adds listeners as the inspector does (persistent: kept and re-pointed by Instantiate).
     public static class UnityEventTools
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.persistentCalls.Add(call);
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.persistentCalls.Add(call);
-        public static void RemovePersistentListener(UnityEventBase unityEvent, int index) => unityEvent.persistentCalls.RemoveAt(index);
     }
 }

@@ -14,17 +14,13 @@ namespace UnityEngine
         bool active = true;
         string objectTag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, new Type[0]) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             sceneHandle = SceneManagement.SceneManager.NewObjectHandle;
-            bool rect = components.Any(t => typeof(RectTransform).IsAssignableFrom(t));
-            transformComponent = rect ? new RectTransform() : new Transform();
+            transformComponent = new Transform();
             Attach(transformComponent);
             Engine.Register(this);
-            foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
         public GameObject gameObject => this;
@@ -34,10 +30,8 @@ namespace UnityEngine
         public bool CompareTag(string tag) => objectTag == tag;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
-        public bool isStatic { get; set; }
 
-        void Attach(Component c) { c.gameObjectRef = this; c.name = name; components.Add(c); }
+        internal void Attach(Component c) { c.gameObjectRef = this; c.name = name; components.Add(c); }
 
         public void SetActive(bool value)
         {
@@ -66,19 +60,11 @@ namespace UnityEngine
             Engine.ComponentAdded(c);
             return c;
         }
-        internal void AttachClone(Component c)
-        {
-            if (c is Transform t) { components.Remove(transformComponent); transformComponent = t; components.Insert(0, t); t.gameObjectRef = this; t.name = name; }
-            else Attach(c);
-        }
 
-        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && IsAlive(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !component.Equals(null); }
+        public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && IsAlive(c));
         public T[] GetComponents<T>() => components.Where(c => c is T && IsAlive(c)).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c) && IsAlive(c));
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(g => g.components).Where(c => c is T && IsAlive(c)).Cast<T>().ToArray();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
@@ -89,6 +75,7 @@ namespace UnityEngine
                     foreach (var c in t.gameObject.components) if (c is T v && IsAlive(c)) return v;
             return default;
         }
+
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -105,11 +92,6 @@ namespace UnityEngine
                 foreach (var g in child.gameObject.Descendants(includeInactive)) yield return g;
         }
 
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value);
-
-        public static GameObject Find(string name) => Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || g.transform.GetPath().EndsWith("/" + name.TrimStart('/')) || g.transform.GetPath() == name.TrimStart('/')));
         public static GameObject FindGameObjectWithTag(string tag) => Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.CompareTag(tag));
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.CompareTag(tag)).ToArray();
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Input (the legacy input manager; the Unity engine is not on this
 // machine). There is no device: the start program and the tests feed it with Press, SetAxis,
-// Scroll and Click; a press is seen for one frame.
+// Scroll; a press is seen for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,45 +18,25 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode>
-        {
-            ["Jump"] = KeyCode.Space, ["Fire1"] = KeyCode.Mouse0, ["Fire2"] = KeyCode.Mouse1, ["Submit"] = KeyCode.Return, ["Cancel"] = KeyCode.Escape,
-        };
 
         public static Vector2 mouseScrollDelta { get; private set; }
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount => 0;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool anyKey => held.Count > 0;
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
-        public static bool GetButtonDown(string name) => buttons.TryGetValue(name, out var k) && GetKeyDown(k);
-        public static bool GetButton(string name) => buttons.TryGetValue(name, out var k) && GetKey(k);
-        public static bool GetButtonUp(string name) => buttons.TryGetValue(name, out var k) && GetKeyUp(k);
+        // Only the Jump button is mapped (to Space).
+        public static bool GetButtonDown(string name) => name == "Jump" && GetKeyDown(KeyCode.Space);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
         public static float GetAxisRaw(string name) => GetAxis(name);
 
-        /// <summary>Presses a key (or mouse button) for the next frame.</summary>
-        public static void Press(KeyCode key) { down.Add(key); held.Add(key); }
-        /// <summary>Holds an axis ("Horizontal", "Vertical", "Mouse X", "Mouse Y") at a value until changed.</summary>
+        // Presses a key for the next frame.
+        public static void Press(KeyCode key) => down.Add(key);
+        // Holds an axis ("Horizontal", "Vertical", "Mouse X", "Mouse Y") at a value until changed.
         public static void SetAxis(string name, float value) => axes[name] = value;
-        /// <summary>Turns the scroll wheel for the next frame.</summary>
+        // Turns the scroll wheel for the next frame.
         public static void Scroll(Vector2 delta) => mouseScrollDelta = delta;
 
-        internal static void EndFrame()
-        {
-            up.Clear();
-            foreach (var k in down) { held.Remove(k); up.Add(k); }
-            down.Clear();
-            mouseScrollDelta = Vector2.zero;
-        }
-        internal static void ResetInput() { down.Clear(); held.Clear(); up.Clear(); axes.Clear(); mouseScrollDelta = Vector2.zero; }
+        internal static void EndFrame() { down.Clear(); mouseScrollDelta = Vector2.zero; }
+        internal static void ResetInput() { down.Clear(); axes.Clear(); mouseScrollDelta = Vector2.zero; }
     }
 }

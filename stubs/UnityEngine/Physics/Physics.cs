@@ -9,17 +9,16 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum ForceMode { Force = 0 }
+    public enum CollisionDetectionMode { ContinuousSpeculative = 3 }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        /// <summary>The collider's box in local space (centre and size).</summary>
+        // The collider's box in local space (centre and size).
         internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
         public Bounds bounds
         {
@@ -36,85 +35,53 @@ namespace UnityEngine
             }
         }
         internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Bounds LocalBounds => new Bounds(center, size);
-    }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override Bounds LocalBounds => new Bounds(center, Vector3.one * radius * 2f);
+        internal override Bounds LocalBounds => new Bounds(Vector3.zero, size);
     }
     public class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        internal override Bounds LocalBounds => new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
+        // Height 2.
+        internal override Bounds LocalBounds => new Bounds(center, new Vector3(radius * 2f, Math.Max(2f, radius * 2f), radius * 2f));
     }
-    public class MeshCollider : Collider { public bool convex { get; set; } }
 
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool detectCollisions { get; set; } = true;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public Vector3 velocity { get; set; }
-        public Vector3 linearVelocity { get => velocity; set => velocity = value; }
-        public Vector3 angularVelocity { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
+        // Mass 1.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
+            if (!isKinematic) velocity += force * Time.fixedDeltaTime;
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = -1;
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers { get; set; } = true;
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static Physics()
         {
-            Engine.OnReset += () => { ignored.Clear(); touching.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; };
+            Engine.OnReset += () => { ignored.Clear(); touching.Clear(); };
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -122,13 +89,13 @@ namespace UnityEngine
             var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
             if (ignore) ignored.Add(key); else ignored.Remove(key);
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         static IEnumerable<Collider> Colliders() => Object.FindObjectsByType<Collider>(FindObjectsSortMode.None).Where(c => c.Live);
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            bool triggers = queryTriggerInteraction != QueryTriggerInteraction.Ignore;
             var ray = new Ray(origin, direction);
             var hits = new List<RaycastHit>();
             foreach (var c in Colliders())
@@ -136,11 +103,10 @@ namespace UnityEngine
                 // As in the engine, a collider the ray starts inside is not hit.
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !triggers || c.bounds.Contains(origin)) continue;
                 if (c.bounds.IntersectRay(ray, out float d) && d <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
+                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
             }
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, q);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             var hits = RaycastAll(origin, direction, maxDistance, layerMask, q);
@@ -148,7 +114,6 @@ namespace UnityEngine
             return hits.Length > 0;
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(origin, direction, out _, maxDistance, layerMask, q);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
 
         static bool Related(Collider a, Collider b) => a.transform.root == b.transform.root && (a.attachedRigidbody == b.attachedRigidbody);
 

@@ -9,16 +9,14 @@ namespace HurricaneVR.Framework.Core.Grabbers
     public class HVRSocket : HVRGrabberBase
     {
         public bool CanInteract = true;
-        public bool CanRemoveGrabbable = true;
 
         [NonSerialized] Transform releaseParent;
         [NonSerialized] bool hadBody, wasKinematic, ignoreParentNow;
-        [field: NonSerialized] public bool IgnoreGrabSound { get; private set; }
 
         public override bool CanGrab(HVRGrabbable grabbable)
             => base.CanGrab(grabbable) && CanInteract && !grabbable.IsSocketed;
 
-        public virtual bool CanGrabbableBeRemoved(HVRHandGrabber hand) => CanInteract && CanRemoveGrabbable;
+        public bool CanGrabbableBeRemoved(HVRHandGrabber hand) => CanInteract;
 
         // Socketing from code is forced (as when a socket starts with an item): the socket's own rules
         // (CanGrab) are for hands and hovering items. Other holders let go first.
@@ -27,14 +25,13 @@ namespace HurricaneVR.Framework.Core.Grabbers
             if (!grabbable) return false;
             if (GrabbedTarget == grabbable) return true;
             foreach (var g in grabbable.GrabberList.ToArray()) if (g != this) g.ForceRelease();
-            IgnoreGrabSound = ignoreGrabSound;
             ignoreParentNow = ignoreParent;
             return base.TryGrab(grabbable, true);
         }
 
         // Local pose (in the socket's space) the held grabbable sits at.
-        public virtual Vector3 GetTargetPosition(HVRGrabbable grabbable) => Vector3.zero;
-        public virtual Quaternion GetTargetRotation(HVRGrabbable grabbable) => Quaternion.identity;
+        public Vector3 GetTargetPosition(HVRGrabbable grabbable) => Vector3.zero;
+        public Quaternion GetTargetRotation(HVRGrabbable grabbable) => Quaternion.identity;
 
         protected override void OnGrabbed(HVRGrabbable grabbable)
         {
@@ -48,7 +45,6 @@ namespace HurricaneVR.Framework.Core.Grabbers
                 wasKinematic = rb.isKinematic;
                 rb.isKinematic = true;
                 rb.velocity = Vector3.zero;
-                rb.angularVelocity = Vector3.zero;
             }
             if (ignoreParentNow)
                 t.SetPositionAndRotation(transform.TransformPoint(GetTargetPosition(grabbable)), transform.rotation * GetTargetRotation(grabbable));
@@ -57,7 +53,6 @@ namespace HurricaneVR.Framework.Core.Grabbers
                 t.SetParent(transform, true);
                 t.SetLocalPositionAndRotation(GetTargetPosition(grabbable), GetTargetRotation(grabbable));
             }
-            grabbable.Socketed.Invoke(this, grabbable);
         }
 
         protected override void OnReleased(HVRGrabbable grabbable)
@@ -68,7 +63,6 @@ namespace HurricaneVR.Framework.Core.Grabbers
             releaseParent = null;
             var rb = grabbable.Rigidbody;
             if (hadBody && rb) rb.isKinematic = wasKinematic;
-            grabbable.UnSocketed.Invoke(this, grabbable);
         }
     }
 }
