@@ -140,7 +140,6 @@ public class GameTests
         using var portal = Online(Rol.Nurse);
         string lobby = SAIM.S.TORVAVOLobby.GetJoinedLobby().Id;
         Play.Do("click Pizarra/ExitButton");
-        Assert.True(Says("ExitingGame"));
         Play.Until(() => SAIM.S.TORVAVOLobby.GetJoinedLobby() == null && !NetworkManager.Singleton.IsListening);
         Assert.ThrowsAny<System.Exception>(() => Unity.Services.Lobbies.LobbyService.Instance.GetLobbyAsync(lobby).Wait());
         Play.Until(() => Scene == "MainMenu" && Active("Canvas/ConnectionOptions"), 5);

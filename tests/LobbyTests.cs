@@ -247,11 +247,10 @@ public class LobbyTests : LobbyPlay
         Play.Do("click Canvas/Lobby/LeaveButton");
         Assert.True(Says("SureLeaveLobby"));
         Play.Do("click Canvas/ConfirmationPanel(Clone)/CancelButton", "click Canvas/Lobby/LeaveButton", "click Canvas/ConfirmationPanel(Clone)/ConfirmButton");
-        Play.Until(() => Joined == null);
+        Until("MainMenu", "Canvas/ConnectionOptions");
         Lobby left = null;
         As(s => left = s.GetLobbyAsync(lobby.Id).Result);
         Assert.Single(left.Players);
-        Until("MainMenu", "Canvas/ConnectionOptions");
     }
 
     [Fact]

@@ -31,6 +31,7 @@ namespace Unity.Netcode.Transports.UTP
             ConnectionData = new ConnectionAddressData { Address = ipv4Address, Port = port };
         }
 
-        public void SetRelayServerData(RelayServerData serverData) => Protocol = ProtocolType.RelayUnityTransport;
+        public RelayServerData RelayServerData { get; private set; }
+        public void SetRelayServerData(RelayServerData serverData) { RelayServerData = serverData; Protocol = ProtocolType.RelayUnityTransport; }
     }
 }
