@@ -76,11 +76,13 @@ namespace Host
         public static string Screen()
         {
             var sb = new StringBuilder();
-            var texts = UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Select(t => ((Component)t, t.text))
-                .Concat(UnityEngine.Object.FindObjectsByType<Text>(FindObjectsSortMode.None).Select(t => ((Component)t, t.text)));
-            // Texts under a faded-out canvas group are not seen.
-            foreach (var (t, text) in texts.Where(t => ((Behaviour)t.Item1).isActiveAndEnabled && !string.IsNullOrEmpty(t.text) && !t.Item1.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f)))
-                sb.AppendLine(Path(t.transform) + ": " + text);
+            foreach (var g in UnityEngine.Object.FindObjectsByType<Graphic>(FindObjectsSortMode.None))
+            {
+                string text = g is TMP_Text tmp ? tmp.text : (g as Text)?.text;
+                // Texts under a faded-out canvas group are not seen.
+                if (g.isActiveAndEnabled && !string.IsNullOrEmpty(text) && !g.GetComponentsInParent<CanvasGroup>().Any(c => c.alpha <= 0f))
+                    sb.AppendLine(Path(g.transform) + ": " + text);
+            }
             var popUp = UnityEngine.Object.FindObjectsByType<PopUpPanel>(FindObjectsSortMode.None).FirstOrDefault();
             sb.AppendLine("Pop-up: " + (popUp != null ? popUp.GetType().Name.Replace("Controller", "") + " " + popUp.messageText.text : "none"));
             return sb.ToString();
