@@ -14,12 +14,22 @@ namespace Host
     public static class Boot
     {
         public const int BootScene = 0, MainMenuScene = 1, LobbySceneIndex = 2, GameSceneIndex = 3;
+        static bool fastLogIn, baypassLoginInEditor;
 
-        /// <summary>Clears the engine, registers the scenes and loads the boot scene (editor: Application.isEditor).</summary>
-        public static void Start(bool editor)
+        /// <summary>
+        /// Clears the engine, registers the scenes and loads the boot scene. Options: --editor (Application.isEditor),
+        /// --vr (a headset attached), --android (a mobile device), and SAIM's inspector switches --no-fastLogIn and
+        /// --baypassLoginInEditor.
+        /// </summary>
+        public static void Start(params string[] options)
         {
+            bool Has(string option) => Array.IndexOf(options, option) >= 0;
             Engine.Reset();
-            Application.SetEditor(editor);
+            Application.SetEditor(Has("--editor"));
+            Application.SetPlatform(Has("--android") ? RuntimePlatform.Android : null);
+            UnityEngine.XR.Management.XRManagerSettings.HeadsetAttached = Has("--vr");
+            fastLogIn = !Has("--no-fastLogIn");
+            baypassLoginInEditor = Has("--baypassLoginInEditor");
             SceneManager.RegisterScene(BootScene, "Boot", BuildBoot);
             SceneManager.RegisterScene(MainMenuScene, "MainMenu", MainMenuBuilder.Build);
             SceneManager.RegisterScene(LobbySceneIndex, "Lobby", LobbyBuilder.Build);
@@ -33,7 +43,8 @@ namespace Host
         {
             var go = B.Go("SAIM");
             var saim = go.AddComponent<SAIM>();
-            saim.fastLogIn = true;
+            saim.fastLogIn = fastLogIn;
+            saim.baypassLoginInEditor = baypassLoginInEditor;
             saim.TORVAVOLobby = go.AddComponent<SAILobbyManager>();
             saim.TORVAVORelay = go.AddComponent<TORVAVORelayManager>();
             saim.SAIXR = go.AddComponent<SAIXRManager>();

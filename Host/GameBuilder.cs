@@ -4,9 +4,11 @@ using System.Linq;
 using System.Reflection;
 using DTT.UI.ProceduralUI;
 using HurricaneVR.Framework.Components;
+using HurricaneVR.Framework.ControllerInput;
 using HurricaneVR.Framework.Core;
 using HurricaneVR.Framework.Core.Grabbers;
 using HurricaneVR.Framework.Core.UI;
+using HurricaneVR.Framework.Shared;
 using I2.Loc;
 using MultiplayerKitForHVR.General;
 using TMPro;
@@ -35,13 +37,20 @@ namespace Host
             prefabs = B.Holder(null);
             // Network, players, input
             B.Add<NetworkManager>("NetworkManager", null, n => n.NetworkConfig.ConnectionApproval = true).gameObject.AddComponent<UnityTransport>();
+            // The VR rig: headset camera, the hands with their controllers and UI pointers, the input manager and the player's inputs
             var rig = B.Go("VRRig", null, false);
             B.Go("Camera", rig.transform, new Vector3(0, 1.6f, 0)).AddComponent<Camera>().tag = "MainCamera";
-            foreach (var (side, x) in new[] { ("LeftHand", -0.3f), ("RightHand", 0.3f) })
+            var manager = rig.AddComponent<HVRInputManager>();
+            var inputs = rig.AddComponent<TORVAVOPlayerInputs>();
+            foreach (var (side, x) in new[] { (HVRHandSide.Left, -0.3f), (HVRHandSide.Right, 0.3f) })
             {
-                var hand = Box(side, rig.transform, new Vector3(x, 1.2f, 0.4f), 0.1f);
+                var hand = Box(side + "Hand", rig.transform, new Vector3(x, 1.2f, 0.4f), 0.1f);
                 hand.tag = "Hand";
                 hand.AddComponent<HVRHandGrabber>();
+                var controller = B.Add<HVRController>(hand, c => c.Side = side);
+                var pointer = B.Add<SAIUIPointer>("UIPointer", hand.transform, p => p.HandSide = side);
+                if (side == HVRHandSide.Left) { manager.LeftController = controller; inputs.UiPointerLeft = pointer; }
+                else { manager.RightController = controller; inputs.UiPointerRight = pointer; }
             }
             var materials = Enum.GetValues<Rol>().Select(r => new SAIPlayerRolBasedMaterialController.RolAndMaterial { rol = r, material = new Material(Shader.Find("Standard")) { name = r.ToString() } }).ToArray();
             B.Add<NetGameManager>("NetGameManager", null, g => { g.VRRig = rig; g.PlayerPrefabVR = Player(true, materials); g.PlayerPrefabNoVR = Player(false, materials); });
@@ -234,7 +243,11 @@ namespace Host
                 n.dot = Icon("Dot", true); n.take = Icon("Take", false); n.drop = Icon("Drop", false);
                 n.canvasRaycaster = hud.GetComponent<GraphicRaycaster>(); n.interactionsLayerMask = -1;
             });
-            B.Add<UiTouchConroller>("Touch", hud.transform, u => { u.fpsLook = look; u.fpsMove = move; u.fpsClick = click; });
+            // The touch controls: a tap button, a move stick and a look area
+            var touch = B.Add<UiTouchConroller>("Touch", hud.transform, u => { u.fpsLook = look; u.fpsMove = move; u.fpsClick = click; });
+            B.Button("TapButton", touch.transform, touch.ClickInput, "Tap");
+            UnityEventTools.AddPersistentListener(B.Add<VirtualStick>("MoveStick", touch.transform).onDrag, touch.VirtualMoveInput);
+            UnityEventTools.AddPersistentListener(B.Add<VirtualStick>("LookArea", touch.transform).onDrag, touch.VirtualLookInput);
             net.playerComponents = new List<Behaviour> { camera, click };
             net.playerColliders = new List<Collider> { capsule };
             return root;
@@ -313,7 +326,7 @@ namespace Host
         {
             d.interactionObj = B.Go("Object", t, P(deg, 0.9f));
             d.triggerCollider = Box("Trigger", t, P(deg), 0.4f, true).GetComponent<Collider>();
-            d.InputToActivate = new InputAction();
+            d.InputToActivate = new InputAction(binding: "<XRController>/triggerPressed");
         });
 
         // A quiz panel; hidden through its CanvasGroup so the content stays active (SliderPanelInteraction reads its active sliders at spawn)

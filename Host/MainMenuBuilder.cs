@@ -17,7 +17,9 @@ namespace Host
             var mm = c.gameObject.AddComponent<MainMenuCanvasController>();
             mm.panelsAndGameobjects = new List<MainMenuCanvasController.PanelAndGameobject>();
             B.Add<FastLogInMainMenu>("FastLogIn", null);
-            B.Add<UnityEngine.UI.Dropdown>("Language", c).gameObject.AddComponent<SetLanguageDropdown>();
+            var language = B.Add<UnityEngine.UI.Dropdown>("Language", c);
+            language.captionText = B.Add<UnityEngine.UI.Text>("Label", language.transform);
+            language.gameObject.AddComponent<SetLanguageDropdown>();
             B.Button("ExitButton", c, mm.ExitAppButtonClicked, "Exit");
 
             // Login

@@ -7,15 +7,14 @@ namespace Host
 {
     /// <summary>
     /// Starts the program as the engine would (boot scene, then the player loop) and takes a player's
-    /// typed commands from standard input; --editor plays the editor.
+    /// typed commands from standard input; the options are Boot.Start's (--editor plays the editor).
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            bool editor = Array.IndexOf(args, "--editor") >= 0;
             Engine.FrameMilliseconds = 20;
-            Boot.Start(editor);
+            Boot.Start(args);
             Engine.Run(1f);
             Console.Write(Commands.Screen());
 
@@ -32,7 +31,8 @@ namespace Host
                     }
                     catch (Exception e) { Console.WriteLine("Error: " + e.Message); }
                 }
-                else if (lines.IsCompleted) break;
+                // The end of the input quits as the quit command does.
+                else if (lines.IsCompleted) { Commands.Run("quit"); break; }
                 else Engine.Step();
             }
             return 0;

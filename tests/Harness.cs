@@ -28,11 +28,11 @@ static class Play
         Environment.SetEnvironmentVariable("SAI_PORTAL_URL", "http://127.0.0.1:" + PortalPort + "/");
     }
 
-    /// <summary>Boots the program and waits for the Login panel.</summary>
-    public static void Boot(bool editor = false)
+    /// <summary>Boots the program with the start options (Boot.Start's) and waits for the Login panel.</summary>
+    public static void Boot(params string[] options)
     {
         Commands.SettleSeconds = 0.5f;
-        Host.Boot.Start(editor);
+        Host.Boot.Start(options);
         Until(() => Commands.Find("Canvas/Login") != null && SAIM.S.UT6DataM != null && LoadedTables());
     }
 

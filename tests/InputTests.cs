@@ -1,35 +1,31 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using Host;
-using HurricaneVR.Framework.Components;
-using HurricaneVR.Framework.ControllerInput;
-using HurricaneVR.Framework.Core.UI;
 using HurricaneVR.Framework.Shared;
 using MultiplayerKitForHVR.General;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using static Made;
 using S = Interaction.State;
 
-/// <summary>Jobs 20 (no-VR and touch controls, on the Game scene) and 21 (VR input rules, on a made rig).</summary>
+/// <summary>Jobs 20 (no-VR and touch controls) and 21 (VR input rules), on the Game scene.</summary>
 public class InputTests
 {
-    // The Game scene, offline, in a role (on a platform).
+    // The Game scene, offline, in a role (with start options).
     sealed class Game : IDisposable
     {
         readonly Process portal;
-        public Game(int role, RuntimePlatform? platform = null)
+        public Game(int role, params string[] options)
         {
-            Application.SetPlatform(platform);
-            Play.Boot();
+            Play.Boot(options);
             portal = Play.Portal();
             Play.Do("type Canvas/Login/UserCode ENF001", "click Canvas/Login/LogInButton");
             Play.Until(() => Commands.Find("Canvas/ConnectionOptions") != null);
             Play.Do("click Canvas/ConnectionOptions/OfflineModeButton", "choose Canvas/OfflineMode/Parameters/Role " + role, "click Canvas/OfflineMode/StartButton");
-            Play.Until(() => NoVr != null && State(1) == S.Interactable);
+            Play.Until(() => Commands.Find("Pizarra") != null && Interaction.interactions.TryGetValue(1, out var i) && i.actualState.Value == S.Interactable);
         }
-        public void Dispose() { portal.Kill(); Application.SetPlatform(null); }
+        public void Dispose() => portal.Kill();
     }
 
     static NoVRInteraction NoVr => UnityEngine.Object.FindAnyObjectByType<NoVRInteraction>();
@@ -81,9 +77,7 @@ public class InputTests
         Assert.Equal(S.Done, State(6));
 
         // Step right; an HVR socket: place, take back, switch to the right one.
-        Input.SetAxis("Horizontal", 1);
-        Engine.Run(0.4f);
-        Input.SetAxis("Horizontal", 0);
+        Play.Do("hold D 0.4");
         Assert.InRange(Camera.main.transform.position.x, 1.9f, 2.1f);
         var socket = Find("Int7/Socket").GetComponent<NetworkedSocketScript>();
         var wrong = Find("Int7/ManguitoPediatrico").GetComponent<Rigidbody>();
@@ -108,40 +102,31 @@ public class InputTests
     [Fact]
     public void Touch_look_walk_zoom_and_jump()
     {
-        using var game = new Game(0, RuntimePlatform.IPhonePlayer);
-        var touch = Find("PlayerNoVR(Clone)/NoVR/HUD/Touch").GetComponent<UiTouchConroller>();
-        Transform body = touch.fpsMove.transform, head = touch.fpsLook.transform;
+        using var game = new Game(0, "--android");
+        const string touch = "PlayerNoVR(Clone)/NoVR/HUD/Touch/";
+        Transform body = Find("PlayerNoVR(Clone)/NoVR"), head = Find("PlayerNoVR(Clone)/NoVR/Head");
         var rb = body.GetComponent<Rigidbody>();
 
-        // A tap is a left click.
-        Play.Do("look Int1/Trigger");
-        touch.ClickInput();
-        Engine.Run(0.1f);
-        Assert.Equal(S.Done, State(1));
-
-        // A handed delta turns once, the mouse while it moves; pitch stops at 90.
-        touch.VirtualLookInput(new Vector2(10, 5));
-        Engine.Step();
+        // The look area turns once, the mouse as it moves; pitch stops at 90.
+        Play.Do("stick " + touch + "LookArea 10 5");
         Near(new Vector3(350, 20), new Vector3(head.localEulerAngles.x, body.localEulerAngles.y));
-        Input.SetAxis("Mouse X", 5); Input.SetAxis("Mouse Y", 100);
-        Engine.Step();
-        Input.SetAxis("Mouse X", 0); Input.SetAxis("Mouse Y", 0);
-        Engine.Step();
+        Play.Do("mouse move 5 100");
         Near(new Vector3(270, 30), new Vector3(head.localEulerAngles.x, body.localEulerAngles.y));
 
+        // A tap is a left click.
+        Play.Do("look Int1/Trigger", "click " + touch + "TapButton");
+        Assert.Equal(S.Done, State(1));
+
         // The stick walks where the body faces until released.
-        touch.VirtualMoveInput(Vector2.up);
-        Engine.Step();
+        Play.Do("stick " + touch + "MoveStick 0 1");
         Near(body.rotation * new Vector3(0, 0, 5), new Vector3(rb.velocity.x, 0, rb.velocity.z));
-        touch.VirtualMoveInput(Vector2.zero);
-        Engine.Step();
+        Play.Do("stick " + touch + "MoveStick 0 0");
         Assert.Equal(0f, rb.velocity.x);
 
         // The wheel zooms from 60 to 15 degrees.
         foreach (var (notches, fov) in new[] { (10, 37.5f), (100, 15f) })
         {
-            Input.Scroll(new Vector2(0, notches));
-            Engine.Step();
+            Play.Do("mouse scroll " + notches);
             Assert.Equal(fov, Camera.main.fieldOfView, 3);
         }
 
@@ -159,70 +144,49 @@ public class InputTests
         Assert.Equal(1, landings);
     }
 
-    // Controllers, inputs with a pointer per hand, the VR input module; a menu.
-    static (TORVAVOPlayerInputs, HVRController, HVRController, GameObject) Rig()
-    {
-        TORVAVOPlayerInputs inputs = null; HVRInputManager m = null;
-        Scene(() =>
-        {
-            B.Add<EventSystem>("EventSystem", null).gameObject.AddComponent<HVRInputModule>();
-            m = B.Add<HVRInputManager>("InputManager", null);
-            m.LeftController = B.Add<HVRController>("Left", m.transform, c => c.Side = HVRHandSide.Left);
-            m.RightController = B.Add<HVRController>("Right", m.transform, c => c.Side = HVRHandSide.Right);
-            inputs = B.Add<TORVAVOPlayerInputs>("Player", null);
-            inputs.UiPointerLeft = B.Add<SAIUIPointer>("LeftPointer", inputs.transform, p => p.HandSide = HVRHandSide.Left);
-            inputs.UiPointerRight = B.Add<SAIUIPointer>("RightPointer", inputs.transform, p => p.HandSide = HVRHandSide.Right);
-        });
-        return (inputs, m.LeftController, m.RightController, B.Go("Menu"));
-    }
+    static string VR => Play.Screen.Split('\n').Single(l => l.StartsWith("VR: "));
 
     [Fact]
     public void VR_input_rules()
     {
-        var (inputs, _, right, menu) = Rig();
-        right.JoystickAxis = new Vector2(0, 0.8f);
-        Engine.Step();
-        Assert.True(inputs.IsTeleportActivated);
+        using var game = new Game(0, "--vr");
+        Play.Do("vr right stick 0 0.8");
+        Assert.StartsWith("VR: teleport aiming, turning (0.00, 0.80)", VR);
 
         // Aiming at a menu: the stick scrolls it, no teleport.
-        inputs.UiPointerRight.CurrentUIElement = menu;
-        Engine.Step();
-        Assert.True(!inputs.IsTeleportActivated && inputs.IsTeleportDeactivated);
-        Assert.Equal(new Vector2(0, 0.8f), inputs.UiPointerRight.PointerEventData.scrollDelta);
+        Play.Do("vr right point Pizarra/ResolveStepButton");
+        Assert.Equal("VR: teleport off, turning no, left pointer on nothing, right pointer on Pizarra/ResolveStepButton scrolling (0.00, 0.80)", VR);
+
+        // A hand in the basin and its trigger: the hand wash.
+        Play.Do("vr left touch Int1/Trigger");
+        Assert.Equal(S.Interactable, State(1));
+        Play.Do("vr left trigger");
+        Assert.Equal(S.Done, State(1));
     }
 
     [Fact]
     public void VR_input_rules_grip_pointer_side_and_dead_zone()
     {
-        var (inputs, left, right, menu) = Rig();
+        using var game = new Game(0, "--vr");
         // Grip held: no teleport.
-        right.JoystickAxis = new Vector2(0.6f, 0.8f);
-        right.GripButtonState.Active = true;
-        Engine.Step();
-        Assert.Equal((false, new Vector2(0.6f, 0.8f)), (inputs.IsTeleportActivated, inputs.TurnAxis));
+        Play.Do("vr right stick 0.6 0.8", "vr right grip on");
+        Assert.StartsWith("VR: teleport off, turning (0.60, 0.80)", VR);
 
         // Only this hand's pointer over UI blocks; it blocks turning too.
-        right.GripButtonState.Active = false;
-        inputs.UiPointerLeft.CurrentUIElement = menu;
-        Engine.Step();
-        Assert.True(inputs.IsTeleportActivated);
-        inputs.UiPointerRight.CurrentUIElement = menu;
-        Engine.Step();
-        Assert.Equal(Vector2.zero, inputs.TurnAxis);
+        Play.Do("vr right grip off", "vr left point Pizarra/ResolveStepButton");
+        Assert.StartsWith("VR: teleport aiming", VR);
+        Play.Do("vr right point Pizarra/ExitButton");
+        Assert.StartsWith("VR: teleport off, turning no", VR);
 
-        // Teleport on the left: the left pointer rules.
-        inputs.TeleportHandSide = HVRHandSide.Left;
-        left.JoystickAxis = new Vector2(0, 0.9f);
-        inputs.UiPointerRight.CurrentUIElement = null;
-        Engine.Step();
-        Assert.False(inputs.IsTeleportActivated);
-        inputs.UiPointerLeft.CurrentUIElement = null;
-        Engine.Step();
-        Assert.True(inputs.IsTeleportActivated);
+        // A rig teleporting with the left hand: the left pointer rules.
+        UnityEngine.Object.FindAnyObjectByType<TORVAVOPlayerInputs>().TeleportHandSide = HVRHandSide.Left;
+        Play.Do("vr left stick 0 0.9", "vr right point none");
+        Assert.StartsWith("VR: teleport off", VR);
+        Play.Do("vr left point Int1");
+        Assert.StartsWith("VR: teleport aiming", VR);
 
         // Drift within the 0.1 dead zone: no scroll.
-        left.JoystickAxis = new Vector2(0.05f, 0.05f);
-        Engine.Step();
-        Assert.Equal(Vector2.zero, inputs.UiPointerLeft.PointerEventData.scrollDelta);
+        Play.Do("vr left stick 0.05 0.05", "vr left point Pizarra/ExitButton");
+        Assert.EndsWith("left pointer on Pizarra/ExitButton, right pointer on nothing", VR);
     }
 }

@@ -27,12 +27,10 @@ public class InteractionTests
     {
         Offline(Rol.Nurse, vr: true);
         var hand = Get<HVRHandGrabber>("VRRig/LeftHand");
-        hand.transform.position = At("Int1/Trigger");
-        Play.Do("wait 0.2");
+        Play.Do("vr left touch Int1/Trigger", "vr left trigger");
         IsDone(1, true);
         Assert.True(((MultiUserDirectInteraction)I(1)).isDoneOnLocalPlayer());
-        hand.transform.position = At("Int2/Trigger");
-        Play.Do("wait 0.2");
+        Play.Do("vr left touch Int2/Trigger", "vr left trigger");
         IsDone(2, true);
         Assert.True(Active("Electrocardiografo/Pegatina"));
         ResolveUntil(3);
@@ -69,8 +67,7 @@ public class InteractionTests
         IsDone(8, true);
         Assert.True(Active("Electrocardiografo/Papel") && !button.enabled);
         ResolveUntil(9);
-        hand.transform.position = At("Int23/Trigger");
-        Play.Do("wait 0.2");
+        Play.Do("vr left touch Int23/Trigger", "vr left trigger");
         IsDone(23, true);
     }
 
@@ -140,6 +137,12 @@ public class InteractionTests
 
     // Job 19
     static T Panel<T>(int id) where T : PanelInteraction => (T)I(id);
+    // Clicks a panel's option by its path: the Nth of the options' repeated name.
+    static void Pick(int id, Component option)
+    {
+        var content = option.transform.parent;
+        Play.Do($"click Int{id}/Panel/Content/{option.name}[{Enumerable.Range(0, content.childCount).First(i => content.GetChild(i) == option.transform) + 1}]");
+    }
 
     [Fact]
     public void Panel_interactions()
@@ -150,8 +153,7 @@ public class InteractionTests
         var quiz = Panel<ButtonPanelInteraction>(10);
         Assert.Equal(Enumerable.Range(0, 4), quiz.options.Keys.OrderBy(k => k));
         Assert.Equal(new[] { T("Paneles/Opcion10_1") }, quiz.options.Values.Where(o => o.isCorrect).Select(o => o.text.text));
-        quiz.options.Values.First(o => !o.isCorrect).button.onClick.Invoke();
-        Play.Do("wait 0.1");
+        Pick(10, quiz.options.Values.First(o => !o.isCorrect).button);
         IsDone(10, false);
         Assert.All(quiz.options.Values, o => Assert.Equal((false, o.isCorrect ? Color.green : Color.red), (o.button.interactable, o.button.targetGraphic.color)));
         Assert.Equal(1f, Get<CanvasGroup>("Int10/Panel").alpha);
@@ -160,7 +162,7 @@ public class InteractionTests
 
         // a tick quiz is right only with exactly the right options ticked
         var ticks = Panel<TogglePanelInteraction>(11);
-        foreach (var o in ticks.options.Values.Where(o => o.isCorrect || o.id == 3)) o.toogle.isOn = true;
+        foreach (var o in ticks.options.Values.Where(o => o.isCorrect || o.id == 3)) Pick(11, o.toogle);
         var validate = Get<Button>("Int11/Panel/Validate");
         var colour = validate.targetGraphic.color;
         Play.Do("click Int11/Panel/Validate");
@@ -177,8 +179,7 @@ public class InteractionTests
         Offline(Rol.Nurse);
         ResolveUntil(2);
         var bed = Panel<PosicionCamaInteraction>(4);
-        bed.options.Values.Single(o => o.isCorrect).button.onClick.Invoke();
-        Play.Do("wait 0.1");
+        Pick(4, bed.options.Values.Single(o => o.isCorrect).button);
         IsDone(4, true);
         Assert.All(Object.FindAnyObjectByType<PatientController>().characterAnimators, a => Assert.Equal((int)UT6Data.Posicion.Fowler, a.GetInteger("PositionIndex")));
         ResolveUntil(6);
@@ -201,7 +202,7 @@ public class InteractionTests
         // the tray shows the objects of the correct options (at least one); ticking those is right
         Assert.Contains(quiz.quizObjects, o => o.activeSelf);
         Assert.All(quiz.options.Values, o => Assert.Equal(o.isCorrect, quiz.quizObjects[o.id].activeSelf));
-        foreach (var o in quiz.options.Values) o.toogle.isOn = o.isCorrect;
+        foreach (var o in quiz.options.Values.Where(o => o.isCorrect)) Pick(12, o.toogle);
         Play.Do("click Int12/Panel/Validate");
         IsDone(12, true);
         Assert.Equal(Color.green, Get<Button>("Int12/Panel/Validate").targetGraphic.color);

@@ -34,7 +34,6 @@ public abstract class LobbyPlay : IDisposable
     protected static string Mine(string key) => Joined.Players.First(p => p.Id == AuthenticationService.Instance.PlayerId).Data[key].Value;
     protected static LobbyMemberLabelController[] Rows => Commands.Find("Canvas/Lobby/Members")?.GetComponentsInChildren<LobbyMemberLabelController>() ?? new LobbyMemberLabelController[0];
     // A second row's button: a command path reaches only the first of same-named clones.
-    protected static void Press(GameObject button) { Assert.True(button.activeInHierarchy); button.GetComponent<Button>().onClick.Invoke(); }
 
     protected void LogIn()
     {
@@ -198,7 +197,7 @@ public class LobbyTests : LobbyPlay
         Assert.DoesNotContain(l, x => x.lobbyNametext.text == c);
         Assert.Equal(new[] { (false, false), (false, true), (true, false) }, l.Take(3).Select(x => (x.joinButton.activeSelf, x.reconnectButton.activeSelf)));
         Assert.Equal(T("MainMenu/LobbyStatusGameStarted"), l[0].lobbyStatusText.text);
-        Press(l[1].reconnectButton);
+        Play.Do("click Canvas/SearchLobbies/Lobbies/LobbyLabel(Clone)[2]/ReconnectButton");
         Play.Until(() => Joined != null && Joined.Name == b);
     }
 
@@ -224,7 +223,7 @@ public class LobbyTests : LobbyPlay
         Play.Until(() => !Active("Canvas/Lobby/Exercises") && Play.Shows("Canvas/Lobby/Exercise: 2"));
         Assert.Equal("1", Joined.Data[L.lobbyExerciseIDKey].Value);
 
-        Press(Rows[1].kickPlayerButton);
+        Play.Do("click Canvas/Lobby/Members/Member(Clone)[2]/KickButton");
         Play.Until(() => Rows.Length == 1 && Joined.Players.Count == 1);
         Play.Do("click Canvas/Lobby/LeaveButton");
         Assert.True(Says("SureCloseLobby"));
@@ -328,9 +327,8 @@ public class LobbyTests : LobbyPlay
     {
         LogIn();
         var lobby = JoinOthersLobby();
-        Application.Quit();
-        Assert.False(Application.HasQuit);
-        Play.Until(() => Application.HasQuit);
+        Assert.False(Commands.Run("quit"));
+        Assert.True(Application.HasQuit);
         Lobby left = null;
         As(s => left = s.GetLobbyAsync(lobby.Id).Result);
         Assert.Single(left.Players);
@@ -340,7 +338,7 @@ public class LobbyTests : LobbyPlay
     public void Editor_fast_login()
     {
         AuthenticationService.Instance.SignOut();
-        Play.Boot(editor: true);
+        Play.Boot("--editor");
         Play.Until(() => Scene == "Game");
         Assert.Equal("EDITOR", SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName);
         Assert.Equal(("Editor Lobby", true), (Joined.Name, Joined.IsPrivate));

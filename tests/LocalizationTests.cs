@@ -32,6 +32,7 @@ public class LocalizationTests
 
         Choose(1);
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
+        Assert.True(Play.Shows("Canvas/Language/Label: Inglés"));
         Assert.True(Play.Shows("Pop-up: ErrorPanel Please fill in all the fields."));
         Assert.Equal("Nurse", SAIM.S.TORVAVOLocalization.GetLocalizedString(localizationTables.Global, "Nurse"));
     }

@@ -21,7 +21,7 @@ public class MainMenuTests
     static TMP_Dropdown Dropdown(string name) => Commands.Find("Canvas/OfflineMode/Parameters/" + name).GetComponent<TMP_Dropdown>();
 
     // Each boot starts signed out, as a fresh run of the program does.
-    static void Boot(bool editor = false) { AuthenticationService.Instance.SignOut(); Play.Boot(editor); }
+    static void Boot(params string[] options) { AuthenticationService.Instance.SignOut(); Play.Boot(options); }
 
     static void LogIn(string code)
     {
@@ -29,10 +29,10 @@ public class MainMenuTests
         Play.Until(() => !PopUp.StartsWith("Processing"));
     }
 
-    static Portal LoggedIn()
+    static Portal LoggedIn(params string[] options)
     {
         var portal = new Portal();
-        Boot();
+        Boot(options);
         LogIn("ENF001");
         Play.Until(() => Open("ConnectionOptions"));
         return portal;
@@ -64,6 +64,10 @@ public class MainMenuTests
         Assert.Equal(new[] { "Login" }, Panels.Where(Open));
         Assert.Equal(PlayerVRMode.NoVR, Player.VRMode);
         Assert.Empty(Engine.Exceptions);
+
+        // With a headset the player starts in VR.
+        Boot("--vr");
+        Assert.Equal(PlayerVRMode.VR, Player.VRMode);
     }
 
     [Fact]
@@ -107,12 +111,7 @@ public class MainMenuTests
     [Fact]
     public void Login_editor_bypass_names_the_player_without_the_portal()
     {
-        AuthenticationService.Instance.SignOut();
-        Host.Boot.Start(true);
-        Play.Until(() => SAIM.S != null);
-        SAIM.S.fastLogIn = false;
-        SAIM.S.baypassLoginInEditor = true;
-        Play.Until(() => Open("Login"));
+        Boot("--editor", "--no-fastLogIn", "--baypassLoginInEditor");
         LogIn("Ana");
         Assert.True(Open("ConnectionOptions"));
         Assert.Equal("Ana", Player.loggedUserName);
@@ -149,7 +148,7 @@ public class MainMenuTests
         using var portal = LoggedIn();
         Play.Do("click Canvas/ConnectionOptions/OfflineModeButton", "click Canvas/OfflineMode/ChooseExerciseButton");
         string labels = "Canvas/OfflineMode/ExerciseWindow/Exercises/ExerciseLabel(Clone)/";
-        Assert.Equal(2, Play.Screen.Split('\n').Count(l => l.StartsWith(labels + "Id:")));
+        Assert.True(Play.Shows("ExerciseLabel(Clone)[2]/Id:") && !Play.Shows("ExerciseLabel(Clone)[3]"));
 
         Play.Do("type Canvas/OfflineMode/ExerciseWindow/Filter/Field FIEBRE", "click Canvas/OfflineMode/ExerciseWindow/Filter/SearchButton");
         Assert.True(Play.Shows(labels + "Id: 2"));
@@ -179,14 +178,9 @@ public class MainMenuTests
     [Fact]
     public void Offline_on_Android_offers_no_NoVR_mode()
     {
-        using var portal = LoggedIn();
-        Application.SetPlatform(RuntimePlatform.Android);
-        try
-        {
-            Play.Do("click Canvas/ConnectionOptions/OfflineModeButton");
-            Assert.Equal(new[] { "Realidad virtual" }, Dropdown("VRMode").options.Select(o => o.text));
-        }
-        finally { Application.SetPlatform(null); }
+        using var portal = LoggedIn("--android");
+        Play.Do("click Canvas/ConnectionOptions/OfflineModeButton");
+        Assert.Equal(new[] { "Realidad virtual" }, Dropdown("VRMode").options.Select(o => o.text));
     }
 
     [Fact]

@@ -19,6 +19,7 @@ public class VoiceChatTests : LobbyPlay
         Play.Until(() => V.ActiveChannels.ContainsKey(Joined.LobbyCode));
         Assert.Equal("enfermera01", V.DisplayName);
         Assert.True(Active("Canvas/Lobby/VoiceMutedIcon") && Muted);
+        Assert.Contains($"Voice: logged in, channels {Joined.LobbyCode}, microphone muted, speakers muted", Play.Screen);
         Play.Do("click Canvas/Lobby/VoiceButton");
         Assert.True(!Active("Canvas/Lobby/VoiceMutedIcon") && Open);
         Play.Do("click Canvas/Lobby/VoiceMenuButton");

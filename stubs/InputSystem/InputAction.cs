@@ -1,6 +1,6 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem): InputAction with its bindings;
 // not the real package. There is no device: an action is performed by a bound key pressed through
-// UnityEngine.Input (the start program's "key" command).
+// UnityEngine.Input (the start program's "key" command) or a bound XR controller trigger.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,14 +29,19 @@ namespace UnityEngine.InputSystem
         }
 
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(m_Bindings.ToArray());
-        // True in the frame a bound key ("<Keyboard>/e") went down, while enabled.
-        public bool triggered => m_Enabled && m_Bindings.Any(b => KeyOf(b.path) is KeyCode k && Input.GetKeyDown(k));
+        // True in the frame a bound key ("<Keyboard>/e") or trigger ("<XRController>{RightHand}/triggerPressed",
+        // either hand without the usage) went down, while enabled.
+        public bool triggered => m_Enabled && m_Bindings.Any(b => KeyOf(b.path) is KeyCode k ? Input.GetKeyDown(k) : TriggerOf(b.path));
 
         public void Enable() => m_Enabled = true;
         public void Disable() => m_Enabled = false;
 
         static KeyCode? KeyOf(string path) =>
             path != null && path.StartsWith("<Keyboard>/") && Enum.TryParse(path.Substring(11), true, out KeyCode code) ? code : null;
+
+        static bool TriggerOf(string path) => path != null && path.StartsWith("<XRController>") && path.EndsWith("/triggerPressed")
+            && (!path.Contains("{RightHand}") && XR.XRController.leftHand.triggerPressed.wasPressedThisFrame
+                || !path.Contains("{LeftHand}") && XR.XRController.rightHand.triggerPressed.wasPressedThisFrame);
     }
 }
 

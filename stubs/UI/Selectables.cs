@@ -157,7 +157,12 @@ namespace UnityEngine.UI
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
     }
 
-    public class Dropdown : DropdownBase<Dropdown> { }
+    public class Dropdown : DropdownBase<Dropdown>
+    {
+        Text m_CaptionText;
+        public Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
+        protected override void ShowCaption(string text) { if (m_CaptionText) m_CaptionText.text = text; }
+    }
 
     public class ScrollRect : UIBehaviour
     {

@@ -1,21 +1,27 @@
 // Stand-in for Unity's XR Plug-in Management (UnityEngine.XR.Management); not the real package. The
-// project's settings exist but no headset is attached, so no loader ever initializes and activeLoader
-// stays null.
+// project's settings exist; a loader initializes only when the start program says a headset is
+// attached (HeadsetAttached), as XR initializes on startup, and activeLoader stays null otherwise.
 namespace UnityEngine.XR.Management
 {
     public abstract class XRLoader : ScriptableObject { }
 
+    sealed class HeadsetLoader : XRLoader { }
+
     public sealed class XRManagerSettings : ScriptableObject
     {
-        public XRLoader activeLoader => null;
+        // Set by the start program: a headset is attached to this machine.
+        public static bool HeadsetAttached;
+        XRLoader loader;
+
+        public XRLoader activeLoader => loader;
 
         // Initializes the first loader that succeeds; with no headset there is none.
-        public void InitializeLoaderSync() { }
+        public void InitializeLoaderSync() { if (HeadsetAttached && loader == null) loader = CreateInstance<HeadsetLoader>(); }
 
-        // With no loader initialized the manager is never initialized, so these only warn, as the real ones do.
-        public void StartSubsystems() => Warn(nameof(StartSubsystems));
-        public void StopSubsystems() => Warn(nameof(StopSubsystems));
-        public void DeinitializeLoader() => Warn(nameof(DeinitializeLoader));
+        // Without an initialized loader these only warn, as the real ones do.
+        public void StartSubsystems() { if (loader == null) Warn(nameof(StartSubsystems)); }
+        public void StopSubsystems() { if (loader == null) Warn(nameof(StopSubsystems)); }
+        public void DeinitializeLoader() { if (loader == null) Warn(nameof(DeinitializeLoader)); loader = null; }
 
         static void Warn(string api) =>
             Debug.LogWarning($"Call to {api} without an initialized manager.Please make sure wait for initialization to complete before calling this API.");
@@ -33,6 +39,7 @@ namespace UnityEngine.XR.Management
         {
             var settings = CreateInstance<XRGeneralSettings>();
             settings.Manager = CreateInstance<XRManagerSettings>();
+            settings.Manager.InitializeLoaderSync();
             return settings;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Input (the legacy input manager; the Unity engine is not on this
-// machine). There is no device: the start program and the tests feed it with Press, SetAxis,
-// Scroll; a press is seen for one frame.
+// machine). There is no device: the start program and the tests feed it with Press, Hold, MoveMouse
+// and Scroll; a press, a mouse move and a scroll are seen for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,25 +18,36 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
+        static Vector2 mouseDelta;
 
         public static Vector2 mouseScrollDelta { get; private set; }
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         // Only the Jump button is mapped (to Space).
         public static bool GetButtonDown(string name) => name == "Jump" && GetKeyDown(KeyCode.Space);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
+        // The default input manager's axes: the move axes from held W/A/S/D or arrows, the mouse's from its movement.
+        public static float GetAxis(string name) => name switch
+        {
+            "Horizontal" => Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow),
+            "Vertical" => Held(KeyCode.W, KeyCode.UpArrow) - Held(KeyCode.S, KeyCode.DownArrow),
+            "Mouse X" => mouseDelta.x,
+            "Mouse Y" => mouseDelta.y,
+            _ => 0f,
+        };
         public static float GetAxisRaw(string name) => GetAxis(name);
+        static float Held(KeyCode a, KeyCode b) => held.Contains(a) || held.Contains(b) ? 1f : 0f;
 
         // Presses a key for the next frame.
         public static void Press(KeyCode key) => down.Add(key);
-        // Holds an axis ("Horizontal", "Vertical", "Mouse X", "Mouse Y") at a value until changed.
-        public static void SetAxis(string name, float value) => axes[name] = value;
+        // Holds a key down, or lets it go.
+        public static void Hold(KeyCode key, bool on) { if (on) held.Add(key); else held.Remove(key); }
+        // Moves the mouse by a delta in the next frame.
+        public static void MoveMouse(Vector2 delta) => mouseDelta = delta;
         // Turns the scroll wheel for the next frame.
         public static void Scroll(Vector2 delta) => mouseScrollDelta = delta;
 
-        internal static void EndFrame() { down.Clear(); mouseScrollDelta = Vector2.zero; }
-        internal static void ResetInput() { down.Clear(); axes.Clear(); mouseScrollDelta = Vector2.zero; }
+        internal static void EndFrame() { down.Clear(); mouseDelta = mouseScrollDelta = Vector2.zero; }
+        internal static void ResetInput() { EndFrame(); held.Clear(); }
     }
 }

@@ -26,6 +26,7 @@ namespace UnityEngine
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
