@@ -140,7 +140,8 @@ public class MainMenuTests
         Assert.False(Application.HasQuit);
 
         Play.Do("click Canvas/ConnectionOptions/PlaySoloButton");
-        Play.Until(() => SceneManager.GetActiveScene().name == "Game");
+        Play.Until(() => NetGameManager.S?.netPlayers.Count == 1 && GameTests.Gc?.pendingInteractions.Count > 0);
+        Assert.Equal(PlayerConnection.Offline, Player.connection);
     }
 
     [Fact]

@@ -243,7 +243,7 @@ public class MainMenuCanvasController : SceneGeneralController
 
     public void StartGameSolo()
     {
-        SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Game);
+        SAIM.S.TORVAVOLobby.StarOffline(OnStartOfflineSuccess);
     }
 
     public void ExitAppButtonClicked()
