@@ -344,7 +344,7 @@ public class LobbyTests : LobbyPlay
         Play.Until(() => Scene == "Game");
         Assert.Equal("EDITOR", SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName);
         Assert.Equal(("Editor Lobby", true), (Joined.Name, Joined.IsPrivate));
-        Assert.Equal("2", Mine(L.playerRolKey));
+        Assert.Equal(("2", TORVAVOPlayerManager.PlayerRol.Medic), (Mine(L.playerRolKey), SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol));
         Assert.NotEqual("0", Joined.Data[L.lobbyGameStartKey].Value);
     }
 }

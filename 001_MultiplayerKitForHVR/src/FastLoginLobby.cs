@@ -15,6 +15,7 @@ public class FastLoginLobby : MonoBehaviour
 
     private void OnChangePlayerRolValueSuccess(string obj)
     {
+        S.TORVAVOPlayer.SetPlayerRol((TORVAVOPlayerManager.PlayerRol)int.Parse(obj));
         S.TORVAVOLobby.StartGame(null, null);
     }
 }
