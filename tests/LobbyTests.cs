@@ -324,6 +324,16 @@ public class LobbyTests : LobbyPlay
     }
 
     [Fact]
+    public void Member_of_a_closed_lobby_goes_back_to_the_main_menu()
+    {
+        LogIn();
+        var lobby = JoinOthersLobby();
+        As(s => s.DeleteLobbyAsync(lobby.Id).Wait());
+        Until("MainMenu", "Canvas/ConnectionOptions");
+        Assert.Null(Joined);
+    }
+
+    [Fact]
     public void Quitting_in_a_lobby_leaves_it_first()
     {
         LogIn();

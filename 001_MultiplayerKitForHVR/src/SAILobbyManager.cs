@@ -234,8 +234,7 @@ public class SAILobbyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The creator joins its own lobby as host and as ready. Only the host subscribes to
-    /// LobbyDeleted.
+    /// The creator joins its own lobby as host and as ready.
     /// </summary>
     private async void CreateLobby(bool isPrivate, Action onSuccess, Action<LobbyServiceException> onError)
     {
@@ -310,6 +309,8 @@ public class SAILobbyManager : MonoBehaviour
 
     private void OnLobbyClosed()
     {
+        // As after a kick, clearing the lobby stops both timers.
+        joinedLobby = null;
         print("LOBBY CLOSED");
         LobbyClosedEvent?.Invoke(this, new EventArgs());
     }
@@ -362,10 +363,6 @@ public class SAILobbyManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Joiners register only the kick callback. A lobby closed by its host shows up through polling
-    /// instead.
-    /// </summary>
     private async void JoinLobbyByCode(Action onSuccess, Action<LobbyServiceException> onError)
     {
         try {
@@ -382,6 +379,7 @@ public class SAILobbyManager : MonoBehaviour
 
             var callbacks = new LobbyEventCallbacks();
             callbacks.KickedFromLobby += OnKickedFromLobby;
+            callbacks.LobbyDeleted += OnLobbyClosed;
             try
             {
                 await Lobbies.Instance.SubscribeToLobbyEventsAsync(lobby.Id, callbacks);
@@ -422,6 +420,7 @@ public class SAILobbyManager : MonoBehaviour
 
             var callbacks = new LobbyEventCallbacks();
             callbacks.KickedFromLobby += OnKickedFromLobby;
+            callbacks.LobbyDeleted += OnLobbyClosed;
             try
             {
                 await Lobbies.Instance.SubscribeToLobbyEventsAsync(lobby.Id, callbacks);
