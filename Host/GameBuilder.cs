@@ -295,7 +295,7 @@ namespace Host
                 {
                     l.MemberName = T("Name", l.transform); l.MemberConnectionMode = T("Connection", l.transform); l.MemberRol = T("Rol", l.transform);
                     l.MemberVRMode = T("VRMode", l.transform); l.MemberInteractor = T("Interactor", l.transform);
-                    l.kickPlayerButton = Off(B.Button("KickButton", l.transform, null, "X"));
+                    l.kickPlayerButton = Off(B.Button("KickButton", l.transform, l.KickPlayerFromLobbyBtn, "X"));
                 }).gameObject;
             });
         }

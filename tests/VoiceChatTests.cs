@@ -63,6 +63,9 @@ public class VoiceChatTests : LobbyPlay
         OtherJoins();
         Play.Until(() => Members.Length == 2);
         Assert.Equal(new[] { "enfermera01", "invitado" }, Members.Select(m => m.MemberName.text));
+        Assert.Equal(new[] { false, true }, Members.Select(m => m.kickPlayerButton.activeSelf));
+        Press(Members[1].kickPlayerButton);
+        Play.Until(() => Members.Length == 1 && Joined.Players.Count == 1);
         Play.Do("click Canvas/LobbyButton");
         Assert.False(Active("Canvas/LobbyPanel"));
 

@@ -24,6 +24,7 @@ public class InGameLobbyMemberLabelController : MonoBehaviour
     {
         thisLabelPlayer = lobbyPlayer;
         SetLabelUIData();
+        SetKickPlayerButton();
     }
     void SetLabelUIData()
     {
@@ -41,5 +42,10 @@ public class InGameLobbyMemberLabelController : MonoBehaviour
     {
         // The kick button appears only for the host and never on the host's own row.
         kickPlayerButton.SetActive(SAIM.S.TORVAVOLobby.PlayerIsHost() && thisLabelPlayer.Id != AuthenticationService.Instance.PlayerId);
+    }
+
+    public void KickPlayerFromLobbyBtn()
+    {
+        SAIM.S.TORVAVOLobby.KickPlayerFromLobby(thisLabelPlayer.Id);
     }
 }
