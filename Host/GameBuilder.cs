@@ -160,7 +160,8 @@ namespace Host
             {
                 var panel = Panel(s, t, 95, null);
                 s.titleText.GetComponent<Localize>().mTerm = "Paneles/Titulo9";
-                var ranges = new[] { ("FC", 200f, 70f, 85f), ("FR", 40f, 14f, 18f), ("SPO2", 100f, 95f, 100f) };
+                // Accepted ranges: the monitor's readings at this step in either exercise (78/16/97, 112/26/89)
+                var ranges = new[] { ("FC", 200f, 70f, 115f), ("FR", 40f, 14f, 28f), ("SPO2", 100f, 85f, 100f) };
                 for (int i = 0; i < ranges.Length; i++)
                 {
                     var (name, max, lo, hi) = ranges[i];

@@ -296,6 +296,8 @@ public class GameTests
         var mon = Object.FindAnyObjectByType<MonitorController>();
         Assert.Equal((112f, 145f, 89f, 26f), (mon.FCC.frecuencia, mon.BPC.frecuencia, mon.SPO2C.frecuencia, mon.FRC.frecuencia));
         Assert.True(Active("Electrocardiografo/Papel"));
+        Play.Do("slide Int9/Panel/Content/FC 112", "slide Int9/Panel/Content/FR 26", "slide Int9/Panel/Content/SPO2 89", "click Int9/Panel/Validate");
+        Assert.True(I(9).resolvedCorrectly.Value);
         var trace = Get<LineRenderer>("Monitor/UI/FC");
         Assert.Equal(50, trace.positionCount);
         Play.Until(() => Enumerable.Range(0, 50).Any(i => trace.GetPosition(i).y != 0), 5);
