@@ -319,8 +319,10 @@ public class LobbyTests : LobbyPlay
     {
         LogIn();
         var lobby = JoinOthersLobby();
-        As(s => s.RemovePlayerAsync(lobby.Id, AuthenticationService.Instance.PlayerId).Wait());
-        Play.Until(() => !Exists(lobby.Id));
+        // The host's copy shows itself once, then stops: the service hands the host role on.
+        As(s => s.SendHeartbeatPingAsync(lobby.Id).Wait());
+        Until("MainMenu", "Canvas/ConnectionOptions");
+        Assert.False(Exists(lobby.Id));
     }
 
     [Fact]

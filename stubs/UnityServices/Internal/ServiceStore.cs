@@ -42,6 +42,8 @@ namespace Unity.Services.StandIn
     internal sealed class PlayerRec
     {
         public string Id { get; set; }
+        // When the player's copy last showed itself (heartbeat or event connection); null if it never did.
+        public DateTime? Seen { get; set; }
         public Dictionary<string, DataRec> Data { get; set; } = new Dictionary<string, DataRec>();
     }
 

@@ -2,6 +2,7 @@
 // Lobbies live in the shared service store: the JSON file named by SAI_LOBBY_STORE (so several running copies of
 // the program share them, as devices share the real service), or process memory when it is unset.
 // "Who is calling" is AuthenticationService.Instance.PlayerId at the time of the call.
+// A host whose copy stops (no heartbeat or event connection for some seconds) hands the host role to a connected member.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -178,7 +179,11 @@ namespace Unity.Services.Lobbies
             return (true, true);
         }));
 
-        public Task SendHeartbeatPingAsync(string lobbyId) => Run(caller => ServiceStore.Read(d => RequireHost(d, lobbyId, caller, "send heartbeats")));
+        public Task SendHeartbeatPingAsync(string lobbyId) => Run(caller => ServiceStore.Transact(d =>
+        {
+            RequireHost(d, lobbyId, caller, "send heartbeats").Players.First(p => p.Id == caller).Seen = DateTime.UtcNow;
+            return (true, true);
+        }));
 
         public Task<ILobbyEvents> SubscribeToLobbyEventsAsync(string lobbyId, LobbyEventCallbacks lobbyEventCallbacks)
         {
@@ -191,11 +196,22 @@ namespace Unity.Services.Lobbies
             });
         }
 
-        // For subscriptions: whether the lobby still exists, and whether the player is still in it.
-        internal static (bool exists, bool member) Peek(string lobbyId, string playerId) => ServiceStore.Read(d =>
+        // A host whose copy has shown itself and then not for this long (stopped) loses the host role.
+        static readonly TimeSpan HostGone = TimeSpan.FromSeconds(10);
+
+        // For subscriptions: whether the lobby still exists, and whether the player is still in it. Each poll shows the
+        // player's copy alive, and hands it the host role when the host's copy has stopped.
+        internal static (bool exists, bool member) Peek(string lobbyId, string playerId) => ServiceStore.Transact(d =>
         {
             LobbyRec rec = Find(d, lobbyId);
-            return (rec != null, rec != null && IsMember(rec, playerId));
+            PlayerRec me = rec?.Players.FirstOrDefault(p => p.Id == playerId), host = rec?.Players.FirstOrDefault(p => p.Id == rec.HostId);
+            if (me == null) return ((rec != null, false), false);
+            DateTime now = DateTime.UtcNow;
+            bool stamp = me.Seen == null || now - me.Seen > TimeSpan.FromSeconds(1);
+            if (stamp) me.Seen = now;
+            bool migrate = host != me && host?.Seen != null && now - host.Seen > HostGone;
+            if (migrate) rec.HostId = playerId;
+            return ((true, true), stamp || migrate);
         });
 
         // ---------- internals ----------
