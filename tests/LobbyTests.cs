@@ -318,8 +318,20 @@ public class LobbyTests : LobbyPlay
     {
         LogIn();
         var lobby = JoinOthersLobby();
-        As(s => s.RemovePlayerAsync(lobby.Id, AuthenticationService.Instance.PlayerId).Wait());
-        Play.Until(() => !Exists(lobby.Id));
+        // The host's copy shows itself once, then stops: the service hands the host role on.
+        As(s => s.SendHeartbeatPingAsync(lobby.Id).Wait());
+        Until("MainMenu", "Canvas/ConnectionOptions");
+        Assert.False(Exists(lobby.Id));
+    }
+
+    [Fact]
+    public void Member_of_a_closed_lobby_goes_back_to_the_main_menu()
+    {
+        LogIn();
+        var lobby = JoinOthersLobby();
+        As(s => s.DeleteLobbyAsync(lobby.Id).Wait());
+        Until("MainMenu", "Canvas/ConnectionOptions");
+        Assert.Null(Joined);
     }
 
     [Fact]
@@ -342,7 +354,7 @@ public class LobbyTests : LobbyPlay
         Play.Until(() => Scene == "Game");
         Assert.Equal("EDITOR", SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName);
         Assert.Equal(("Editor Lobby", true), (Joined.Name, Joined.IsPrivate));
-        Assert.Equal("2", Mine(L.playerRolKey));
+        Assert.Equal(("2", TORVAVOPlayerManager.PlayerRol.Medic), (Mine(L.playerRolKey), SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol));
         Assert.NotEqual("0", Joined.Data[L.lobbyGameStartKey].Value);
     }
 }
