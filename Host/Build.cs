@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
@@ -36,6 +37,9 @@ namespace Host
         }
 
         public static T Add<T>(string name, Transform parent, Action<T> set = null) where T : Component => Add(Go(name, parent), set);
+
+        /// <summary>A private [SerializeField] set as the inspector would.</summary>
+        public static void Field(object o, string name, object value) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
         /// <summary>An inactive holder under the given parent: what is kept there never wakes itself (a prefab).</summary>
         public static Transform Holder(Transform parent) => Go("Prefabs", parent, false).transform;

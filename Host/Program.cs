@@ -7,7 +7,8 @@ namespace Host
 {
     /// <summary>
     /// Starts the program as the engine would (boot scene, then the player loop) and takes a player's
-    /// typed commands from standard input; --editor plays the editor.
+    /// typed commands from standard input; --editor plays the editor, --kit builds the multiplayer
+    /// kit's example instead.
     /// </summary>
     public static class Program
     {
@@ -15,7 +16,7 @@ namespace Host
         {
             bool editor = Array.IndexOf(args, "--editor") >= 0;
             Engine.FrameMilliseconds = 20;
-            Boot.Start(editor);
+            if (Array.IndexOf(args, "--kit") >= 0) KitBuilder.Start(); else Boot.Start(editor);
             Engine.Run(1f);
             Console.Write(Commands.Screen());
 

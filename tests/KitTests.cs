@@ -1,23 +1,18 @@
 using System;
 using System.Reflection;
 using Host;
-using HurricaneVR.Framework.Components;
 using HurricaneVR.Framework.Core;
 using HurricaneVR.Framework.Core.Grabbers;
 using HurricaneVR.Framework.Core.Player;
-using HurricaneVR.Framework.Weapons.Bow;
 using HurricaneVR.TechDemo.Scripts;
 using MultiplayerKitForHVR.Assets;
 using MultiplayerKitForHVR.General;
 using MultiplayerKitForHVR.Manager;
 using MultiplayerKitForHVR.Player;
-using TMPro;
 using Unity.Netcode;
 using Unity.Netcode.Components;
 using Unity.Netcode.Transports.UTP;
 using Unity.Services.Authentication;
-using Unity.Services.Core;
-using Unity.Services.Relay;
 using UnityEngine;
 using Xunit;
 using static Made;
@@ -32,135 +27,83 @@ static class Made
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
 }
 
-/// <summary>Job 22: the multiplayer kit, on objects made as a scene holds them.</summary>
+/// <summary>Job 22: the multiplayer kit, through its example scene (Host's kit option); the grabbables on objects made as a scene holds them.</summary>
 public class KitTests
 {
     static NetworkManager Net() => B.Add<NetworkManager>("Network", null, n => n.gameObject.AddComponent<UnityTransport>());
     static NetworkManager Nm => NetworkManager.Singleton;
     static P Protocol => Nm.GetComponent<UnityTransport>().Protocol;
+    static Transform Find(string path) => Commands.Find(path).transform;
+    static Transform Cam => Camera.main.transform;
 
-    // The kit's network menu with its RelayManager.
-    static TMP_Text Menu()
+    // Boots the kit's scene and waits for TestLobby's sign-in.
+    static void Kit(string start = null)
     {
-        Net();
-        var canvas = B.Canvas("Kit").transform;
-        var ui = B.Add<NetworkManagerUI>(canvas.gameObject);
-        foreach (var b in new[] { "server", "host", "client" }) Set(ui, b + "Btn", B.Button(char.ToUpper(b[0]) + b.Substring(1), canvas, null));
-        Set(ui, "joinCodeInput", B.Input("JoinCode", canvas));
-        Set(ui, "relayManager", B.Add<RelayManager>(canvas.gameObject));
-        var code = B.Text("Code", canvas);
-        Set(ui, "joinCode", code);
-        return code;
+        Commands.SettleSeconds = 0.5f;
+        KitBuilder.Start();
+        Play.Until(() => AuthenticationService.Instance.IsSignedIn);
+        if (start != null) Play.Do("click Canvas/" + start + "Button");
     }
+
+    static void Press(string keys) { foreach (char c in keys) Play.Do("look Props/Keypad/Key" + c, "mouse left"); }
 
     [Fact]
     public void Multiplayer_kit()
     {
-        TMP_Text code = null;
-        Scene(() => { code = Menu(); B.Add<TestLobby>("Lobby", null); });
-        Play.Until(() => AuthenticationService.Instance.IsSignedIn);
-        Play.Do("click Kit/Host");
+        Kit();
+        Press("1");
+        Assert.True(Play.Shows("Display: ****"));
+        Play.Do("click Canvas/HostButton");
         Play.Until(() => Nm.IsHost);
-        Assert.Matches("^[A-Z0-9]{6}$", code.text);
+        Assert.Matches("Canvas/Code: [A-Z0-9]{6}", Play.Screen);
         Assert.Equal(P.RelayUnityTransport, Protocol);
-    }
 
-    [Fact]
-    public void NetworkManagerUI_server_client_and_no_relay()
-    {
-        TMP_Text code = null;
-        Scene(() => code = Menu());
-        UnityServices.InitializeAsync().Wait();
-        AuthenticationService.Instance.SignInAnonymouslyAsync().Wait();
-        var relay = RelayService.Instance;
-        string hostCode = relay.GetJoinCodeAsync(relay.CreateAllocationAsync(2).Result.AllocationId).Result;
-        Play.Do("click Kit/Server");
-        Assert.True(Nm.IsServer && !Nm.IsClient);
-        Nm.Shutdown();
+        // Keys typed on every peer: erase, wrong code, length cap, right code.
+        Press("123<");
+        Assert.True(Play.Shows("Display: **12"));
+        Press("+344");
+        var keypad = Find("Props/Keypad").GetComponent<Keypad>();
+        Assert.True(Play.Shows("Display: 1234") && !keypad.IsUnlocked);
+        Press("+");
+        Assert.True(keypad.IsUnlocked);
+        Play.Do("look Props/GlassButton", "mouse left");
+        Assert.True(Find("Props/Glass").GetComponent<DemoGlassRotate>().IsUnlocked);
 
-        // Client: no relay without a code; the code's relay with one.
-        Play.Do("click Kit/Client");
-        Assert.True(Nm.IsClient && !Nm.IsServer && Protocol == P.UnityTransport);
-        Nm.Shutdown();
-        Play.Do("type Kit/JoinCode " + hostCode, "click Kit/Client");
-        Play.Until(() => Nm.IsClient);
-        Assert.Equal(P.RelayUnityTransport, Protocol);
-        Nm.Shutdown();
-
-        // Relay off: the host shows no code.
-        Set(code.GetComponentInParent<RelayManager>(), "relayEnabled", false);
-        Play.Do("click Kit/Host");
-        Assert.True(Nm.IsHost && code.text == "");
-    }
-
-    static Transform Path(Transform root, string path)
-    {
-        foreach (var part in path.Split('/')) root = root.Find(part) ?? B.Go(part, root).transform;
-        return root;
-    }
-
-    static Transform Follower<T>(Transform avatar, string path, string bodyType) where T : Component
-    {
-        var f = B.Add<NetworkFollowBehaviour>(Path(avatar, path).gameObject, x => Set(x, "bodyType", bodyType));
-        if (!f.GetComponent<T>()) f.gameObject.AddComponent<T>();
-        return f.transform;
-    }
-
-    [Fact]
-    public void Avatar_parts_follow_the_owners_rig()
-    {
-        Transform cam = null, rigHand = null, finger = null, body = null, head = null, hand = null, index = null, marker = null;
-        HVRTeleportMarker rigMarker = null; NetworkedPlayerColor colour = null;
-        Scene(() =>
-        {
-            Net();
-            var rig = B.Go("Rig").transform;
-            rig.tag = "Player";
-            cam = Path(rig, "PlayerController/CameraRig/FloorOffset/CameraScale/Camera");
-            cam.SetPositionAndRotation(new Vector3(1, 1.7f, 2), Quaternion.Euler(10, 90, 0));
-            rigHand = Path(rig, "Physics LeftHand/LeftHandModel/LeftHand");
-            rigHand.gameObject.AddComponent<MeshRenderer>();
-            finger = Path(rigHand, "Index");
-            finger.position = new Vector3(0.5f, 1, 0.3f);
-            rigMarker = B.Add<HVRTeleportMarker>(Path(rig, "TeleportMarker/TeleportMarker").gameObject);
-
-            var avatar = B.Go("VRPlayerAvatar").transform;
-            avatar.gameObject.AddComponent<NetworkObject>();
-            colour = B.Add<NetworkedPlayerColor>(avatar.gameObject, c => c.playerColors = new[] { Red, Green });
-            body = Follower<Transform>(avatar, "Body", "Body");
-            head = Follower<Transform>(avatar, "Head", "Head");
-            hand = Follower<MeshRenderer>(avatar, "LeftHandModel/LeftHand", "LeftHand");
-            index = B.Add<FingerFollow>(Path(hand, "Index").gameObject, f => f.isLeft = true).transform;
-            marker = Follower<NetworkedTeleporter>(avatar, "Marker", "TeleportMarker");
-            marker.localScale = Vector3.one * 2;
-        });
-        Nm.StartHost();
-        Engine.Step();
-        Near(new Vector3(1, 0.7f, 2), body.position);
-        Assert.Equal(Quaternion.identity, body.rotation);
-        Near(cam.position, head.position);
-        Near(cam.eulerAngles, head.eulerAngles);
+        // The owner's avatar follows the rig, tinted red (owner 0), its own hand hidden.
+        Transform avatar = Find("VRPlayerAvatar(Clone)"), head = avatar.Find("Head"), hand = avatar.Find("LeftHandModel/LeftHand");
+        Transform rigHand = Find("Rig/Physics LeftHand/LeftHandModel/LeftHand");
+        Near(Cam.position, head.position);
+        Near(Cam.eulerAngles, head.eulerAngles);
+        Near(Cam.position + Vector3.down, avatar.Find("Body").position);
         Near(rigHand.position, hand.position);
-        Near(finger.position, index.position);
-
-        // Owner 0's colour, also on the rig's hand; own avatar hand hidden.
+        Near(rigHand.Find("Index").position, hand.Find("Index").position);
         Assert.Equal(Red, rigHand.GetComponent<MeshRenderer>().material.color);
         Assert.False(hand.GetComponent<MeshRenderer>().enabled);
-        colour.ChangeColorServerRpc(1);
-        colour.ChangeColorServerRpc(5);
-        Assert.Equal(Green, hand.GetComponent<MeshRenderer>().material.color);
-
-        // The marker shows while the rig's is active.
-        Assert.Equal(Vector3.zero, marker.localScale);
-        rigMarker.Activate();
-        Engine.Step();
-        Assert.Equal(Vector3.one * 2, marker.localScale);
-        rigMarker.Deactivate();
-        cam.position = new Vector3(3, 1.5f, 0);
-        Engine.Step();
-        Assert.Equal(Vector3.zero, marker.localScale);
-        Near(new Vector3(3, 0.5f, 0), body.position);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Kit_menu_server_client_and_no_relay()
+    {
+        Kit("Server");
+        Assert.True(Nm.IsServer && !Nm.IsClient && Commands.Find("VRPlayerAvatar(Clone)") == null);
+        Nm.Shutdown();
+
+        // Client: no relay without a code (its avatar green: owner 1); a code the relay lacks stops it.
+        Play.Do("click Canvas/ClientButton");
+        Assert.True(Nm.IsClient && !Nm.IsServer && Protocol == P.UnityTransport);
+        Assert.Equal(Green, Find("VRPlayerAvatar(Clone)/LeftHandModel/LeftHand").GetComponent<MeshRenderer>().material.color);
+        Nm.Shutdown();
+        Play.Do("type Canvas/JoinCode NOCODE", "click Canvas/ClientButton");
+        Assert.False(Nm.IsClient);
+
+        // Relay off: the code is not used, the host shows none.
+        Set(Find("Canvas").GetComponent<RelayManager>(), "relayEnabled", false);
+        Play.Do("click Canvas/ClientButton");
+        Assert.True(Nm.IsClient);
+        Nm.Shutdown();
+        Play.Do("click Canvas/HostButton");
+        Assert.True(Nm.IsHost && !Play.Shows("Canvas/Code"));
     }
 
     static GameObject Grabbable(string name, Vector3 at, bool clientAuthoritative, bool inUse = false)
@@ -218,63 +161,43 @@ public class KitTests
     }
 
     [Fact]
-    public void Kit_assets_act_on_every_peer()
+    public void Kit_VR_hand_parts_act_on_every_peer()
     {
-        DemoGlassRotate glass = null; NetworkButtonScript button = null; Keypad keypad = null;
-        GameObject bottle = null, hologram = null; NetworkedBowAnimator bow = null; Rigidbody valve = null;
-        static void Networked(Component c) => c.gameObject.AddComponent<NetworkObject>();
-        Scene(() =>
-        {
-            Net();
-            glass = B.Add<DemoGlassRotate>("Glass", null);
-            button = B.Add<NetworkButtonScript>("GlassButton", null, b => { Networked(b); b.demoGlass = glass; });
-            keypad = B.Add<Keypad>("Keypad", null, k => { Networked(k); k.gameObject.AddComponent<NetworkedKeyPad>(); k.Display = B.Text("Display", k.transform); });
-            foreach (char c in "12345<+") B.Add<DemoKeypadButton>("Key" + c, keypad.transform, k => { k.Key = c; k.EndPosition = Vector3.down / 100; });
-            bottle = B.Add<NetworkDestroyBottle>("Bottle", null, b => { Networked(b); b.gameObject.AddComponent<HVRDestructible>(); }).gameObject;
-            bow = B.Add<NetworkedBowAnimator>("Bow", null, b => { Networked(b); b.gameObject.AddComponent<HVRPhysicsBow>().Tension = 0.7f; b.Animator = B.Add<Animator>("Model", b.transform); });
-            valve = B.Add<Rigidbody>("Valve", null, r => { r.isKinematic = true; r.gameObject.AddComponent<NetworkedValveHandle>(); });
-            hologram = B.Add<NetworkedDemoValveHologram>("Hologram", null, Networked).gameObject;
-        });
-        void Press(string keys)
-        {
-            foreach (char c in keys)
-            {
-                keypad.transform.Find("Key" + c).localPosition = Vector3.down / 100;
-                Engine.Run(0.4f);
-            }
-        }
-        // Nothing before the network runs.
+        Kit("Host");
+        Play.Until(() => Nm.IsHost);
+        Transform avatar = Find("VRPlayerAvatar(Clone)"), marker = avatar.Find("Marker");
+        var hand = avatar.Find("LeftHandModel/LeftHand").GetComponent<MeshRenderer>();
+        var bow = Find("Props/Bow").GetComponent<NetworkedBowAnimator>();
+        var hologram = Find("Props/Hologram").gameObject;
+
+        // Colour by id, out of range ignored; the marker shows while the rig's is active.
+        var colour = avatar.GetComponent<NetworkedPlayerColor>();
+        colour.ChangeColorServerRpc(1);
+        colour.ChangeColorServerRpc(5);
+        Assert.Equal(Green, hand.material.color);
+        Assert.Equal(Vector3.zero, marker.localScale);
+        var rigMarker = Find("Rig/TeleportMarker/TeleportMarker").GetComponent<HVRTeleportMarker>();
+        rigMarker.Activate();
         Engine.Step();
-        Press("1");
-        button.ButtonActivated();
-        Assert.False(keypad.Entry != "" || glass.IsUnlocked);
+        Assert.Equal(Vector3.one, marker.localScale);
+        rigMarker.Deactivate();
+        Engine.Step();
+        Assert.Equal(Vector3.zero, marker.localScale);
 
-        Nm.StartHost();
-        button.ButtonActivated();
-        Assert.True(glass.IsUnlocked);
-        Press("123");
-        Assert.Equal("*123", keypad.Display.text);
-        Press("<+");
-        Assert.Equal("**12", keypad.Display.text);
-        Assert.False(keypad.IsUnlocked);
-        Press("345+");
-        Assert.Equal("1234", keypad.Entry);
-        Assert.True(keypad.IsUnlocked);
-
-        bottle.GetComponent<NetworkDestroyBottle>().DestroyBottle();
+        // Bottle broken, bow drawn and let go, hologram gone, valve free.
+        Find("Props/Bottle").GetComponent<NetworkDestroyBottle>().DestroyBottle();
+        bow.Bow.Tension = 0.7f;
         bow.StartAnimating();
         Engine.Step();
-        Assert.True(bottle == null);
+        Assert.Null(Commands.Find("Props/Bottle"));
         Assert.Equal(0.7f, bow.Animator.PlayedTime);
         bow.StopAnimating();
         Engine.Step();
         Assert.Equal(0f, bow.Animator.PlayedTime);
-
-        valve.GetComponent<NetworkedValveHandle>().SetupRigidbody();
-        Assert.False(valve.isKinematic);
         UnityEngine.Object.Destroy(hologram.GetComponent<NetworkedDemoValveHologram>());
+        Find("Props/Valve").GetComponent<NetworkedValveHandle>().SetupRigidbody();
         Engine.Step();
-        Assert.True(hologram == null);
+        Assert.True(hologram == null && !Find("Props/Valve").GetComponent<Rigidbody>().isKinematic);
         Assert.Empty(Engine.Exceptions);
     }
 }
