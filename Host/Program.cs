@@ -7,14 +7,15 @@ namespace Host
 {
     /// <summary>
     /// Starts the program as the engine would (boot scene, then the player loop) and takes a player's
-    /// typed commands from standard input; the options are Boot.Start's (--editor plays the editor).
+    /// typed commands from standard input; the options are Boot.Start's (--editor plays the editor), and
+    /// --kit builds the multiplayer kit's example instead.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             Engine.FrameMilliseconds = 20;
-            Boot.Start(args);
+            if (Array.IndexOf(args, "--kit") >= 0) KitBuilder.Start(); else Boot.Start(args);
             Engine.Run(1f);
             Console.Write(Commands.Screen());
 
