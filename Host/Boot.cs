@@ -71,6 +71,9 @@ namespace Host
                     c.gameObject.AddComponent<CanvasGroup>();
                     B.Button("ConfirmButton", t, c.Confirm, "OK");
                     B.Button("CancelButton", t, c.CancelConfirmation, "X");
+                    // It fades and grows in
+                    c.gameObject.AddComponent<RectTransform>();
+                    c.gameObject.AddComponent<AnimateOnEnable>();
                 });
                 p.feedBackPanelPrefab = PopUp<FeedBackPanelController>("FeedBackPanel", prefabs, (c, t) => B.Button("CloseButton", t, c.CloseFeedBackPanel, "OK"));
             });

@@ -4,6 +4,8 @@ using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Panel = MainMenuCanvasController.PanelName;
 
 namespace Host
@@ -77,6 +79,26 @@ namespace Host
             B.Button("SelectButton", el.transform, el.SelectExercise, "Select");
             w.lobbyExerciseLabelPrefab = el.gameObject;
             B.Button("CloseButton", w.transform, () => w.gameObject.SetActive(false), "Close");
+
+            // Colours: the buttons in the palette's blues; Login a page whose panel and text take its indexes (as its editor sets them)
+            foreach (var b in c.GetComponentsInChildren<Button>(true))
+                B.Add<ColoredButtonUI>(b.gameObject, x => { x.colorIndexNormal = 1; x.colorIndexHighlighted = 6; x.colorIndexPressed = 7; });
+            var page = B.Add<ColoredContentPage>(login.gameObject, x => { x.colorIndexGraphics = 0; x.colorIndexText = 4; });
+            Element(B.Add<Image>(login.gameObject), ColoredContentElement.ElementType.graphic, page.colorIndexGraphics);
+            Element(login.userCodeIF.textComponent, ColoredContentElement.ElementType.text, page.colorIndexText);
+
+            // Fields: the user code takes the focus (through the scene's event system); the lobby name and code open blank
+            B.Add<EventSystem>("EventSystem", null);
+            login.userCodeIF.gameObject.AddComponent<SelectInputFieldOnEnable>();
+            sh.hostLobbyNameIF.gameObject.AddComponent<ResetInputFieldContentOnEnable>();
+            jc.clientLobbyCodeIF.gameObject.AddComponent<ResetInputFieldContentOnEnable>();
+        }
+
+        // A page element: its role, and its graphic painted with the palette colour at the index
+        static void Element(Graphic g, ColoredContentElement.ElementType role, int colorIndex)
+        {
+            g.gameObject.AddComponent<ColoredGraphicUI>().colorIndex = colorIndex;
+            g.gameObject.AddComponent<ColoredContentElement>().elementType = role;
         }
 
         // A panel (inactive until opened) under the canvas, mapped in the controller; all but Login get a back button to ConnectionOptions.

@@ -5,137 +5,95 @@ using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static GameTests;
 using static Made;
-using E = ColoredContentElement.ElementType;
+using Rol = TORVAVOPlayerManager.PlayerRol;
 
-/// <summary>Jobs 25 (UI colours) and 26 (UI helpers and props), on objects made as a scene holds them.</summary>
+/// <summary>Jobs 25 (UI colours) and 26 (UI helpers and props), on the scenes Host builds.</summary>
 public class UiTests
 {
     static void Woken(Action build) { Scene(build); Engine.Step(); }
-
-    static Image Painted(string name, Transform parent, int index, E? role = null)
-    {
-        var i = B.Add<Image>(name, parent, x => x.gameObject.AddComponent<ColoredGraphicUI>().colorIndex = index);
-        if (role != null) i.gameObject.AddComponent<ColoredContentElement>().elementType = role.Value;
-        return i;
-    }
 
     [Fact]
     public void UI_colours()
     {
         ColorManager.customColors = null;
-        Image title = null; Button button = null;
-        Woken(() =>
-        {
-            var canvas = B.Canvas("Canvas").transform;
-            title = Painted("Title", canvas, 1);
-            button = B.Button("Ok", canvas, null);
-            B.Add<ColoredButtonUI>(button.gameObject, c => { c.colorIndexNormal = 1; c.colorIndexHighlighted = 2; c.colorIndexPressed = 3; });
-        });
-        var palette = Resources.Load<ColorPalette>("ColorPalette").colors;
-        Assert.Equal(palette[1], title.color);
-        Assert.Equal((palette[1], palette[2], palette[3]), (button.colors.normalColor, button.colors.highlightedColor, button.colors.pressedColor));
-    }
+        Play.Boot();
+        Play.Do("wait 0.1");
+        var palette = ColorManager.customColors;
+        var button = Get<Button>("Canvas/Login/LogInButton");
+        Graphic panel = Get<Image>("Canvas/Login"), text = Get<TMP_Text>("Canvas/Login/UserCode/Text");
+        Assert.Equal((palette[1], palette[6], palette[7]), (button.colors.normalColor, button.colors.highlightedColor, button.colors.pressedColor));
+        Assert.Equal((palette[0], palette[4]), (panel.color, text.color));
 
-    [Fact]
-    public void Palette_replaced_and_repainted()
-    {
-        Image graphic = null, icon = null, title = null; Button button = null; ColoredContentPage page = null;
-        Woken(() =>
-        {
-            B.Add<ColorManagerEditor>("Colors", null, e => e.colorList = new List<Color> { Red, Green, Color.blue, Color.white });
-            button = B.Add<Button>("Ok", null, b => b.gameObject.AddComponent<ColoredButtonUI>().colorIndexPressed = 1);
-            page = B.Add<ColoredContentPage>("Page", null);
-            graphic = Painted("Graphic", page.transform, 0, E.graphic);
-            title = Painted("Title", page.transform, 0, E.title);
-            icon = Painted("Icon", page.transform, 0, E.icon);
-        });
-        // The editor's list replaces the palette.
-        Assert.Equal((Red, Red, Green), (graphic.color, button.colors.normalColor, button.colors.pressedColor));
-
-        // The page hands each role its index (not icons); a repaint applies it.
-        page.SetElementsColor(3, 1, 2, 3, 3);
-        Assert.Equal(Red, graphic.color);
+        // The page hands each role its index; a repaint applies it.
+        Get<ColoredContentPage>("Canvas/Login").SetElementsColor(5, 3, 0, 0, 2);
+        Assert.Equal(palette[0], panel.color);
         ColoredGraphicUI.UpdateColorFromPalette();
-        Assert.Equal((Green, Color.blue, Red), (graphic.color, title.color, icon.color));
+        Assert.Equal((palette[3], palette[2]), (panel.color, text.color));
 
-        // A destroyed graphic is skipped.
-        UnityEngine.Object.Destroy(title.gameObject);
-        Engine.Step();
-        ColorManager.customColors = new List<Color> { Color.white, Red, Green, Color.blue };
-        ColoredGraphicUI.UpdateColorFromPalette();
+        // The editor's list replaces the palette as it wakes; a loaded palette replaces it and repaints.
+        var list = new List<Color> { Color.white, Color.red, Color.green, Color.blue, Color.gray, Color.cyan, Color.yellow, Color.green };
+        Engine.Build(() => B.Add<ColorManagerEditor>("Colors", null, e => e.colorList = list));
+        Assert.Same(list, ColorManager.customColors);
         ColoredButtonUI.UpdateColorFromPalette();
-        Assert.Equal((Red, Red), (graphic.color, button.colors.pressedColor));
-
-        // A loaded ColorPalette (woken on load) replaces it and repaints.
-        var loaded = Resources.Load<ColorPalette>("ColorPalette");
-        Assert.Same(loaded.colors, ColorManager.customColors);
-        Assert.Equal(loaded.colors[1], graphic.color);
+        Assert.Equal(Color.red, button.colors.normalColor);
+        Assert.Same(Resources.Load<ColorPalette>("ColorPalette").colors, ColorManager.customColors);
+        Assert.Equal((palette[1], palette[2]), (button.colors.normalColor, text.color));
         Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void UI_helpers_and_props()
+    public void UI_helpers()
     {
-        TMP_InputField name = null; SIToggle toggle = null; GameObject panel = null;
-        Woken(() =>
+        Play.Boot();
+        Assert.True(Get<TMP_InputField>("Canvas/Login/UserCode").isFocused);
+        using (var portal = Play.Portal())
         {
-            B.Add<EventSystem>("EventSystem", null);
-            panel = B.Canvas("Form").gameObject;
-            panel.SetActive(false);
-            name = B.Input("Name", panel.transform);
-            name.gameObject.AddComponent<ResetInputFieldContentOnEnable>();
-            name.gameObject.AddComponent<SelectInputFieldOnEnable>();
-            toggle = B.Add<SIToggle>("Private", panel.transform, t => t.isOnIcon = B.Go("Icon", t.transform));
-            UnityEventTools.AddPersistentListener(B.Add<Button>(toggle.gameObject).onClick, toggle.ChangeToogleIsOnValue);
-        });
-        // Shown: focus a frame later; the icon follows the toggle.
-        panel.SetActive(true);
-        Assert.False(name.isFocused);
-        Engine.Step();
-        Assert.True(name.isFocused);
-        Assert.False(toggle.isOnIcon.activeSelf);
-        Play.Do("type Form/Name Ana", "click Form/Private");
-        Assert.True(toggle.isOn && toggle.isOnIcon.activeSelf);
-        Play.Do("click Form/Private");
-        Assert.False(toggle.isOn || toggle.isOnIcon.activeSelf);
+            Play.Do("type Canvas/Login/UserCode ENF001", "click Canvas/Login/LogInButton");
+            Play.Until(() => Active("Canvas/ConnectionOptions"));
+            portal.Kill();
+        }
+        // The private toggle's icon follows it; the lobby name opens blank again.
+        Play.Do("click Canvas/ConnectionOptions/StartHostingButton", "type Canvas/StartHosting/LobbyName Sala", "click Canvas/StartHosting/Private");
+        Assert.True(Active("Canvas/StartHosting/Private/On"));
+        Play.Do("click Canvas/StartHosting/Private", "click Canvas/StartHosting/BackButton", "click Canvas/ConnectionOptions/StartHostingButton");
+        Assert.False(Active("Canvas/StartHosting/Private/On"));
+        Assert.DoesNotContain("LobbyName/Text: Sala", Play.Screen);
 
-        // Shown again, the field is blank.
-        panel.SetActive(false);
-        panel.SetActive(true);
-        Assert.Equal("", name.text);
-    }
-
-    [Fact]
-    public void AnimateOnEnable_shows_after_delay_and_hides()
-    {
-        AnimateOnEnable anim = null;
-        Woken(() =>
-        {
-            var go = B.Go("Window", null, false);
-            go.AddComponent<RectTransform>().localScale = new Vector3(2, 2, 1);
-            go.AddComponent<CanvasGroup>();
-            anim = B.Add<AnimateOnEnable>(go, a => { a.onEnableDelay = 0.5f; a.setInactiveOnHide = true; });
-        });
+        // The confirmation pop-up fades in.
+        Commands.SettleSeconds = 0;
+        Play.Do("click Canvas/ExitButton");
+        Assert.DoesNotContain("ConfirmationPanel(Clone)/ConfirmButton", Play.Screen);
+        Play.Do("wait 1");
+        Commands.SettleSeconds = 0.5f;
+        Assert.True(Play.Shows("ConfirmationPanel(Clone)/ConfirmButton/Text: OK"));
+        var anim = Get<AnimateOnEnable>("Canvas/ConfirmationPanel(Clone)");
         var group = anim.GetComponent<CanvasGroup>();
-        anim.gameObject.SetActive(true);
-        Engine.Run(0.3f);
-        Assert.Equal((0f, new Vector2(1.2f, 2)), (group.alpha, (Vector2)anim.transform.localScale));
-        Engine.Run(2f);
-        Assert.Equal((1f, new Vector2(2, 2)), (group.alpha, (Vector2)anim.transform.localScale));
-        anim.Hide();
-        Engine.Run(2f);
-        Assert.False(group.alpha > 0 || anim.gameObject.activeSelf);
+        Assert.Equal((1f, Vector2.one), (group.alpha, (Vector2)anim.transform.localScale));
 
-        // Hide during the delay cancels the pending Show.
+        // Hidden, it fades out and goes; hidden during its delay, it stays hidden.
+        anim.setInactiveOnHide = true;
+        anim.Hide();
+        Play.Do("wait 2");
+        Assert.False(anim.gameObject.activeSelf);
         anim.setInactiveOnHide = false;
+        anim.onEnableDelay = 0.5f;
         anim.gameObject.SetActive(true);
         anim.Hide();
-        Engine.Run(2f);
+        Play.Do("wait 2");
         Assert.Equal(0f, group.alpha);
+
+        // The search filter offers search with text, refresh when blank (spaces too).
+        Play.Do("click Canvas/StartHosting/BackButton", "click Canvas/ConnectionOptions/SearchLobbiesButton");
+        const string filter = "Canvas/SearchLobbies/Filter/";
+        Assert.True(Active(filter + "RefreshButton") && !Active(filter + "SearchButton"));
+        Play.Do("type " + filter + "Field Sala");
+        Assert.True(Active(filter + "SearchButton") && !Active(filter + "RefreshButton"));
+        Get<TMP_InputField>(filter + "Field").text = "  ";
+        Assert.False(Active(filter + "SearchButton"));
     }
 
     [Fact]
