@@ -9,6 +9,7 @@ using HurricaneVR.Framework.Core.Grabbers;
 using HurricaneVR.Framework.Core.UI;
 using I2.Loc;
 using MultiplayerKitForHVR.General;
+using MultiplayerKitForHVR.Manager;
 using TMPro;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
@@ -72,7 +73,7 @@ namespace Host
             var mon = B.Add<MonitorController>("Monitor", null);
             mon.transform.localPosition = new Vector3(-2.5f, 1.5f, 2f);
             var ui = WC("UI", mon.transform, Vector3.zero);
-            ui.gameObject.SetActive(false);
+            ui.gameObject.AddComponent<DeactivateOnPlay>();
             mon.UI = ui.gameObject;
             mon.FCC = Cardio("FC", ui.transform); mon.FCValue = T("FCValue", ui.transform);
             mon.BPC = Cardio("BP", ui.transform); mon.BPValue = T("BPValue", ui.transform);
@@ -131,7 +132,7 @@ namespace Host
                 d.drawer = B.Add<HVRPhysicsDrawer>(Grab("Drawer", t, closed).gameObject, w => { w.StartPosition = closed; w.EndPosition = P(-20, 0.8f, 2.6f); });
                 B.Go("Aim", t, closed);
             });
-            Int<GrabInteraction>(6, (g, t) =>
+            var oximeter = Int<GrabInteraction>(6, (g, t) =>
             {
                 g.grabbable = Grab("Pulsioximetro", t, P(0, 1f));
                 var s = Box("Socket", t, P(15), 0.3f, true);
@@ -143,7 +144,7 @@ namespace Host
                     k.onInteractionDone = new UnityEvent();
                 });
             });
-            Int<HVRGrabSocketInteraction>(7, (h, t) =>
+            var cuff = Int<HVRGrabSocketInteraction>(7, (h, t) =>
             {
                 h.socket = Box("Socket", t, P(30), 0.3f, true).AddComponent<NetworkedSocketScript>();
                 h.correctGrabbable = Grab("Manguito", t, P(45, 1f));
@@ -156,7 +157,7 @@ namespace Host
                 var at = P(75, 1f);
                 b.button = B.Add<HVRPhysicsButton>(Box("Button", t, at, 0.15f), k => { k.StartPosition = at; k.EndPosition = at + Vector3.down * 0.05f; });
             });
-            Int<SliderPanelInteraction>(9, (s, t) =>
+            var vitals = Int<SliderPanelInteraction>(9, (s, t) =>
             {
                 var panel = Panel(s, t, 95, null);
                 s.titleText.GetComponent<Localize>().mTerm = "Paneles/Titulo9";
@@ -197,6 +198,42 @@ namespace Host
             Act(8, mon.EncenderMonitor);
             Act(8, ecg.ImprimirElectro);
             Act(12, mon.SetFinalVitalConstantsValue);
+
+            // Props: the cuff's tube (shown once the cuff is on), the pulse oximeter's display (on from the start when the
+            // exercise starts with it on), the print-out's date, the electrodes' labels (left on the chest, facing the viewer)
+            var rope = B.Add<UT6RopeController>(B.Add<MeshRenderer>("CableManguito", mon.transform).gameObject);
+            Act(7, rope.ShowRope);
+            B.Add<ComplexPropGroupController>(mon.pulsioximetroGP.gameObject, c => c.relatedProps = new[] { new ComplexPropGroupController.ActiveSelefGameobject { activeSelf = false, gameObject = pulsi.canvas } });
+            T("Fecha", ecg.papelImpresoElectro.transform).gameObject.AddComponent<PrintFecha>();
+            ecg.gameObject.AddComponent<DisParent>().transformToDisparent = Enumerable.Range(1, 6).Select(v =>
+            {
+                var label = WC("ElectrodoV" + v, ecg.transform, new Vector3(1.2f + 0.05f * v, 0, 1.1f));
+                label.gameObject.AddComponent<TextMeshProUGUI>().text = "V" + v;
+                return label.gameObject.AddComponent<ElectrodoVCanvas>().transform;
+            }).ToArray();
+
+            // The loose grabbables: physics where the network gives authority, back in place 5 s after being left away
+            foreach (var g in new[] { oximeter.grabbable, cuff.correctGrabbable, cuff.wrongGrabbables[0] })
+            {
+                g.gameObject.AddComponent<ClientNetworkTransform>();
+                g.gameObject.AddComponent<NetGrababbleRigidbody>();
+                g.gameObject.AddComponent<GrabableReposition>();
+            }
+
+            // The vital signs panel: each slider with its typed value, and the title from the Paneles table by the panel's id, as it shows
+            foreach (var sl in vitals.contentPanel.GetComponentsInChildren<Slider>())
+            {
+                var form = B.Add<FormSlider>(sl.gameObject, f => { f.slider = sl; f.sliderValueInputField = B.Input("Field", sl.transform); });
+                UnityEventTools.AddPersistentListener(sl.onValueChanged, form.ChangeSliderValue);
+                UnityEventTools.AddPersistentListener(form.sliderValueInputField.onEndEdit, (UnityAction<string>)form.SetSliderValue);
+            }
+            B.Add<IdElement>(vitals.panel.gameObject, e => e.id = 9);
+            var auto = B.Add<AutoLocalizationI2>(vitals.panel.gameObject, a =>
+            {
+                a.autoId = true;
+                a.localizedTexts = new List<AutoLocalizationI2.LocalizedText> { new() { localize = vitals.titleText.GetComponent<Localize>(), table = "Paneles", key = "Titulo", useId = true } };
+            });
+            UnityEventTools.AddPersistentListener(vitals.OnShow, auto.TextRefresh);
         }
 
         static GameObject Player(bool vr, SAIPlayerRolBasedMaterialController.RolAndMaterial[] materials)
@@ -207,6 +244,7 @@ namespace Host
             var noVr = B.Go("NoVR", root.transform, false);
             var body = B.Add<MeshRenderer>("Body", root.transform, r => r.gameObject.AddComponent<InvisibleIfOwnPlayer>());
             var label = WC("NameLabel", root.transform, new Vector3(0, 2.1f, 0));
+            label.gameObject.AddComponent<PlayerNameLabel>();
             B.Add<PlayerController>(root, c => { c.vrPlayer = vrPart; c.noVrPlayer = noVr; c.isNoVRPlayer = !vr; });
             var net = B.Add<PlayerNet>(root, n => n.isVRPlayer = vr);
             B.Add<SetPlayerName>(root, s => s.playerNameLabel = T("Name", label.transform));

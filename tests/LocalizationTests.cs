@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static TORVAVOLocalizationManager;
+using static TORVAVOPlayerManager;
 
 // Jobs 12 and 13: the texts in both languages, and the exercise tables read in the current language.
 public class LocalizationTests
@@ -70,34 +71,15 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void Auto_localization_uses_the_element_id_and_hides_texts_without_a_term()
+    public void Auto_localization_titles_a_panel_by_its_id_and_hides_texts_without_a_term()
     {
-        Boot();
-        TextMeshProUGUI title = null, missing = null;
-        Engine.Build(() =>
-        {
-            var go = B.Go("Panel", Commands.Find("Canvas").transform);
-            B.Add<IdElement>(go, e => e.id = 3);
-            title = B.Text("Title", go.transform);
-            missing = B.Text("Missing", go.transform, "?");
-            B.Add<AutoLocalizationI2>(go, a =>
-            {
-                a.autoId = true;
-                a.idTextOffset = 1;
-                a.localizedTexts = new List<AutoLocalizationI2.LocalizedText>
-                {
-                    new AutoLocalizationI2.LocalizedText { localize = title.GetComponent<Localize>(), table = "Paneles", key = "Titulo", useId = true },
-                    new AutoLocalizationI2.LocalizedText { localize = missing.GetComponent<Localize>(), table = "Paneles", key = "None" },
-                };
-            });
-        });
-        Play.Do("wait 0.1");
-        // The id is read from IdElement at Start, so the texts follow it from the next time they show.
-        title.transform.parent.gameObject.SetActive(false);
-        title.transform.parent.gameObject.SetActive(true);
-        Assert.True(title.gameObject.activeSelf);
-        Assert.Equal("¿En qué posición hay que colocar al paciente?", title.text);
-        Assert.False(missing.gameObject.activeSelf);
+        GameTests.Offline(PlayerRol.Nurse);
+        var auto = GameTests.Get<AutoLocalizationI2>("Int9/Panel");
+        Assert.Equal(9, auto.id);
+        Assert.Contains("Int9/Panel/Title: " + GameTests.T("Paneles/Titulo9"), Play.Screen);
+        auto.id = 1;
+        auto.TextRefresh();
+        Assert.False(GameTests.Active("Int9/Panel/Title"));
     }
 
     [Fact]

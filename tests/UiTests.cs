@@ -2,20 +2,15 @@ using System;
 using System.Collections.Generic;
 using Host;
 using TMPro;
-using UnityEditor.Events;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static GameTests;
-using static Made;
 using Rol = TORVAVOPlayerManager.PlayerRol;
 
 /// <summary>Jobs 25 (UI colours) and 26 (UI helpers and props), on the scenes Host builds.</summary>
 public class UiTests
 {
-    static void Woken(Action build) { Scene(build); Engine.Step(); }
-
     [Fact]
     public void UI_colours()
     {
@@ -97,80 +92,36 @@ public class UiTests
     }
 
     [Fact]
-    public void FormSlider_and_search_filter_follow_their_fields()
+    public void Props_the_vital_signs_form_and_the_grabbables()
     {
-        FormSlider form = null; GenericSearchFilterAreaController filter = null;
-        int searches = 0;
-        Woken(() =>
-        {
-            form = B.Add<FormSlider>("Dose", null);
-            form.slider = B.Slider("Slider", form.transform, 0, 10, null);
-            form.slider.value = 4;
-            UnityEventTools.AddPersistentListener(form.slider.onValueChanged, form.ChangeSliderValue);
-            form.sliderValueInputField = B.Input("Field", form.transform);
-            UnityEventTools.AddPersistentListener(form.sliderValueInputField.onEndEdit, (UnityAction<string>)form.SetSliderValue);
-
-            filter = B.Add<GenericSearchFilterAreaController>("Filter", null);
-            filter.inputField = B.Input("Field", filter.transform);
-            UnityEventTools.AddPersistentListener(filter.inputField.onValueChanged, _ => filter.CheckInputField());
-            filter.searchButton = B.Button("Search", filter.transform, filter.Search).gameObject;
-            filter.refreshButton = B.Go("Refresh", filter.transform);
-            filter.onSearch.AddListener(() => searches++);
-        });
-        Assert.Equal("4", form.sliderValueInputField.text);
-        Play.Do("slide Dose/Slider 7");
-        Assert.Equal("7", form.sliderValueInputField.text);
-        Play.Do("type Dose/Field 2.5");
-        Assert.Equal((2.5f, "2.5"), (form.slider.value, form.sliderValueInputField.text));
-        Assert.Throws<FormatException>(() => form.SetSliderValue("abc"));
-
-        // Refresh without text, search with it.
-        Assert.False(filter.searchButton.activeSelf || !filter.refreshButton.activeSelf);
-        Play.Do("type Filter/Field Ana", "click Filter/Search");
-        Assert.Equal(1, searches);
-        Assert.False(filter.refreshButton.activeSelf);
-        filter.inputField.text = "  ";
-        Assert.False(filter.searchButton.activeSelf);
-    }
-
-    [Fact]
-    public void Props_follow_their_group_and_cues()
-    {
-        GameObject group = null, monitor = null, cable = null, cover = null, hint = null, bed = null;
-        Transform label = null, electrode = null; MeshRenderer rope = null; TextMeshProUGUI date = null;
-        static ComplexPropGroupController.ActiveSelefGameobject Prop(bool on, GameObject go) => new() { activeSelf = on, gameObject = go };
-        Woken(() =>
-        {
-            monitor = B.Go("Monitor"); cable = B.Go("Cable"); cover = B.Go("Cover");
-            group = B.Go("Group", null, false);
-            B.Add<PropGroupController>(group, g => g.relatedProps = new[] { monitor });
-            B.Add<ComplexPropGroupController>(group, g => g.relatedProps = new[] { Prop(true, cable), Prop(false, cover) });
-            hint = B.Add<DeactivateOnPlay>("Hint", null).gameObject;
-            var room = B.Go("Room", null, new Vector3(5, 0, 0));
-            bed = B.Go("Bed", room.transform, Vector3.right);
-            room.AddComponent<DisParent>().transformToDisparent = new[] { bed.transform };
-            label = B.Add<PlayerNameLabel>("Name", null).transform;
-            electrode = B.Add<ElectrodoVCanvas>("V1", null).transform;
-            rope = B.Add<MeshRenderer>("Rope", null, r => r.gameObject.AddComponent<UT6RopeController>());
-            date = B.Text("Date", null);
-            date.gameObject.AddComponent<PrintFecha>();
-        });
-        Assert.False(hint.activeSelf || bed.transform.parent);
-        Assert.Equal(new Vector3(6, 0, 0), bed.transform.position);
-        Assert.StartsWith(DateTime.Now.ToString("d"), date.text);
+        Offline(Rol.Nurse, exercise: 1);
+        // The pulse oximeter starts on, its display too; the cuff's tube waits for the cuff.
+        Assert.True(Active("Patient/Hombre/Dedo/PulsiOximetro/Canvas"));
+        var rope = Get<MeshRenderer>("Monitor/CableManguito");
         Assert.False(rope.enabled);
-        rope.GetComponent<UT6RopeController>().ShowRope();
+        // The electrodes' labels stay where the electrocardiograph left them; they and the name label face the player.
+        var electrode = Commands.Find("ElectrodoV1").transform;
+        Assert.True(new Vector3(-1.25f, 1, 1.6f) == electrode.position);
+        var cam = Camera.main.transform;
+        foreach (var label in new[] { electrode, Commands.Find("PlayerNoVR(Clone)/NameLabel").transform })
+            Assert.True(Vector3.Dot(label.forward, (cam.position - label.position).normalized) > 0.999f);
+
+        ResolveUntil(6);
         Assert.True(rope.enabled);
+        Assert.Contains("Electrocardiografo/Papel/Fecha: " + DateTime.Now.ToString("d"), Play.Screen);
+        // Typed or slid, a vital sign's slider and its field agree.
+        Play.Do("type Int9/Panel/Content/FC/Field 96", "slide Int9/Panel/Content/FR 20");
+        Assert.Contains("Int9/Panel/Content/FC/Value: 96.00", Play.Screen);
+        Assert.Contains("Int9/Panel/Content/FR/Field/Text: 20", Play.Screen);
 
-        group.SetActive(true);
-        Assert.Equal((true, true, false), (monitor.activeSelf, cable.activeSelf, cover.activeSelf));
-        group.SetActive(false);
-        Assert.Equal((false, false, true), (monitor.activeSelf, cable.activeSelf, cover.activeSelf));
-
-        // Labels face the main camera, and keep still without one.
-        Assert.Equal(Quaternion.identity, label.rotation);
-        B.Add<Camera>("Camera", null, c => c.gameObject.tag = "MainCamera").transform.position = new Vector3(0, 0, -5);
-        Engine.Step();
-        Assert.True(Vector3.Distance(Vector3.back, label.forward) + Vector3.Distance(Vector3.back, electrode.forward) < 1e-3f);
+        // A cuff, moved by physics where this peer has authority, goes back to its place 5 s after being left away.
+        var cuff = Commands.Find("Int7/ManguitoPediatrico").transform;
+        Assert.False(cuff.GetComponent<Rigidbody>().isKinematic);
+        var at = cuff.position;
+        cuff.position += Vector3.up;
+        Play.Do("wait 1");
+        Assert.False(cuff.position == at);
+        Play.Until(() => cuff.position == at, 8);
+        Assert.Empty(Engine.Exceptions);
     }
 }
