@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DTT.UI.ProceduralUI;
 using HurricaneVR.Framework.Components;
 using HurricaneVR.Framework.ControllerInput;
@@ -169,7 +168,6 @@ namespace Host
             var vitals = Int<SliderPanelInteraction>(9, (s, t) =>
             {
                 var panel = Panel(s, t, 95, null);
-                s.titleText.GetComponent<Localize>().mTerm = "Paneles/Titulo9";
                 // Accepted ranges: the monitor's readings at this step in either exercise (78/16/97, 112/26/89)
                 var ranges = new[] { ("FC", 200f, 70f, 115f), ("FR", 40f, 14f, 28f), ("SPO2", 100f, 85f, 100f) };
                 for (int i = 0; i < ranges.Length; i++)
@@ -264,10 +262,10 @@ namespace Host
             noVr.AddComponent<Rigidbody>();
             var capsule = B.Add<CapsuleCollider>(noVr, c => { c.center = new Vector3(0, 1, 0); c.radius = 0.3f; });
             var move = noVr.AddComponent<FirstPersonMovement>();
-            Field(noVr.AddComponent<Jump>(), "groundCheck", B.Add<GroundCheck>("GroundCheck", noVr.transform));
+            B.Field(noVr.AddComponent<Jump>(), "groundCheck", B.Add<GroundCheck>("GroundCheck", noVr.transform));
             var head = B.Go("Head", noVr.transform, new Vector3(0, 1.6f, 0));
             var look = head.AddComponent<FirstPersonLook>();
-            Field(look, "character", noVr.transform);
+            B.Field(look, "character", noVr.transform);
             var cam = B.Go("Camera", head.transform);
             cam.tag = "MainCamera";
             var camera = cam.AddComponent<Camera>();
@@ -458,8 +456,5 @@ namespace Host
         }
 
         static GameObject Off(Component c) { c.gameObject.SetActive(false); return c.gameObject; }
-
-        // A private [SerializeField] set as the inspector would
-        static void Field(object o, string name, object value) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
     }
 }

@@ -65,7 +65,7 @@ public class VoiceChatTests : LobbyPlay
         Play.Until(() => Members.Length == 2);
         Assert.Equal(new[] { "enfermera01", "invitado" }, Members.Select(m => m.MemberName.text));
         Assert.Equal(new[] { false, true }, Members.Select(m => m.kickPlayerButton.activeSelf));
-        Press(Members[1].kickPlayerButton);
+        Play.Do("click Canvas/LobbyPanel/Members/MemberLabel(Clone)[2]/KickButton");
         Play.Until(() => Members.Length == 1 && Joined.Players.Count == 1);
         Play.Do("click Canvas/LobbyButton");
         Assert.False(Active("Canvas/LobbyPanel"));
