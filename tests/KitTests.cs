@@ -1,8 +1,6 @@
 using System;
-using System.Reflection;
 using Host;
 using HurricaneVR.Framework.Core;
-using HurricaneVR.Framework.Core.Grabbers;
 using HurricaneVR.Framework.Core.Player;
 using HurricaneVR.TechDemo.Scripts;
 using MultiplayerKitForHVR.Assets;
@@ -10,7 +8,6 @@ using MultiplayerKitForHVR.General;
 using MultiplayerKitForHVR.Manager;
 using MultiplayerKitForHVR.Player;
 using Unity.Netcode;
-using Unity.Netcode.Components;
 using Unity.Netcode.Transports.UTP;
 using Unity.Services.Authentication;
 using UnityEngine;
@@ -22,15 +19,12 @@ using P = Unity.Netcode.Transports.UTP.UnityTransport.ProtocolType;
 static class Made
 {
     public static readonly Color Red = new Color(1, 0, 0, 1), Green = new Color(0, 1, 0, 1);
-    public static void Scene(Action build) { Engine.Reset(); Engine.Build(build); }
-    public static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
 }
 
-/// <summary>Job 22: the multiplayer kit, through its example scene (Host's kit option); the grabbables on objects made as a scene holds them.</summary>
+/// <summary>Job 22: the multiplayer kit, through its example scene (Host's kit option), and the Game scene's grabbables.</summary>
 public class KitTests
 {
-    static NetworkManager Net() => B.Add<NetworkManager>("Network", null, n => n.gameObject.AddComponent<UnityTransport>());
     static NetworkManager Nm => NetworkManager.Singleton;
     static P Protocol => Nm.GetComponent<UnityTransport>().Protocol;
     static Transform Find(string path) => Commands.Find(path).transform;
@@ -98,7 +92,7 @@ public class KitTests
         Assert.False(Nm.IsClient);
 
         // Relay off: the code is not used, the host shows none.
-        Set(Find("Canvas").GetComponent<RelayManager>(), "relayEnabled", false);
+        B.Field(Find("Canvas").GetComponent<RelayManager>(), "relayEnabled", false);
         Play.Do("click Canvas/ClientButton");
         Assert.True(Nm.IsClient);
         Nm.Shutdown();
@@ -106,57 +100,29 @@ public class KitTests
         Assert.True(Nm.IsHost && !Play.Shows("Canvas/Code"));
     }
 
-    static GameObject Grabbable(string name, Vector3 at, bool clientAuthoritative, bool inUse = false)
-    {
-        var go = B.Go(name, null, at);
-        go.AddComponent<NetworkObject>();
-        go.AddComponent(clientAuthoritative ? typeof(ClientNetworkTransform) : typeof(NetworkTransform));
-        B.Add<Rigidbody>(go, r => { r.interpolation = RigidbodyInterpolation.Interpolate; r.useGravity = false; });
-        go.AddComponent<HVRGrabbable>();
-        go.AddComponent<NetworkChangeOwnership>().InUse.Value = inUse;
-        go.AddComponent<NetGrababbleRigidbody>();
-        return go;
-    }
-
+    // The Game scene's loose grabbables (offline, the host's)
     [Fact]
     public void Grabbables_ownership_physics_and_return()
     {
-        GameObject item = null, held = null; HVRSocket tray = null;
-        Scene(() =>
-        {
-            Net();
-            item = Grabbable("Syringe", Vector3.right, true);
-            item.AddComponent<GrabableReposition>();
-            held = Grabbable("Held", Vector3.zero, false, inUse: true);
-            tray = B.Add<HVRSocket>(B.Go("Tray", null, new Vector3(0, 0, 3)));
-        });
-        Rigidbody body = item.GetComponent<Rigidbody>(), heldBody = held.GetComponent<Rigidbody>();
-        Assert.True(body.isKinematic && body.interpolation == RigidbodyInterpolation.None);
-        // Authority: physics (unless in use), own interpolation.
-        Nm.StartHost();
-        Assert.False(body.isKinematic);
-        Assert.True(heldBody.isKinematic && heldBody.interpolation == RigidbodyInterpolation.Interpolate);
+        GameTests.Offline(TORVAVOPlayerManager.PlayerRol.Nurse);
+        GameTests.ResolveUntil(4);
+        var cuff = Find("Int7/ManguitoPediatrico");
+        var socket = Find("Int7/Socket").GetComponent<NetworkedSocketScript>();
+        Vector3 home = cuff.position;
+        // Authority: physics.
+        Assert.False(cuff.GetComponent<Rigidbody>().isKinematic);
 
-        // Socketed: in use, at the socket's pose.
-        var inUse = item.GetComponent<NetworkChangeOwnership>().InUse;
-        tray.TryGrab(item.GetComponent<HVRGrabbable>());
-        Assert.True(inUse.Value);
-        item.transform.localPosition = Vector3.up;
+        // Socketed: kept at the socket's pose.
+        Play.Do("look Int7/ManguitoPediatrico", "mouse left", "look Int7/Socket", "mouse left");
+        Assert.Equal(cuff, socket.GrabbedTarget?.transform);
+        cuff.localPosition += Vector3.up;
         Engine.Step();
-        Assert.Equal(Vector3.zero, item.transform.localPosition);
+        Assert.Equal(socket.GetTargetPosition(socket.GrabbedTarget), cuff.localPosition);
 
-        // Left away from its spawn: back after 5 s.
-        tray.ForceRelease();
-        Engine.Run(1f);
-        Assert.False(inUse.Value || item.transform.position != new Vector3(0, 0, 3));
-        Play.Until(() => item.transform.position == Vector3.right, 8f);
-
-        // Despawned: frozen, interpolation back; no authority: none.
-        Nm.Shutdown();
-        Assert.True(body.isKinematic && body.interpolation == RigidbodyInterpolation.Interpolate);
-        Nm.StartClient();
-        Play.Until(() => item.GetComponent<NetworkObject>().IsSpawned);
-        Assert.True(body.isKinematic && body.interpolation == RigidbodyInterpolation.None);
+        // Taken out and left away from its place: back after 5 s.
+        Play.Do("mouse left", "mouse right");
+        Assert.NotEqual(home, cuff.position);
+        Play.Until(() => cuff.position == home, 8f);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -20,7 +20,8 @@ public class UiTests
         var palette = ColorManager.customColors;
         var button = Get<Button>("Canvas/Login/LogInButton");
         Graphic panel = Get<Image>("Canvas/Login"), text = Get<TMP_Text>("Canvas/Login/UserCode/Text");
-        Assert.Equal((palette[1], palette[6], palette[7]), (button.colors.normalColor, button.colors.highlightedColor, button.colors.pressedColor));
+        Play.Do("color Canvas/Login/LogInButton");
+        Assert.StartsWith($"Canvas/Login/LogInButton: {Color.white} (normal {palette[1]}, highlighted {palette[6]}, pressed {palette[7]})", Play.Screen);
         Assert.Equal((palette[0], palette[4]), (panel.color, text.color));
 
         // The page hands each role its index; a repaint applies it.
