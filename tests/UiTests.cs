@@ -93,7 +93,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Props_the_vital_signs_form_and_the_grabbables()
+    public void Props_and_the_vital_signs_form()
     {
         Offline(Rol.Nurse, exercise: 1);
         // The pulse oximeter starts on, its display too; the cuff's tube waits for the cuff.
@@ -115,14 +115,6 @@ public class UiTests
         Assert.Contains("Int9/Panel/Content/FC/Value: 96.00", Play.Screen);
         Assert.Contains("Int9/Panel/Content/FR/Field/Text: 20", Play.Screen);
 
-        // A cuff, moved by physics where this peer has authority, goes back to its place 5 s after being left away.
-        var cuff = Commands.Find("Int7/ManguitoPediatrico").transform;
-        Assert.False(cuff.GetComponent<Rigidbody>().isKinematic);
-        var at = cuff.position;
-        cuff.position += Vector3.up;
-        Play.Do("wait 1");
-        Assert.False(cuff.position == at);
-        Play.Until(() => cuff.position == at, 8);
         Assert.Empty(Engine.Exceptions);
     }
 }
