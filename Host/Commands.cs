@@ -55,6 +55,8 @@ namespace Host
         static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("No active object at " + path);
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        // "X Y"
+        static Vector2 Pair(string xy) { string[] p = xy.Split(' ', StringSplitOptions.RemoveEmptyEntries); return new Vector2(Number(p[0]), Number(p[1])); }
 
         /// <summary>Runs one command; returns false on quit.</summary>
         public static bool Run(string line)
@@ -91,15 +93,13 @@ namespace Host
                     UnityEngine.Input.Hold(key, false);
                     break;
                 case "mouse":
-                    string[] m = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    if (m[1] == "move") UnityEngine.Input.MoveMouse(new Vector2(Number(m[2]), Number(m[3])));
-                    else if (m[1] == "scroll") UnityEngine.Input.Scroll(new Vector2(0, Number(m[2])));
-                    else (m[1] == "right" ? Mouse.current.rightButton : Mouse.current.leftButton).Press();
+                    if (w[1] == "move") UnityEngine.Input.MoveMouse(Pair(w[2]));
+                    else if (w[1] == "scroll") UnityEngine.Input.Scroll(new Vector2(0, Number(w[2])));
+                    else (w[1] == "right" ? Mouse.current.rightButton : Mouse.current.leftButton).Press();
                     break;
                 case "look": Look(Need(w[1]).transform.position); break;
                 case "stick":
-                    string[] xy = w[2].Split(' ');
-                    Need(w[1]).GetComponent<VirtualStick>().Drag(new Vector2(Number(xy[0]), Number(xy[1])));
+                    Need(w[1]).GetComponent<VirtualStick>().Drag(Pair(w[2]));
                     break;
                 case "vr": Vr(w[1], w[2].Split(' ', 2)); break;
                 case "color":
@@ -144,7 +144,7 @@ namespace Host
             HVRUIPointer pointer = side == HVRHandSide.Left ? inputs.UiPointerLeft : inputs.UiPointerRight;
             switch (a[0])
             {
-                case "stick": string[] xy = a[1].Split(' '); controller.JoystickAxis = new Vector2(Number(xy[0]), Number(xy[1])); break;
+                case "stick": controller.JoystickAxis = Pair(a[1]); break;
                 case "grip": controller.GripButtonState.Active = a[1] == "on"; break;
                 case "trigger": (side == HVRHandSide.Left ? XRController.leftHand : XRController.rightHand).triggerPressed.Press(); break;
                 case "touch": pointer.transform.parent.position = Need(a[1]).transform.position; break;
