@@ -283,18 +283,18 @@ public class GameTests
         Assert.Equal(new[] { "Hombre" }, patient.characterAnimators.Where(a => a.gameObject.activeSelf).Select(a => a.name));
         Assert.All(patient.characterAnimators, a => Assert.Equal(0, a.GetInteger("PositionIndex")));
         Assert.True(Active("Patient/Hombre/Dedo/PulsiOximetro") && Active("Patient/TorsoDescubierto") && !Active("Patient/Ropa"));
-        // the pulse oximeter starts on: no prop or cable, and the monitor waits for the measurement
-        Assert.False(Active("Monitor/UI") || Active("Monitor/PulsioximetroProp") || Active("Monitor/PulsioximetroLed") || Active("Monitor/CablePulsioximetro"));
+        // the pulse oximeter starts on: no prop or cable, and the monitor is on with the initial constants
+        Assert.False(Active("Monitor/PulsioximetroProp") || Active("Monitor/PulsioximetroLed") || Active("Monitor/CablePulsioximetro"));
+        foreach (string shown in new[] { "FCValue: 112", "BPValue: 145/90", "SPO2Value: 89", "FRValue: 26", "TCValue: 38.2" })
+            Assert.Contains("Monitor/UI/" + shown, Play.Screen);
+        var mon = Object.FindAnyObjectByType<MonitorController>();
+        Assert.Equal((112f, 145f, 89f, 26f), (mon.FCC.frecuencia, mon.BPC.frecuencia, mon.SPO2C.frecuencia, mon.FRC.frecuencia));
         Assert.False(Active("EnfermeraFake/Enfermera") || Active("Electrocardiografo/Papel"));
         ResolveUntil(2);
         Assert.Contains("Electrocardiografo/Pegatina/Genero: " + T("Game/Hombre"), Play.Screen);
         Assert.True(Active("Electrocardiografo/Pegatina/DolorPrecordial") && !Active("Electrocardiografo/Pegatina/Marcapasos"));
         ResolveUntil(6);
-        // the measurement started: the initial constants, and with a nurse the ECG prints at once
-        foreach (string shown in new[] { "FCValue: 112", "BPValue: 145/90", "SPO2Value: 89", "FRValue: 26", "TCValue: 38.2" })
-            Assert.Contains("Monitor/UI/" + shown, Play.Screen);
-        var mon = Object.FindAnyObjectByType<MonitorController>();
-        Assert.Equal((112f, 145f, 89f, 26f), (mon.FCC.frecuencia, mon.BPC.frecuencia, mon.SPO2C.frecuencia, mon.FRC.frecuencia));
+        // the measurement started: with a nurse the ECG prints at once
         Assert.True(Active("Electrocardiografo/Papel"));
         Play.Do("slide Int9/Panel/Content/FC 112", "slide Int9/Panel/Content/FR 26", "slide Int9/Panel/Content/SPO2 89", "click Int9/Panel/Validate");
         Assert.True(I(9).resolvedCorrectly.Value);
@@ -314,12 +314,14 @@ public class GameTests
     {
         Offline(Rol.Medic);
         Assert.True(Active("EnfermeraFake/Enfermera") && Active("Patient/Mujer/Dedo/PulsiOximetro") && Active("Patient/Ropa"));
-        Assert.True(Active("Monitor/PulsioximetroProp") && Active("Monitor/PulsioximetroLed") && Active("Monitor/CablePulsioximetro"));
-        Assert.Contains("Monitor/UI/BPValue: 120/80", Play.Screen);
-        Assert.Equal(120f, Object.FindAnyObjectByType<MonitorController>().BPC.frecuencia);
+        // the pulse oximeter starts off: the monitor waits for the measurement
+        Assert.True(Active("Monitor/PulsioximetroProp") && Active("Monitor/PulsioximetroLed") && Active("Monitor/CablePulsioximetro") && !Active("Monitor/UI"));
         ResolveUntil(2);
-        // steps 3 to 7 passed at once: the pulse oximeter is on, the ECG prints 10 s after the measurement
+        // steps 3 to 7 passed at once: the pulse oximeter is on, the measurement started, the ECG prints 10 s after it
         Assert.True(Active("Patient/Mujer/Dedo/PulsiOximetro/Canvas"));
+        foreach (string shown in new[] { "FCValue: 78", "BPValue: 120/80", "SPO2Value: 97", "FRValue: 16", "TCValue: 36.7" })
+            Assert.Contains("Monitor/UI/" + shown, Play.Screen);
+        Assert.Equal(120f, Object.FindAnyObjectByType<MonitorController>().BPC.frecuencia);
         Assert.Contains("Electrocardiografo/Pegatina/Genero: " + T("Game/Mujer"), Play.Screen);
         Assert.False(Active("Electrocardiografo/Papel"));
         Play.Do("wait 9");

@@ -28,7 +28,7 @@ public class MonitorController : MonoBehaviour
         var isPulsioximetroInicialmenteEncendido = currentEj.pulsioximetroInicio;
         pulsioximetroGP.gameObject.SetActive(!isPulsioximetroInicialmenteEncendido);
         cablePulsioximetro.SetActive(!isPulsioximetroInicialmenteEncendido);
-        if (!isPulsioximetroInicialmenteEncendido)
+        if (isPulsioximetroInicialmenteEncendido)
         {
             EncenderMonitor();
         }
