@@ -140,7 +140,9 @@ public class InputTests
         Input.Press(KeyCode.Space);
         Engine.Step();
         Assert.True(rb.velocity.y < vy);
+        // Grounded again only within its distance of the floor.
         Play.Until(() => ground.isGrounded);
+        Assert.InRange(ground.transform.position.y, 0f, ground.distanceThreshold + 0.001f);
         Assert.Equal(1, landings);
     }
 

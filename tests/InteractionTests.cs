@@ -98,6 +98,25 @@ public class InteractionTests
     }
 
     [Fact]
+    public void A_door_under_a_turned_parent_moves_on_its_own_hinge()
+    {
+        Offline(Rol.Assistant);
+        var door = Get<HVRPhysicsDoor>("Int3/Door");
+        Commands.Find("Int3").transform.rotation = Quaternion.Euler(0, 90, 0);
+        // shown again, it stands at its starting end, open
+        I(3).SetState(State.Hidden);
+        I(3).SetState(State.Visible);
+        Play.Do("wait 0.1");
+        Assert.Equal(door.MaxAngle, door.CurrentAngle, 2);
+        // a click shuts it on its hinge, which completes it
+        ResolveUntil(1);
+        Play.Until(() => !door.GetComponent<Rigidbody>().isKinematic);
+        Play.Do("look Int3/Door", "mouse left");
+        IsDone(3, true);
+        Assert.Equal(door.MinAngle, door.CurrentAngle, 2);
+    }
+
+    [Fact]
     public void Interaction_state_rules()
     {
         Offline(Rol.Nurse);

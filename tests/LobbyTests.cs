@@ -339,11 +339,15 @@ public class LobbyTests : LobbyPlay
     {
         LogIn();
         var lobby = JoinOthersLobby();
+        lock (UnityEngine.Debug.Messages) UnityEngine.Debug.Messages.Clear();
         Assert.False(Commands.Run("quit"));
         Assert.True(Application.HasQuit);
         Lobby left = null;
         As(s => left = s.GetLobbyAsync(lobby.Id).Result);
         Assert.Single(left.Players);
+        // left once: no second removal of a player already gone
+        Play.Do("wait 1");
+        lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.Contains("LobbyServiceException"));
     }
 
     [Fact]

@@ -10,7 +10,7 @@ public class AutoLocalizationI2 : MonoBehaviour
     public int idTextOffset = 0;
     public List<LocalizedText> localizedTexts;
 
-    void Start()
+    void Awake()
     {
         if(autoId && GetComponent<IdElement>() != null)
         {

@@ -19,7 +19,7 @@ public class ColoredButtonUI : MonoBehaviour
 
     static List<ColoredButtonUI> instances = new List<ColoredButtonUI>();
 
-    public ColoredButtonUI()
+    void Awake()
     {
         instances.Add(this);
     }

@@ -15,7 +15,7 @@ public class ColoredGraphicUI : MonoBehaviour
 
     static List<ColoredGraphicUI> instances = new List<ColoredGraphicUI>();
 
-    public ColoredGraphicUI()
+    void Awake()
     {
         instances.Add(this);
     }

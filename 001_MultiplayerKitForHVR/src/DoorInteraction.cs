@@ -162,7 +162,7 @@ public class DoorInteraction : Interaction
             {
                 doorFinalRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorFinalRotation, door.MinAngle);
             }
-            door.transform.rotation = Quaternion.Euler(doorFinalRotation);
+            door.transform.localEulerAngles = doorFinalRotation;
         }
     }
 

@@ -25,8 +25,9 @@ public class FormSlider : MonoBehaviour
 
     public void SetSliderValue(string newValue)
     {
-        // float.Parse uses the current culture and throws on empty or non-numeric text.
-        float newSliderValue = float.Parse(newValue);
+        // Parsed in the current culture; empty or non-numeric text keeps the slider's value.
+        if (!float.TryParse(newValue, out float newSliderValue))
+            newSliderValue = slider.value;
         slider.value = newSliderValue;
         ChangeSliderValue(newSliderValue);
     }

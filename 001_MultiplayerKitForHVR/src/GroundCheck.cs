@@ -17,7 +17,7 @@ public class GroundCheck : MonoBehaviour {
     public event Action Grounded;
 
     void LateUpdate() {
-        var result = Physics.Raycast(RaycastOrigin, Vector3.down, distanceThreshold * 2f);
+        var result = Physics.Raycast(RaycastOrigin, Vector3.down, RaycastDistance);
         if (result) {
             // Grounded fires only on the change from airborne to grounded, not on every grounded
             // frame.

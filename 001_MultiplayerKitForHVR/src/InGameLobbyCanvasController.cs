@@ -17,8 +17,7 @@ public class InGameLobbyCanvasController : MonoBehaviour
     public InGameLobbyPanelController llpc;
     void Start()
     {
-        // Subscribed here and removed in OnDisable, so a disable followed by a re-enable leaves
-        // this object unsubscribed, because Start does not run again.
+        // Subscribed here and removed in OnDestroy, so a disabled canvas still follows the lobby.
         SAIM.S.TORVAVOLobby.LeftLobbyEvent += LobbyLeft;
         SAIM.S.TORVAVOLobby.JoinedLobbyUpdateEvent += JoinedLobbyUpdated;
         SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += KickedFromLobby;
@@ -74,7 +73,7 @@ public class InGameLobbyCanvasController : MonoBehaviour
         // Toggles the panel, so calling this twice restores the previous state.
         llpc.gameObject.SetActive(!llpc.gameObject.activeSelf);
     }
-    private void OnDisable()
+    private void OnDestroy()
     {
         SAIM.S.TORVAVOLobby.LeftLobbyEvent -= LobbyLeft;
         SAIM.S.TORVAVOLobby.JoinedLobbyUpdateEvent -= JoinedLobbyUpdated;

@@ -130,7 +130,9 @@ public class InteractSocket : MonoBehaviour
 
 
             Color newEmission = emissionColor * (baseEmissionIntensity * nPingPongValue);
-            gizmoTempMat.SetColor("_EmissionColor", newEmission);
+            // A custom gizmo keeps its own materials: only the created copy pulses.
+            if (gizmoTempMat != null)
+                gizmoTempMat.SetColor("_EmissionColor", newEmission);
         }
     }
 

@@ -185,6 +185,8 @@ public abstract class Interaction : NetworkBehaviour
     public override void OnDestroy()
     {
         base.OnDestroy();
-        interactions.Remove(id);
+        // A duplicate id was never registered: only the registered interaction removes it.
+        if (interactions.TryGetValue(id, out Interaction registered) && registered == this)
+            interactions.Remove(id);
     }
 }

@@ -183,11 +183,11 @@ public class MainMenuCanvasController : SceneGeneralController
     //PLAYERFUNCTIONS
     public void LogInUser(string userCode)
     {
-        // The not-signed branch shows the error but does not return, so the login below still
-        // runs.
+        // A player not signed in gets the error and no login.
         if (!SAIM.S.TORVAVOAuth.IsPlayerSigned())
         {
             OnLogInError(404);
+            return;
         }
 
         // In the editor with the bypass flag, the backend is skipped: a random ID in 0..9999 is

@@ -146,8 +146,9 @@ public class NetGameManager : MonoBehaviour
     {
         if (!NetworkManager.Singleton.IsServer) return;
 
-        if (netPlayers.ContainsKey(clientID))
-            netPlayers.Remove(clientID);
+        // Entries are keyed by backend id; the disconnected client is found by its network id.
+        foreach (var entry in netPlayers.Where(x => x.Value.netID == clientID).ToList())
+            netPlayers.Remove(entry.Key);
     }
 
 
@@ -211,7 +212,13 @@ public class NetGameManager : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        SAIM.S.TORVAVOLobby.LeftLobbyEvent -= LobbyLeft;
+        SAIM.S.TORVAVOLobby.KickedFromLobbyEvent -= KickedFromLobby;
+
         if (NetworkManager.Singleton == null) return;
+
+        NetworkManager.Singleton.OnClientConnectedCallback -= OnClientConnected;
+        NetworkManager.Singleton.OnClientDisconnectCallback -= OnClientDisconnect;
 
         // Nos desconectamos de la red
         NetworkManager.Singleton.Shutdown();

@@ -340,7 +340,7 @@ public class NoVRInteraction : NetworkBehaviour
                     _InteractTargetPivotDestination = InteractionExtensions.ReturnThisOnAxis(_door.Axis, _InteractTargetPivotDestination, _door.MaxAngle);
 
                 _door.GetComponentInChildren<Rigidbody>();
-                _door.transform.rotation = Quaternion.Euler(_InteractTargetPivotDestination);
+                _door.transform.localEulerAngles = _InteractTargetPivotDestination;
             }
         }
     }

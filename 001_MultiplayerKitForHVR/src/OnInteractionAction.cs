@@ -21,6 +21,11 @@ public class OnInteractionAction : MonoBehaviour
         allActions.Add(this);
     }
 
+    private void OnDestroy()
+    {
+        allActions.Remove(this);
+    }
+
     void Start()
     {
         if (Interaction.interactions.ContainsKey(interactionID))

@@ -140,7 +140,9 @@ public class PanelInformativoController : MonoBehaviour
 
     private void OnResetLobbyGameStartError(string newValue)
     {
-        Debug.Log("Lobby reset success");
+        Debug.Log(newValue);
+        SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, TORVAVOLocalizationManager.MessageLocalization.LobbyConnectionFailed);
     }
 
 

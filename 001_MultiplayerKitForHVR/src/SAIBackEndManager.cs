@@ -29,7 +29,7 @@ public class SAIBackendManager : MonoBehaviour
     IEnumerator LogInCode_Co(string userCode, Action onSuccess, Action<long> onError)
     {
         // The connector fills this request; its result and response code are read after the yield.
-        var uwr = new UnityWebRequest();
+        using var uwr = new UnityWebRequest();
 
         string authString = GetBasicAuthString(userCode);
         
@@ -85,7 +85,7 @@ public class SAIBackendManager : MonoBehaviour
     /// </summary>
     IEnumerator SendPuntuation_Co(int userID, int exerciseID, string userRolInExercise, string time, float puntuation, List<ExerciseItem> items, ExerciseItem handWashInit, ExerciseItem handWashEnd, Action<string> onSuccess, Action<long> onError)
     {
-        var uwr = new UnityWebRequest();
+        using var uwr = new UnityWebRequest();
         uwr.timeout = 10;
 
         string authString = SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserAccessToken;

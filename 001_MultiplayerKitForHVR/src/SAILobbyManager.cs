@@ -137,6 +137,11 @@ public class SAILobbyManager : MonoBehaviour
                         CloseLobby();
                     }
                 }
+                catch (LobbyServiceException e) when (e.Reason == LobbyExceptionReason.LobbyNotFound && joinedLobby != null)
+                {
+                    // The lobby was deleted: closed as when the LobbyDeleted event arrives.
+                    OnLobbyClosed();
+                }
                 catch (Exception e)
                 {
                     print("Catch!: Lobby pull failed - " + e.Message);
@@ -524,7 +529,7 @@ public class SAILobbyManager : MonoBehaviour
         LeaveLobbyAsClient();
     }
 
-    private async void LeaveLobbyAsClient()
+    private async Task LeaveLobbyAsClient()
     {
         try
         {
@@ -562,7 +567,7 @@ public class SAILobbyManager : MonoBehaviour
     /// joinedLobby is cleared only after a successful delete. If the delete fails, the lobby stays
     /// referenced and polling continues.
     /// </summary>
-    private async void DeleteLobby()
+    private async Task DeleteLobby()
     {
         try
         {
@@ -747,24 +752,25 @@ public class SAILobbyManager : MonoBehaviour
             print("Start game");
             relayCode = await SAIM.S.TORVAVORelay.CreateRelay();
         }
-        catch (LobbyServiceException e)
+        catch (RelayServiceException e)
         {
             Debug.Log(e);
             onError?.Invoke(e.Message);
+            return;
         }
 
-        // The lobby update still runs if relay creation failed, and relayCode then stays an empty
-        // string.
         UpdateLobbyOptions lobbyOptions = new UpdateLobbyOptions();
         lobbyOptions = SetOnStartGameUpdateLobbyOptions(relayCode);
 
         try
         {
             joinedLobby = await Lobbies.Instance.UpdateLobbyAsync(joinedLobby.Id, lobbyOptions);
+            onSuccess?.Invoke();
         }
-        catch (RelayServiceException e)
+        catch (LobbyServiceException e)
         {
             Debug.Log(e.Message);
+            onError?.Invoke(e.Message);
         }
     }
 
@@ -785,9 +791,10 @@ public class SAILobbyManager : MonoBehaviour
         {
             await Lobbies.Instance.UpdateLobbyAsync(joinedLobby.Id, lobbyOptions);
         }
-        catch (RelayServiceException e)
+        catch (LobbyServiceException e)
         {
             Debug.Log(e.Message);
+            onError?.Invoke(e.Message);
         }
     }
 
@@ -864,6 +871,8 @@ public class SAILobbyManager : MonoBehaviour
 
         yield return new WaitUntil(() => task.IsCompleted);
 
+        // Quits whether or not the service took the removal, so the quit is not held back again.
+        joinedLobby = null;
         Application.Quit();
     }
 
@@ -876,11 +885,11 @@ public class SAILobbyManager : MonoBehaviour
                 // The host deletes the lobby for everyone, while any other player only leaves it.
                 if (PlayerIsHost())
                 {
-                    DeleteLobby();
+                    await DeleteLobby();
                 }
                 else
                 {
-                    LeaveLobby();
+                    await LeaveLobbyAsClient();
                 }
             }
             catch

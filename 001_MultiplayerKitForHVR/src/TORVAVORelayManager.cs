@@ -21,7 +21,7 @@ public class TORVAVORelayManager : MonoBehaviour
 
     }
     /// <summary>
-    /// Returns null when the relay service fails; the error is only logged.
+    /// A relay service failure is logged and passed on to the caller.
     /// </summary>
     public async Task<string> CreateRelay()
     {
@@ -39,6 +39,7 @@ public class TORVAVORelayManager : MonoBehaviour
         catch (RelayServiceException e)
         {
             Debug.Log(e);
+            throw;
         }
 
         return relayCode;

@@ -19,6 +19,11 @@ public class UT6DataManager : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += LoadTableData;
     }
 
+    private void OnDestroy()
+    {
+        LocalizationManager.OnLocalizeEvent -= LoadTableData;
+    }
+
     public void LoadTableData()
     {
         ut6Data = UT6TsvParser.GetData(tablaEjercicios, tablaInteracciones);

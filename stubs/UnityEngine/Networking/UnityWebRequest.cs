@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
@@ -37,6 +37,9 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
+
+        // Lets go of the handlers and their buffers; the request is not used after this.
+        public void Dispose() { uploadHandler = null; downloadHandler = null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

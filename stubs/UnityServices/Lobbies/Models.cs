@@ -128,5 +128,6 @@ namespace Unity.Services.Lobbies
     public class LobbyServiceException : Unity.Services.Core.RequestFailedException
     {
         public LobbyServiceException(LobbyExceptionReason reason, string message, Exception innerException = null) : base((int)reason, message, innerException) { }
+        public LobbyExceptionReason Reason => (LobbyExceptionReason)ErrorCode;
     }
 }
