@@ -10,7 +10,10 @@ namespace MultiplayerKitForHVR.Assets
 
         public override void OnDestroy()
         {
-            DestroyServerRpc();
+            // Only a spawned hologram asks the server to remove it; one despawned already is gone.
+            if (IsSpawned)
+                DestroyServerRpc();
+            base.OnDestroy();
         }
 
         [ServerRpc(RequireOwnership = false)]

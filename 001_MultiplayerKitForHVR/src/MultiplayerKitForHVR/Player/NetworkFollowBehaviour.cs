@@ -19,7 +19,7 @@ namespace MultiplayerKitForHVR.Player
         {
             if (IsOwner)
             {
-                PlayerRig = GameObject.FindGameObjectWithTag("Player").transform;
+                PlayerRig = GameObject.FindGameObjectWithTag("Player")?.transform;
                 // Unity's Transform-to-bool test. When it fails, PlayerRig stays unusable and
                 // Update does nothing.
                 if (PlayerRig == false)

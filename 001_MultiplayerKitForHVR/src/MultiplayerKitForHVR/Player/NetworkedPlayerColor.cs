@@ -43,6 +43,13 @@ namespace MultiplayerKitForHVR.Player
                 return;
             }
 
+            ChangeColorClientRpc(clientId);
+        }
+
+        // Every peer, the host included, recolours its copy.
+        [ClientRpc]
+        void ChangeColorClientRpc(ulong clientId)
+        {
             Renderer[] rendererMesh = GetComponentsInChildren<Renderer>();
 
             for (int i = 0; i < rendererMesh.Length; i++)
