@@ -16,7 +16,7 @@ public static class AppC
         /// </summary>
         public static readonly string  loginWithCodeURL = DomainName + "api/users/signinCode";
         public static readonly string sendPuntuationURL = DomainName + "api/participations/submitGrade";
-        public static readonly string getUserInfo = DomainName + "app/user/info";
+        public static readonly string getUserInfoURL = DomainName + "app/user/info";
     }
 
     public static class Config

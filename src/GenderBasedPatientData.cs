@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class GenderBasedPatientData : MonoBehaviour
 {
-    private Localize valueTmp;
+    private Localize localize;
     [Serializable]
     public struct GenderValue
     {
@@ -17,7 +17,7 @@ public class GenderBasedPatientData : MonoBehaviour
     public UT6GameController UT6GC;
     private void Awake()
     {
-        valueTmp = GetComponent<Localize>();
+        localize = GetComponent<Localize>();
 
         foreach(GenderValue gv in gendersValues)
         {
@@ -29,7 +29,7 @@ public class GenderBasedPatientData : MonoBehaviour
     private void Start()
     {
         // Throws if the current exercise's gender has no entry in gendersValues.
-        SAIM.S.TORVAVOLocalization.SetLocalizeKey(valueTmp, TORVAVOLocalizationManager.localizationTables.Game, gendersValuesDict[UT6GC.currentEJ.genero]);
+        SAIM.S.TORVAVOLocalization.SetLocalizeKey(localize, TORVAVOLocalizationManager.localizationTables.Game, gendersValuesDict[UT6GC.currentEJ.genero]);
     }
 
 }

@@ -39,9 +39,7 @@ public class MultiUserDirectInteraction : DirectInteraction
     private void AddMeToListServerRpc(ulong ID)
     {
 
-        var IDok = DidUserCompletedInteraction(ID);
-     
-        if (!IDok.HasValue)
+        if (!DidUserCompletedInteraction(ID).HasValue)
         {
             AddUserInteractions(ID);
         }
@@ -111,9 +109,9 @@ public class MultiUserDirectInteraction : DirectInteraction
         for (int i = 0; i < userInteractions.Count; i++)
         {
             var item = userInteractions[i];
-            string[] ids = item.ToString().Split("_");
+            string[] values = item.ToString().Split("_");
 
-            if (!bool.Parse(ids[1]))
+            if (!bool.Parse(values[1]))
             {
 
                 return false;
@@ -137,12 +135,11 @@ public class MultiUserDirectInteraction : DirectInteraction
             for (int i = 0; i < userInteractions.Count; i++)
             {
                 var item = userInteractions[i];
-                string[] ids = item.ToString().Split("_");
-                ulong x;
-                x = ulong.Parse(ids[0]);
-                if (x == id)
+                string[] values = item.ToString().Split("_");
+                ulong userId = ulong.Parse(values[0]);
+                if (userId == id)
                 {
-                    userInteractions[i] = x.ToString() + "_" + true.ToString();
+                    userInteractions[i] = userId.ToString() + "_" + true.ToString();
                     break;
                 }
             }

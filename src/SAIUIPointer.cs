@@ -10,6 +10,6 @@ public class SAIUIPointer : HVRUIPointer
         // The 0.1 dead zone keeps small stick drift from scrolling. The stick axes become the
         // scroll delta.
         if (joystic.magnitude > .1f)
-            PointerEventData.scrollDelta = new Vector2(joystic.x, joystic.y);
+            PointerEventData.scrollDelta = joystic;
     }
 }

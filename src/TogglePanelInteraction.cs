@@ -36,7 +36,7 @@ public class TogglePanelInteraction : PanelInteraction
             return;
         }
        
-        foreach (var variable in optionOrder)
+        foreach (var order in optionOrder)
         {
             panelOptionIsOn.Add(false);
         }
@@ -158,14 +158,14 @@ public class TogglePanelInteraction : PanelInteraction
     /// </summary>
     private bool IsPanelCorrect()
     {
-        foreach (var toggleController in options)
+        foreach (var option in options)
         {
-            if (toggleController.Value.isCorrect && !panelOptionIsOn[toggleController.Value.id])
+            if (option.Value.isCorrect && !panelOptionIsOn[option.Value.id])
             {
                 return false;
             }
 
-            if (!toggleController.Value.isCorrect && panelOptionIsOn[toggleController.Value.id])
+            if (!option.Value.isCorrect && panelOptionIsOn[option.Value.id])
             {
                 return false;
             }

@@ -13,8 +13,8 @@ namespace MultiplayerKitForHVR.Player
         {
             if (IsOwner)
             {
-                string v_path = GetGameObjectPath(gameObject);
-                followObject = GameObject.FindGameObjectWithTag("Player").transform.Find(v_path);
+                string fingerPath = GetGameObjectPath(gameObject);
+                followObject = GameObject.FindGameObjectWithTag("Player").transform.Find(fingerPath);
                 if(followObject == null)
                 {
                     Debug.LogError("Finger not found: " + gameObject.name);
@@ -41,10 +41,10 @@ namespace MultiplayerKitForHVR.Player
 
         public string GetGameObjectPath(GameObject obj)
         {
-            string v_path = "Physics RightHand";
+            string handName = "Physics RightHand";
             if(isLeft)
             {
-                v_path = "Physics LeftHand";
+                handName = "Physics LeftHand";
             }
             string path = "/" + obj.name;
             while (obj.transform.parent != null)
@@ -52,11 +52,11 @@ namespace MultiplayerKitForHVR.Player
                 obj = obj.transform.parent.gameObject;
                 if (obj.name.Contains("VRPlayer"))
                 {
-                    return v_path + path;
+                    return handName + path;
                 }
                 path = "/" + obj.name + path;
             }
-            return v_path + path;
+            return handName + path;
         }
     }
 }
