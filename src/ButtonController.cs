@@ -19,10 +19,10 @@ public class ButtonController : MonoBehaviour
     /// Adds a listener on every call, so initialising the same button twice makes each click invoke
     /// the callback twice.
     /// </summary>
-    public void Init(int ID, bool IsCORRECT, string text, Action<bool, int> callback)
+    public void Init(int id, bool isCorrect, string text, Action<bool, int> callback)
     {
-        id = ID;
-        isCorrect = IsCORRECT;
+        this.id = id;
+        this.isCorrect = isCorrect;
         this.text.text = text;
         OnClick = callback;
         button.onClick.AddListener(OnButtonClick);

@@ -41,7 +41,7 @@ public class CardiogramaController : MonoBehaviour
 
         // Points run leftward from x = 0: canvasSize 100 with 50 points gives a spacing of 2,
         // ending at x = -98.
-        espacioTiempo = (float)canvasSize / (float)puntosLinea;
+        espacioTiempo = (float)canvasSize / puntosLinea;
 
         for (int i = 0; i < puntosLinea; i++)
         {

@@ -51,10 +51,10 @@ public class HVRGrabSocketInteraction : Interaction
         if (freezeWrongGBOnDone)
         {
 
-            foreach (var wrongGrabbed in wrongGrabbables)
+            foreach (var wrongGrabbable in wrongGrabbables)
             {
-                wrongGrabbed.gameObject.SetActive(true);
-                wrongGrabbed.enabled = false;
+                wrongGrabbable.gameObject.SetActive(true);
+                wrongGrabbable.enabled = false;
 
             }
         }
@@ -81,9 +81,9 @@ public class HVRGrabSocketInteraction : Interaction
     {
         socket.gameObject.SetActive(false);
         correctGrabbable.gameObject.SetActive(false);
-        foreach (var wrongGrabbed in wrongGrabbables)
+        foreach (var wrongGrabbable in wrongGrabbables)
         {
-            wrongGrabbed.gameObject.SetActive(false);
+            wrongGrabbable.gameObject.SetActive(false);
 
         }
     }
@@ -94,10 +94,10 @@ public class HVRGrabSocketInteraction : Interaction
         socket.enabled = true;
         correctGrabbable.gameObject.SetActive(true);
         correctGrabbable.enabled = true;
-        foreach (var wrongGrabbed in wrongGrabbables)
+        foreach (var wrongGrabbable in wrongGrabbables)
         {
-            wrongGrabbed.gameObject.SetActive(true);
-            wrongGrabbed.enabled = true;
+            wrongGrabbable.gameObject.SetActive(true);
+            wrongGrabbable.enabled = true;
         }
 
         if (IsServer)
@@ -116,10 +116,10 @@ public class HVRGrabSocketInteraction : Interaction
         correctGrabbable.gameObject.SetActive(true);
         correctGrabbable.enabled = false;
 
-        foreach (var wrongGrabbed in wrongGrabbables)
+        foreach (var wrongGrabbable in wrongGrabbables)
         {
-            wrongGrabbed.gameObject.SetActive(true);
-            wrongGrabbed.enabled = false;
+            wrongGrabbable.gameObject.SetActive(true);
+            wrongGrabbable.enabled = false;
         }
     }
 
@@ -139,11 +139,11 @@ public class HVRGrabSocketInteraction : Interaction
 
         }
 
-        foreach (var wrongG in wrongGrabbables)
+        foreach (var wrongGrabbable in wrongGrabbables)
         {
-            if (wrongG.GetComponent<SetInteractableType>() == null)
+            if (wrongGrabbable.GetComponent<SetInteractableType>() == null)
             {
-                wrongG.gameObject.AddComponent<SetInteractableType>().type = intType;
+                wrongGrabbable.gameObject.AddComponent<SetInteractableType>().type = intType;
             }
         }
     }

@@ -63,16 +63,16 @@ public class LobbyCanvasController : MonoBehaviour
     /// </summary>
     bool CheckIfAllPlayersAreReday()
     {
-        bool state = true;
+        bool allReady = true;
         foreach (Player lobbyPlayer in SAIM.S.TORVAVOLobby.GetJoinedLobby().Players)
         {
             if (!bool.Parse(lobbyPlayer.Data[SAIM.S.TORVAVOLobby.playerIsReadyKey].Value))
             {
-                state = false;
+                allReady = false;
                 break;
             }
         }
-        return state;
+        return allReady;
     }
     public void KickedFromLobby(object sender, System.EventArgs args)
     {
@@ -167,16 +167,14 @@ public class LobbyCanvasController : MonoBehaviour
     public void ChangePlayerRolValue(int rolValue)
     {
         SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Processing, TORVAVOLocalizationManager.MessageLocalization.ChangingPlayerRol);
-        int newValue = rolValue;
-        SAIM.S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, SAIM.S.TORVAVOLobby.playerRolKey, newValue.ToString(), (e) => OnChangePlayerRolValueSuccess(e), (e) => OnChangePlayerRolValueError(e));
+        SAIM.S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, SAIM.S.TORVAVOLobby.playerRolKey, rolValue.ToString(), (e) => OnChangePlayerRolValueSuccess(e), (e) => OnChangePlayerRolValueError(e));
     }
     void OnChangePlayerRolValueSuccess(string rolValue)
     {
         SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
         // The role is sent as an integer string; for example, role value 2 is stored as "2" and
         // read back with the same cast.
-        TORVAVOPlayerManager.PlayerRol newValue = ((TORVAVOPlayerManager.PlayerRol)int.Parse(rolValue));
-        SAIM.S.TORVAVOPlayer.SetPlayerRol(newValue);
+        SAIM.S.TORVAVOPlayer.SetPlayerRol((TORVAVOPlayerManager.PlayerRol)int.Parse(rolValue));
         // A role change also refreshes the ready toggle.
         lpc.SetUIPlayerReadyToggleValue();
     }

@@ -70,9 +70,7 @@ public class LobbyLabelController : MonoBehaviour
     {
         // The names are stored joined by "/", so a logged user name that contains "/" would never
         // match here.
-        string[] thisLobbyUserOnStartListString = thisLabelLobby.Data[SAIM.S.TORVAVOLobby.usersListOnStartKey].Value.Split("/");
-
-        return thisLobbyUserOnStartListString.ToList();
+        return thisLabelLobby.Data[SAIM.S.TORVAVOLobby.usersListOnStartKey].Value.Split("/").ToList();
     }
 
     public void JoinThisLobby()

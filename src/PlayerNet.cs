@@ -22,12 +22,12 @@ using UnityEngine;
             {
                 // Inactive canvases are included so hidden menus work once shown. Only canvases
                 // present at spawn are linked.
-                Canvas[] _canvas = FindObjectsByType<Canvas>(FindObjectsInactive.Include, FindObjectsSortMode.None);
-                Camera _cam = GetComponentInChildren<Camera>();
+                Canvas[] canvases = FindObjectsByType<Canvas>(FindObjectsInactive.Include, FindObjectsSortMode.None);
+                Camera playerCamera = GetComponentInChildren<Camera>();
 
                 if (isVRPlayer)
                 {
-                    foreach (Canvas c in _canvas)
+                    foreach (Canvas c in canvases)
                     {
                         if (c.renderMode == RenderMode.WorldSpace)
                             FindFirstObjectByType<HVRInputModule>().UICanvases.Add(c);
@@ -36,10 +36,10 @@ using UnityEngine;
                 }
                 else
                 {
-                    foreach (Canvas c in _canvas)
+                    foreach (Canvas c in canvases)
                     {
                         if (c.renderMode == RenderMode.WorldSpace)
-                    c.worldCamera = _cam;
+                    c.worldCamera = playerCamera;
                     }               
                 }
             }

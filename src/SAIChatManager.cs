@@ -14,16 +14,16 @@ public class SAIChatManager : MonoBehaviour
 
     public void Start()
     {
-        SAIM.S.TORVAVOLobby.JoinedLobbyEvent += JoinedLobbyEvent;
-        SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += KickedFromLobbyEvent;
+        SAIM.S.TORVAVOLobby.JoinedLobbyEvent += OnJoinedLobby;
+        SAIM.S.TORVAVOLobby.KickedFromLobbyEvent += OnKickedFromLobby;
     }
 
-    private void KickedFromLobbyEvent(object sender, System.EventArgs e)
+    private void OnKickedFromLobby(object sender, System.EventArgs e)
     {
         LogOut();
     }
 
-    private void JoinedLobbyEvent(object sender, SAILobbyManager.LobbyEventArgs e)
+    private void OnJoinedLobby(object sender, SAILobbyManager.LobbyEventArgs e)
     {
         // The lobby code is the channel name, so everyone in one lobby shares one voice channel.
         SAIM.S.TORVAVOChat.Login(SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName, e.lobby.LobbyCode);
@@ -32,7 +32,7 @@ public class SAIChatManager : MonoBehaviour
     /// <summary>
     /// Logs in and then joins the channel; the second await runs only after login completes.
     /// </summary>
-    public async void Login(string displayName = null, string _lobbyName = "TEST")
+    public async void Login(string displayName = null, string channelName = "TEST")
     {
         var options = new LoginOptions();
         options.DisplayName = displayName;
@@ -40,7 +40,7 @@ public class SAIChatManager : MonoBehaviour
         await BelleliaService.Instance.LoginAsync(options);
         var channelOptions = new ChannelOptions();
         channelOptions.MakeActiveChannelUponJoining = true;
-        await BelleliaService.Instance.JoinGroupChannelAsync(_lobbyName, ChatCapability.AudioOnly, channelOptions);
+        await BelleliaService.Instance.JoinGroupChannelAsync(channelName, ChatCapability.AudioOnly, channelOptions);
         MuteMicrophone(!voiceChatEnabled);
     }
 

@@ -124,8 +124,7 @@ public class UT6GameController : NetworkBehaviour
         }
         else
         {
-            // The lobby stores the exercise as "ej" followed by its index; the prefix is stripped
-            // before parsing.
+            // The lobby stores the exercise id; an "ej" prefix, if any, is stripped before parsing.
             selectedEJ = int.Parse(SAIM.S.TORVAVOLobby.GetJoinedLobby().Data[SAIM.S.TORVAVOLobby.lobbyExerciseIDKey].Value.Replace("ej", ""));
         }
 
@@ -452,7 +451,7 @@ public class UT6GameController : NetworkBehaviour
     }
 
     [ClientRpc]
-    void GetUsersExerciseClientRpc(FixedString4096Bytes[] UserExercisePuntuations)
+    void GetUsersExerciseClientRpc(FixedString4096Bytes[] puntuations)
     {
         Debug.Log("GetUsersExerciseClientRpc -> " + SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol);
 
@@ -460,7 +459,7 @@ public class UT6GameController : NetworkBehaviour
         if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().rol == TORVAVOPlayerManager.PlayerRol.Spectator)
         {
             //Panel informativo es solo para el Spectator
-            pizarraController.NotasEvaluador(UserExercisePuntuations);
+            pizarraController.NotasEvaluador(puntuations);
         }
     }
 
