@@ -66,10 +66,9 @@ public class BackendConnector : MonoBehaviour
 
         uwr.method = "PUT";
         uwr.url = AppC.URL.sendPuntuationURL;
-        var stringToEncode = jsonPuntuation;
         var encoding = new UTF8Encoding();
         // The raw body is UTF-8 to match the charset declared in Content-Type.
-        byte[] bodyRaw = encoding.GetBytes(stringToEncode);
+        byte[] bodyRaw = encoding.GetBytes(jsonPuntuation);
         uwr.uploadHandler = new UploadHandlerRaw(bodyRaw);
         uwr.downloadHandler = new DownloadHandlerBuffer();
         uwr.SetRequestHeader("Authorization", "Bearer " + userToken);

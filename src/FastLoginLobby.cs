@@ -13,9 +13,9 @@ public class FastLoginLobby : MonoBehaviour
         S.TORVAVOLobby.UpdateThisPlayerLobbyData(false, S.TORVAVOLobby.playerRolKey, ((int)TORVAVOPlayerManager.PlayerRol.Medic).ToString(), OnChangePlayerRolValueSuccess, null);
     }
 
-    private void OnChangePlayerRolValueSuccess(string obj)
+    private void OnChangePlayerRolValueSuccess(string rolValue)
     {
-        S.TORVAVOPlayer.SetPlayerRol((TORVAVOPlayerManager.PlayerRol)int.Parse(obj));
+        S.TORVAVOPlayer.SetPlayerRol((TORVAVOPlayerManager.PlayerRol)int.Parse(rolValue));
         S.TORVAVOLobby.StartGame(null, null);
     }
 }

@@ -87,12 +87,12 @@ public class PatientController : MonoBehaviour
 
     public void ChangePatientClothing(UT6Data.Vestidura cloth)
     {
-        bool showBoveda = cloth == UT6Data.Vestidura.Completo;
+        bool fullyDressed = cloth == UT6Data.Vestidura.Completo;
         foreach (PrendaTorsoActiveself p in prendasTorso)
         {
             // Each garment is visible when its flag matches whether the full outfit is selected,
             // so a piece flagged false shows only without it.
-            p.prenda.SetActive(showBoveda == p.activeSelf);
+            p.prenda.SetActive(fullyDressed == p.activeSelf);
         }
     }
 }

@@ -194,7 +194,7 @@ public class SAILobbyManager : MonoBehaviour
     private void OnChangePlayerReadyValueError(LobbyServiceException e)
     {
         Debug.Log(e);
-        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, "LobbyConnectionFailed", null);
+        SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, TORVAVOLocalizationManager.MessageLocalization.LobbyConnectionFailed, null);
     }
 
     /// <summary>
@@ -358,8 +358,8 @@ public class SAILobbyManager : MonoBehaviour
 
             // The results are copied, so the callback gets its own list and not the response's
             // list.
-            List<Lobby> nullableList = new List<Lobby>(queryResponse.Results);
-            onSucces?.Invoke(nullableList);
+            List<Lobby> lobbies = new List<Lobby>(queryResponse.Results);
+            onSucces?.Invoke(lobbies);
         }
         catch (LobbyServiceException e)
         {
@@ -609,7 +609,7 @@ public class SAILobbyManager : MonoBehaviour
                         playerConnectionKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((int) SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection).ToString())
                     },
                     {
-                        playerIsReadyKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, ((bool) SAIM.S.TORVAVOPlayer.GetPlayerInfo().isReady).ToString())
+                        playerIsReadyKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, SAIM.S.TORVAVOPlayer.GetPlayerInfo().isReady.ToString())
                     },
                     {
                         loggedUserKey, new PlayerDataObject(PlayerDataObject.VisibilityOptions.Member, SAIM.S.TORVAVOPlayer.GetPlayerInfo().loggedUserName)
@@ -705,7 +705,6 @@ public class SAILobbyManager : MonoBehaviour
         }
     }
 
-    //Callback 1
     public void StarHostingLobby(string lobbyName, bool isPrivate, Action onSuccess, Action<LobbyServiceException> onError)
     {
         SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Host);
@@ -719,7 +718,6 @@ public class SAILobbyManager : MonoBehaviour
         onSuccess();
     }
 
-    //Callback 2
     public void JoinLobbyByCode(string lobbyCode, Action onSuccess, Action<LobbyServiceException> onError)
     {
         SAIM.S.TORVAVOPlayer.SetPlayerConnection(TORVAVOPlayerManager.PlayerConnection.Client);
@@ -759,8 +757,7 @@ public class SAILobbyManager : MonoBehaviour
             return;
         }
 
-        UpdateLobbyOptions lobbyOptions = new UpdateLobbyOptions();
-        lobbyOptions = SetOnStartGameUpdateLobbyOptions(relayCode);
+        UpdateLobbyOptions lobbyOptions = SetOnStartGameUpdateLobbyOptions(relayCode);
 
         try
         {
@@ -784,8 +781,7 @@ public class SAILobbyManager : MonoBehaviour
 
         print("Start game");
 
-        UpdateLobbyOptions lobbyOptions = new UpdateLobbyOptions();
-        lobbyOptions = UpdateLobbyOptionsOnReset("0");
+        UpdateLobbyOptions lobbyOptions = UpdateLobbyOptionsOnReset("0");
 
         try
         {

@@ -28,9 +28,9 @@ public class SetPlayerName : NetworkBehaviour
         if (NetworkManager == null || !NetworkManager.IsListening) { return; }
         // Looks up the player whose netID matches this object's owner; if none matches, Find
         // returns null and the name access throws.
-        string networkPlayer = NetGameManager.S.netPlayers.Values.ToList().Find(x => x.netID == OwnerClientId).loggedUserName;
+        string playerName = NetGameManager.S.netPlayers.Values.ToList().Find(x => x.netID == OwnerClientId).loggedUserName;
         // Sends the name back only to the client that asked, not to every client.
-        SetPlayerNameTextClientRpc(networkPlayer,RpcHelper.OnlyOnClient(senderID));
+        SetPlayerNameTextClientRpc(playerName,RpcHelper.OnlyOnClient(senderID));
     }
     [ClientRpc]
     private void SetPlayerNameTextClientRpc(string name, ClientRpcParams clientRpcParams)

@@ -15,10 +15,10 @@ using UnityEngine.UI;
         /// </summary>
         private System.Action<int, bool> OnOptionValueChanged;
 
-        public void Init(int ID, bool IsCORRECT, string text, System.Action<int, bool> callback)
+        public void Init(int id, bool isCorrect, string text, System.Action<int, bool> callback)
         {
-            id = ID;
-            isCorrect = IsCORRECT;
+            this.id = id;
+            this.isCorrect = isCorrect;
             this.text.text = text;
             OnOptionValueChanged = callback;
         }

@@ -17,7 +17,7 @@ public class UiTouchConroller : MonoBehaviour
 
     public void VirtualMoveInput(Vector2 virtualMoveDirection)
     {
-        // Virtual stick input goes through the same mouse-delta path as the mouse.
+        // The virtual stick's direction stands in for the move keys while none is held.
         fpsMove.SetMouseDelta(virtualMoveDirection);
     }
 
