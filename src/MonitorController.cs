@@ -37,16 +37,11 @@ public class MonitorController : MonoBehaviour
 
     public void SetearConstantesVitalesIniciales()
     {
-        var SPO2Inicial = currentEj.SPO2Inicial;
-        var fcInicial = currentEj.FCInicial;
-        var FRInicial = currentEj.FRInicial;
-        var BPInicial = currentEj.BP;
-        var TCInicial = currentEj.TC;
-        SetFC(fcInicial);
-        SetBP(BPInicial);
-        SetSPO2(SPO2Inicial);
-        SetFR(FRInicial);
-        SetTC(TCInicial);
+        SetFC(currentEj.FCInicial);
+        SetBP(currentEj.BP);
+        SetSPO2(currentEj.SPO2Inicial);
+        SetFR(currentEj.FRInicial);
+        SetTC(currentEj.TC);
 
 
     }
@@ -69,17 +64,17 @@ public class MonitorController : MonoBehaviour
     /// Expects "systolic/diastolic", e.g. "120/80" drives the trace at 120 and shows the full text.
     /// float.Parse follows the current culture and throws on text that isn't a number.
     /// </summary>
-    public void SetBP(string frecuency)
+    public void SetBP(string bloodPressure)
     {
-        var bpValueToSend = frecuency.Split('/')[0];
+        var bpValueToSend = bloodPressure.Split('/')[0];
         BPC.frecuencia = float.Parse(bpValueToSend);
-        BPValue.text = frecuency.ToString();
+        BPValue.text = bloodPressure;
     }
 
-    public void SetSPO2(float frecuency)
+    public void SetSPO2(float saturation)
     {
-        SPO2C.frecuencia = frecuency;
-        SPO2Value.text = frecuency.ToString();
+        SPO2C.frecuencia = saturation;
+        SPO2Value.text = saturation.ToString();
     }
 
     public void SetFR(float frecuency)
@@ -99,13 +94,8 @@ public class MonitorController : MonoBehaviour
     /// </summary>
     public void SetFinalVitalConstantsValue()
     {
-        var SPO2Final = currentEj.SPO2Final;
-        SetSPO2(SPO2Final);
-        
-        var fcFinal = currentEj.FCFinal;
-        SetFC(fcFinal);
-
-        var FRFinal = currentEj.FRFinal;
-        SetFR(FRFinal);
+        SetSPO2(currentEj.SPO2Final);
+        SetFC(currentEj.FCFinal);
+        SetFR(currentEj.FRFinal);
     }
 }

@@ -138,9 +138,9 @@ public class PanelInformativoController : MonoBehaviour
         SAIM.S.TORVAVOScene.LoadScene(TORVAVOSceneManager.AppScene.Lobby);
     }
 
-    private void OnResetLobbyGameStartError(string newValue)
+    private void OnResetLobbyGameStartError(string errorMessage)
     {
-        Debug.Log(newValue);
+        Debug.Log(errorMessage);
         SAIM.S.TORVAVOPopUp.CloseCurrentPopUpPanel();
         SAIM.S.TORVAVOPopUp.ShowPopUpPanel(TORVAVOPopUpManager.PopUpType.Error, TORVAVOLocalizationManager.MessageLocalization.LobbyConnectionFailed);
     }
@@ -154,7 +154,7 @@ public class PanelInformativoController : MonoBehaviour
         // or KickedFromLobby handles the scene change.
         if (SAIM.S.TORVAVOPlayer.GetPlayerInfo().connection == TORVAVOPlayerManager.PlayerConnection.Offline)
         {
-            SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu,1);
+            SAIM.S.TORVAVOScene.LoadSceneAndCanvasPanel(TORVAVOSceneManager.AppScene.MainMenu, TORVAVOSceneManager.MainMenuCanvasPanels.MainMenu);
         }
         else
         {
@@ -306,8 +306,6 @@ public class PanelInformativoController : MonoBehaviour
 
             SolutionPrefabControl solutionComponent = instantiatedSolution.GetComponent<SolutionPrefabControl>();
 
-            float calificationNota = SAIM.S.UT6DataM.GetInteracciones()[interactionID].nota;
-
             solutionComponent.InitStepSolution(interactionID);
 
             instantiatedSolutions.Add(solutionComponent);
@@ -332,9 +330,9 @@ public class PanelInformativoController : MonoBehaviour
     /// Adds the offset and clamps the scroll position to the 0 to 1 range, e.g. 0.9 plus 0.3 stops
     /// at 1.
     /// </summary>
-    public void SolutionsScroll(float f)
+    public void SolutionsScroll(float offset)
     {
-        scrollPanel.verticalNormalizedPosition = scrollPanel.verticalNormalizedPosition + f;
+        scrollPanel.verticalNormalizedPosition = scrollPanel.verticalNormalizedPosition + offset;
         if (scrollPanel.verticalNormalizedPosition > 1f)
         {
             scrollPanel.verticalNormalizedPosition = 1f;
@@ -358,8 +356,7 @@ public class PanelInformativoController : MonoBehaviour
 
         foreach (FixedString4096Bytes exercisePuntuation in UserExercisePuntuations)
         {
-            SenderUserExercisePuntuation exercisePuntuationUser = new SenderUserExercisePuntuation();
-            exercisePuntuationUser = JsonUtility.FromJson<SenderUserExercisePuntuation>(exercisePuntuation.ToString());
+            SenderUserExercisePuntuation exercisePuntuationUser = JsonUtility.FromJson<SenderUserExercisePuntuation>(exercisePuntuation.ToString());
 
             puntuationLabel = Instantiate(solutionLabelPrefab,solutionListContent);
             spc = puntuationLabel.GetComponent<SolutionPrefabControl>();

@@ -24,9 +24,9 @@ public class ResolvedPanelController : MonoBehaviour
     private Quaternion rotation;
     private float eulerY;
 
-    public void Activate(string ID, TORVAVOPlayerManager.PlayerRol r)
+    public void Activate(string ID, TORVAVOPlayerManager.PlayerRol playerRol)
     {
-        rol = r.ToString();
+        rol = playerRol.ToString();
         // The camera is captured once on activation, so a later change of main camera is not
         // followed.
         cam = Camera.main.transform;

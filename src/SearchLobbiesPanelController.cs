@@ -61,11 +61,11 @@ public class SearchLobbiesPanelController : MainMenusPanel
     {
         GameObject go = Instantiate(lobbyLabelPrefab, lobbyLabelsParent);
 
-        LobbyLabelController sLobby = go.GetComponent<LobbyLabelController>();
+        LobbyLabelController labelController = go.GetComponent<LobbyLabelController>();
 
-        sLobby.parentController = this;
+        labelController.parentController = this;
 
-        sLobby.SetLobbyLabelValues(lobby);
+        labelController.SetLobbyLabelValues(lobby);
        
         instantiatedLobbyLabels.Add(go);
     }

@@ -104,8 +104,7 @@ namespace MultiplayerKitForHVR.Player
 
                 // Joins the first listed lobby. An empty result list throws here rather than
                 // returning.
-                Lobby joinedLobbyByID = await Lobbies.Instance.JoinLobbyByIdAsync(queryResponse.Results[0].Id);
-                joinedLobby = joinedLobbyByID;
+                joinedLobby = await Lobbies.Instance.JoinLobbyByIdAsync(queryResponse.Results[0].Id);
             }
             catch (LobbyServiceException e)
             {
@@ -119,8 +118,7 @@ namespace MultiplayerKitForHVR.Player
             {
                 await Lobbies.Instance.QueryLobbiesAsync();
 
-                Lobby joinedLobbyByCode = await Lobbies.Instance.JoinLobbyByCodeAsync(lobbyCode);
-                joinedLobby = joinedLobbyByCode;
+                joinedLobby = await Lobbies.Instance.JoinLobbyByCodeAsync(lobbyCode);
                 Debug.Log("Joined lobby with code " + lobbyCode);
             }
             catch (LobbyServiceException e)
