@@ -339,7 +339,6 @@ public class NoVRInteraction : NetworkBehaviour
                 else
                     _InteractTargetPivotDestination = InteractionExtensions.ReturnThisOnAxis(_door.Axis, _InteractTargetPivotDestination, _door.MaxAngle);
 
-                _door.GetComponentInChildren<Rigidbody>();
                 _door.transform.localEulerAngles = _InteractTargetPivotDestination;
             }
         }
@@ -349,20 +348,20 @@ public class NoVRInteraction : NetworkBehaviour
     {
         if (target.TryGet(out NetworkObject _target))
         {
-            HVRPhysicsDrawer _door = _target.GetComponentInChildren<HVRPhysicsDrawer>();
-            if (_door)
+            HVRPhysicsDrawer _drawer = _target.GetComponentInChildren<HVRPhysicsDrawer>();
+            if (_drawer)
             {
                 // Ownership is reset, and the body is kinematic only while it jumps between
                 // StartPosition and EndPosition.
-                _door.GetComponentInChildren<NetworkChangeOwnership>().ResetOwnership();
-                _door.GetComponentInChildren<Rigidbody>().isKinematic = true;
+                _drawer.GetComponentInChildren<NetworkChangeOwnership>().ResetOwnership();
+                _drawer.GetComponentInChildren<Rigidbody>().isKinematic = true;
 
-                if (_door.Opened)
-                    _door.transform.localPosition = _door.StartPosition;
+                if (_drawer.Opened)
+                    _drawer.transform.localPosition = _drawer.StartPosition;
                 else
-                    _door.transform.localPosition = _door.EndPosition;
+                    _drawer.transform.localPosition = _drawer.EndPosition;
 
-                _door.GetComponentInChildren<Rigidbody>().isKinematic = false;
+                _drawer.GetComponentInChildren<Rigidbody>().isKinematic = false;
             }
         }
     }
@@ -384,17 +383,17 @@ public class NoVRInteraction : NetworkBehaviour
         else
             grabed.transform.SetPositionAndRotation(grabPivot.position, grabPivot.rotation);
     }
-    void GrabItem(HVRGrabbable isGrabbale)
+    void GrabItem(HVRGrabbable grabbable)
     {
         // Switching items first returns the old one to physics and resets its ownership. Grabbing
         // the same item again skips this.
-        if (grabed && grabed != isGrabbale)
+        if (grabed && grabed != grabbable)
         {
             grabed.GetComponent<NetworkChangeOwnership>().ResetOwnership();
             SetKinematic(grabed.GetComponent<Rigidbody>(), false);
         }
-        isGrabbale.gameObject.GetComponent<NetworkChangeOwnership>().SetOwnership();
-        grabed = isGrabbale;
+        grabbable.gameObject.GetComponent<NetworkChangeOwnership>().SetOwnership();
+        grabed = grabbable;
         grabedPoint = grabed.GetComponentInChildren<HVRPosableGrabPoint>();
         grabedRB = grabed.GetComponent<Rigidbody>();
         // Only the owner may write this. Remote copies mirror the kinematic state through
@@ -419,14 +418,14 @@ public class NoVRInteraction : NetworkBehaviour
     /// ContinuousSpeculative is the continuous mode Unity allows on kinematic bodies. A held item
     /// has collisions off. Nothing changes when the state already matches.
     /// </summary>
-    void SetKinematic(Rigidbody rgb, bool bo)
+    void SetKinematic(Rigidbody body, bool kinematic)
     {
-        if (rgb == null || rgb.isKinematic == bo)
+        if (body == null || body.isKinematic == kinematic)
             return;
 
-        rgb.collisionDetectionMode = CollisionDetectionMode.ContinuousSpeculative;
-        rgb.isKinematic = bo;
-        rgb.detectCollisions = !bo;
+        body.collisionDetectionMode = CollisionDetectionMode.ContinuousSpeculative;
+        body.isKinematic = kinematic;
+        body.detectCollisions = !kinematic;
     }
 
 }
