@@ -11,7 +11,7 @@ public class DoorInteraction : Interaction
     public HVRPhysicsDoor door;
     HVRGrabbable[] doorGrabs;
 
-    // How far open/closed the door must be to be considered interacted
+    // How close to fully open (in degrees) a door that starts closed must be to count as interacted
     public float openAngleThreshold = 10;
 
     public bool startOpen = false;
@@ -124,18 +124,18 @@ public class DoorInteraction : Interaction
         {
             door.OnDoorUnLatched();
 
-            var doorFinalRotation = door.transform.localEulerAngles;
+            var doorStartRotation = door.transform.localEulerAngles;
             if (startOpen)
             {
                 // Starts from the opposite end to the completion target: MaxAngle if startOpen,
                 // otherwise MinAngle. The body becomes non-kinematic only after it is placed.
-                doorFinalRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorFinalRotation, door.MaxAngle);
+                doorStartRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorStartRotation, door.MaxAngle);
             }
             else
             {
-                doorFinalRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorFinalRotation, door.MinAngle);
+                doorStartRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorStartRotation, door.MinAngle);
             }
-            door.transform.localEulerAngles = doorFinalRotation;
+            door.transform.localEulerAngles = doorStartRotation;
             door.GetComponent<Rigidbody>().isKinematic = false;
         }
     }
@@ -152,17 +152,17 @@ public class DoorInteraction : Interaction
 
         if (Unity.Netcode.NetworkManager.Singleton.IsServer)
         {
-            var doorFinalRotation = door.transform.localEulerAngles;
+            var doorStartRotation = door.transform.localEulerAngles;
             // Visible shows the same starting end as the interactable state, but frozen.
             if (startOpen)
             {  
-                doorFinalRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorFinalRotation, door.MaxAngle);
+                doorStartRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorStartRotation, door.MaxAngle);
             }
             else
             {
-                doorFinalRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorFinalRotation, door.MinAngle);
+                doorStartRotation = InteractionExtensions.ReturnThisOnAxis(door.Axis, doorStartRotation, door.MinAngle);
             }
-            door.transform.localEulerAngles = doorFinalRotation;
+            door.transform.localEulerAngles = doorStartRotation;
         }
     }
 

@@ -54,8 +54,8 @@ public class GrabableReposition : NetworkBehaviour
         {
             if (timer.ElapsedMilliseconds > 5000)
             {
-                // Ownership goes back to client 0 before the item returns to its spawn pose.
-                NetworkObject.ChangeOwnership(0);
+                // Ownership goes back to the server before the item returns to its spawn pose.
+                NetworkObject.ChangeOwnership(NetworkManager.ServerClientId);
 
                 transform.SetPositionAndRotation(spawnPos, spawnRot);
                 timer.Reset();

@@ -71,10 +71,10 @@ public class LobbyExerciseSelectionlWindowController : MonoBehaviour
     {
         GameObject go = Instantiate(lobbyExerciseLabelPrefab, lobbyExercisesParent);
 
-        LobbyExerciseLabelController pLabel = go.GetComponent<LobbyExerciseLabelController>();
-        pLabel.parentLobbyController = this;
+        LobbyExerciseLabelController exerciseLabel = go.GetComponent<LobbyExerciseLabelController>();
+        exerciseLabel.parentLobbyController = this;
 
-        pLabel.SetExerciseLabelValues(ejercicio);
+        exerciseLabel.SetExerciseLabelValues(ejercicio);
 
         instantiatedExerciseLabels.Add(go);
     }

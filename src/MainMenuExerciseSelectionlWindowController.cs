@@ -46,9 +46,9 @@ public class MainMenuExerciseSelectionlWindowController : MonoBehaviour
     {
         ClearInstantiadedExerciseLabelsList();
 
-        foreach (var excKPValue in excercisesList.Values)
+        foreach (var exercise in excercisesList.Values)
         {
-            InstantiateExerciseLabel(excKPValue);
+            InstantiateExerciseLabel(exercise);
         }
     }
 
@@ -66,10 +66,10 @@ public class MainMenuExerciseSelectionlWindowController : MonoBehaviour
     {
         GameObject go = Instantiate(lobbyExerciseLabelPrefab, lobbyExercisesParent);
 
-        LobbyExerciseLabelController pLabel = go.GetComponent<LobbyExerciseLabelController>();
-        pLabel.parentMainMenuController = this;
+        LobbyExerciseLabelController exerciseLabel = go.GetComponent<LobbyExerciseLabelController>();
+        exerciseLabel.parentMainMenuController = this;
 
-        pLabel.SetExerciseLabelValues(exercise);
+        exerciseLabel.SetExerciseLabelValues(exercise);
 
         instantiatedExerciseLabels.Add(go);
     }

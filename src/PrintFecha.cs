@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class PrintFecha : MonoBehaviour
 {
-    private TextMeshProUGUI tmpF;
+    private TextMeshProUGUI fechaText;
 
     void Awake()
     {
-        tmpF = GetComponent<TextMeshProUGUI>();
+        fechaText = GetComponent<TextMeshProUGUI>();
     }
 
     void Start()
     {
-        tmpF.text = System.DateTime.Now.ToString();
+        fechaText.text = System.DateTime.Now.ToString();
     }
 }

@@ -48,11 +48,11 @@ public class SAIBackendManager : MonoBehaviour
             // user and access_token.
             if(responseCode == 200)
             {
-                string responseCollection = uwr.downloadHandler.text;
-                ReciberLoginResponseUserInfo reciberCollection = JsonUtility.FromJson<ReciberLoginResponseUserInfo>(responseCollection);
-                SAIM.S.TORVAVOPlayer.SetLoggedUserName(reciberCollection.user.username);
-                SAIM.S.TORVAVOPlayer.SetLoggedUserAccessToken(reciberCollection.access_token);
-                SAIM.S.TORVAVOPlayer.SetLoggedUserBackendID(reciberCollection.user.id);
+                string responseText = uwr.downloadHandler.text;
+                ReciberLoginResponseUserInfo loginResponse = JsonUtility.FromJson<ReciberLoginResponseUserInfo>(responseText);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserName(loginResponse.user.username);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserAccessToken(loginResponse.access_token);
+                SAIM.S.TORVAVOPlayer.SetLoggedUserBackendID(loginResponse.user.id);
                 onSuccess?.Invoke();
             } 
             else
@@ -68,10 +68,7 @@ public class SAIBackendManager : MonoBehaviour
     /// </summary>
     string GetBasicAuthString(string code)
     {
-        string postString = code;
-        postString = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(postString));
-
-        return postString;
+        return Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(code));
     }
 
 

@@ -14,21 +14,21 @@ namespace MultiplayerKitForHVR.Player
 
         public override void OnNetworkSpawn()
         {
-            Renderer[] rendererMesh = GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = GetComponentsInChildren<Renderer>();
 
-            for (int i = 0; i < rendererMesh.Length; i++)
+            for (int i = 0; i < renderers.Length; i++)
             {
-                if (null != rendererMesh[i])
+                if (null != renderers[i])
                 {
                     // Ids past the palette get a random colour per renderer, picked separately on
                     // every peer, so copies need not match.
                     if (OwnerClientId < (ulong) playerColors.Length)
                     {
-                        rendererMesh[i].material.color = playerColors[OwnerClientId];
+                        renderers[i].material.color = playerColors[OwnerClientId];
                     }
                     else
                     {
-                        rendererMesh[i].material.color = UnityEngine.Random.ColorHSV();
+                        renderers[i].material.color = UnityEngine.Random.ColorHSV();
                     }
                 }
             }
@@ -50,13 +50,13 @@ namespace MultiplayerKitForHVR.Player
         [ClientRpc]
         void ChangeColorClientRpc(ulong clientId)
         {
-            Renderer[] rendererMesh = GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = GetComponentsInChildren<Renderer>();
 
-            for (int i = 0; i < rendererMesh.Length; i++)
+            for (int i = 0; i < renderers.Length; i++)
             {
-                if (null != rendererMesh[i])
+                if (null != renderers[i])
                 {
-                    rendererMesh[i].material.color = playerColors[clientId];
+                    renderers[i].material.color = playerColors[clientId];
                 }
             }
         }
