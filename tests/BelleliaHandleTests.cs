@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Xunit;
 
-// Job 27: the voice chat's native request handles keep their address and map null to a zero pointer.
+// The voice chat's native request handles keep their address and map null to a zero pointer.
 public class BelleliaHandleTests
 {
     static Type[] Handles() => typeof(Unity.Services.Bellelia.SWIGTYPE_p_p_vx_req_account_web_call).Assembly.GetTypes()

@@ -17,7 +17,7 @@ using Rol = TORVAVOPlayerManager.PlayerRol;
 using State = Interaction.State;
 
 /// <summary>
-/// Jobs 14 to 17: the Game scene, started from the main menu's Offline panel or as a lobby host.
+/// The Game scene, started from the main menu's Offline panel or as a lobby host.
 /// </summary>
 public class GameTests
 {
@@ -70,7 +70,6 @@ public class GameTests
         .Select(l => (l.descriptionTxt.GetComponent<TMPro.TMP_Text>().text, l.puntuationTxt.text, l.okGo.activeSelf, l.koGo.activeSelf)).ToArray();
     static (string, string, bool, bool) Label(int id, string points) => (T("Interacciones/int" + id), points, points != "0.00", points == "0.00");
 
-    // Job 14
     [Fact]
     public void Game_start_on_the_network()
     {
@@ -146,7 +145,6 @@ public class GameTests
         portal.Kill();
     }
 
-    // Job 15
     [Fact]
     public void Exercise_steps()
     {
@@ -201,7 +199,6 @@ public class GameTests
         portal.Kill();
     }
 
-    // Job 16
     [Fact]
     public void Scoring()
     {
@@ -274,7 +271,6 @@ public class GameTests
         portal.Kill();
     }
 
-    // Job 17
     [Fact]
     public void Patient_and_devices()
     {
@@ -329,7 +325,7 @@ public class GameTests
     }
 }
 
-/// <summary>Job 14 for a lobby member: the client's start and its way back.</summary>
+/// <summary>The network start for a lobby member: the client's start and its way back.</summary>
 public class GameClientTests : LobbyPlay
 {
     [Fact]

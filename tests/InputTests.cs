@@ -9,7 +9,7 @@ using Xunit;
 using static Made;
 using S = Interaction.State;
 
-/// <summary>Jobs 20 (no-VR and touch controls) and 21 (VR input rules), on the Game scene.</summary>
+/// <summary>The no-VR and touch controls and the VR input rules, on the Game scene.</summary>
 public class InputTests
 {
     // The Game scene, offline, in a role (with start options).

@@ -13,7 +13,7 @@ using Rol = TORVAVOPlayerManager.PlayerRol;
 using State = Interaction.State;
 
 /// <summary>
-/// Jobs 18 and 19: the Game scene's interactions, played from the main menu's Offline panel.
+/// The Game scene's interactions, played from the main menu's Offline panel.
 /// </summary>
 public class InteractionTests
 {
@@ -21,7 +21,6 @@ public class InteractionTests
     static void IsDone(int id, bool correct) => Assert.Equal((State.Done, correct), (S(id), I(id).resolvedCorrectly.Value));
     static Vector3 At(string path) => Commands.Find(path).transform.position;
 
-    // Job 18
     [Fact]
     public void Hands_on_interactions()
     {
@@ -154,7 +153,6 @@ public class InteractionTests
         IsDone(2, true);
     }
 
-    // Job 19
     static T Panel<T>(int id) where T : PanelInteraction => (T)I(id);
     // Clicks a panel's option by its path: the Nth of the options' repeated name.
     static void Pick(int id, Component option)

@@ -22,7 +22,7 @@ static class Made
     public static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
 }
 
-/// <summary>Job 22: the multiplayer kit, through its example scene (Host's kit option), and the Game scene's grabbables.</summary>
+/// <summary>The multiplayer kit, through its example scene (Host's kit option), and the Game scene's grabbables.</summary>
 public class KitTests
 {
     static NetworkManager Nm => NetworkManager.Singleton;

@@ -11,7 +11,7 @@ using Xunit;
 using static TORVAVOLocalizationManager;
 using static TORVAVOPlayerManager;
 
-// Jobs 12 and 13: the texts in both languages, and the exercise tables read in the current language.
+// The texts in both languages, and the exercise tables read in the current language.
 public class LocalizationTests
 {
     static void Boot() { AuthenticationService.Instance.SignOut(); Play.Boot(); }

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static TORVAVOPlayerManager;
 
-// Jobs 1, 2, 3, 7 and 23: boot and sign-in, login by user code against the portal stand-in, the main
+// Boot and sign-in, login by user code against the portal stand-in, the main
 // menu's panels, offline play up to the Game scene, and the pop-ups.
 public class MainMenuTests
 {

@@ -8,7 +8,7 @@ using Xunit;
 using static GameTests;
 using Rol = TORVAVOPlayerManager.PlayerRol;
 
-/// <summary>Jobs 25 (UI colours) and 26 (UI helpers and props), on the scenes Host builds.</summary>
+/// <summary>The UI colours, and the UI helpers and props, on the scenes Host builds.</summary>
 public class UiTests
 {
     [Fact]
